@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace ValteMex.JobEngine.Streaming
+{
+	public interface IJobResultStorage
+	{
+		Stream CreateStream(string streamName);
+	}
+}

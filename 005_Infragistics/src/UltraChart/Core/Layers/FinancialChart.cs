@@ -1,0 +1,15 @@
+using System.Drawing.Drawing2D;
+using System.Drawing.Design;
+using System.ComponentModel.Design;
+
+using Infragistics.UltraChart.Shared.Styles;
+using Infragistics.UltraChart.Resources;
+using Infragistics.UltraChart.Resources.Appearance;
+using Infragistics.UltraChart.Shared;
+using Infragistics.UltraChart.Data;
+using Infragistics.UltraChart.Core.Primitives;
+using Infragistics.UltraChart.Data.Series;
+
+namespace Infragistics.UltraChart.Core.Layers
+{
+}

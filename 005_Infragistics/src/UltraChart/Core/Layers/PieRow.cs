@@ -1,0 +1,29 @@
+using System;
+using System.Drawing.Drawing2D;
+using System.Drawing.Design;
+using System.ComponentModel.Design;
+
+using Infragistics.UltraChart.Shared.Styles;
+using Infragistics.UltraChart.Resources;
+using Infragistics.UltraChart.Resources.Appearance;
+using Infragistics.UltraChart.Shared;
+using Infragistics.UltraChart.Data;
+using Infragistics.UltraChart.Core.Primitives;
+using Infragistics.UltraChart.Data.Series;
+
+namespace Infragistics.UltraChart.Core.Layers
+{
+	/// <summary>
+	/// An internal structure storing Y value with index belonging to a particular row.
+	/// </summary>
+	internal struct PieRow
+	{
+		/// <summary>
+		/// The value of one slice, stored with its position within its row.
+		/// </summary>
+		internal double Y;
+		internal int Number;
+		internal int Index;
+	}
+
+}

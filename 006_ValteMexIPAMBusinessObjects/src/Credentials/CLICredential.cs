@@ -1,0 +1,77 @@
+using System.Runtime.Serialization;
+
+namespace ValteMex.IPAM.BusinessObjects.Credentials
+{
+    /// <summary>
+    /// Command-line login credential. Changing any of these fields also sets IsRescanRequired.
+    /// </summary>
+    [DataContract(Name="CLICredential", Namespace=ProtoNamespaces.CredentialsNamespace)]
+    public class CLICredential : CredentialBase
+    {
+		public const int NO_ENABLE_LOGIN = -2;
+		public const int ENABLE_LOGIN = -1;
+		public const int ENABLE_LEVELS_OFFSET = 0;
+        
+        /// <summary>
+        /// Marked [NonDisplayAudit], so audit rows hold this value's hash instead of the password.
+        /// </summary>
+        [DataMember(Name ="Password")][Auditable][NonDisplayAudit]
+        public string Password
+        {
+            get {return password;}
+            set { IsRescanRequired |= value != password; password = value; }
+        }
+        internal string password;
+
+        [DataMember(Name ="Protocol")][Auditable]
+        public CLIProtocolType Protocol
+        {
+            get{ return protocol; }
+            set
+            {
+                IsRescanRequired |= value != protocol;
+                protocol = value;
+            }
+        }
+        internal CLIProtocolType protocol;
+
+        [DataMember(Name ="Port")][Auditable]
+        public int Port
+        {
+            get{ return port; }
+            set
+            {
+                IsRescanRequired |= value != port;
+                port = value;
+            }
+        }
+        internal int port;
+        
+        [DataMember(Name ="EnableLevel")]
+        [Auditable]
+        public int EnableLevel
+        {
+            get{ return enableLevel; }
+            set
+            {
+                IsRescanRequired |= value != enableLevel;
+                enableLevel = value;
+            }
+        }
+        internal int enableLevel;
+
+        /// <summary>
+        /// Unlike Password this field has no [NonDisplayAudit], so its value goes into audit rows
+        /// as it stands.
+        /// </summary>
+        [DataMember(Name ="EnablePassword")][Auditable]
+        public string EnablePassword
+        {
+            get {return enablePassword;}
+            set { IsRescanRequired |= value != enablePassword; enablePassword = value; }
+        }
+        internal string enablePassword;
+
+        public CLICredential() : base() { }
+    }
+}

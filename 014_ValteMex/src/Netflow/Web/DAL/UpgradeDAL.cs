@@ -1,0 +1,20 @@
+using System.Data.SqlClient;
+using ValteMex.Netflow.Web.DAL;
+using ValteMex.Netflow.Web.Reporting.SQL;
+
+namespace ValteMex.Netflow.Web.DAL
+{
+    public class UpgradeDAL
+    {
+        /// <summary>
+        /// Always false here, so callers checking it never take the upgrade-in-progress path.
+        /// </summary>
+        public static bool IsUpgradeRunning
+        {
+            get
+            {
+                return false;
+            }
+        }
+    }
+}

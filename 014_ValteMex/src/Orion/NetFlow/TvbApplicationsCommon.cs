@@ -1,0 +1,5 @@
+using System.Web.UI.WebControls;
+
+namespace ValteMex.Orion.NetFlow
+{
+}

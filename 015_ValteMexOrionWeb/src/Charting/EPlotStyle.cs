@@ -1,0 +1,32 @@
+namespace ValteMex.Orion.Web.Charting
+{
+	/// <summary>
+	/// Plot styles a chart can use; SPECIFICPLOTMODE defers the actual shape to an
+	/// ESpecificPlotMode value.
+	/// </summary>
+	public enum EPlotStyle
+	{
+		LINE,
+		BAR,
+		POINT,
+		AREA,
+		AREASTACKED,
+		AREASTACKEDPERCENT,
+		BARSTACKED,
+		BARSTACKEDPERCENT,
+		POINTSPLUSBFL,
+		POINTSPLUSBFLGRAPHED,
+		POINTSPLUSBFC,
+		POINTSPLUSBFCGRAPHED,
+		POINTSPLUSSPLINE,
+		SPLINE,
+		HISTOGRAM,
+		SPECIFICPLOTMODE,
+		POINTSPLUSLINE,
+		HORIZONTALBAR,
+		HORZSTACKEDBAR,
+		HORZSTACKEDBARPERCENT,
+		STEP,
+		RIBBON
+	}
+}

@@ -1,0 +1,9 @@
+using System.Web;
+
+namespace ValteMex.Orion.Web.SiteMaps
+{
+	public interface ISiteMapNodesProvider
+	{
+		SiteMapNode GetCurrentSiteMapNode();
+	}
+}

@@ -1,0 +1,13 @@
+namespace ValteMex.Orion.Web.UI
+{
+    /// <summary>
+    /// Visual style of a button.
+    /// </summary>
+    public enum ButtonType
+    {
+        Secondary,
+        Primary,
+		Small,
+		Resource
+    }
+}

@@ -1,0 +1,11 @@
+namespace ValteMex.Orion.Web.UI
+{
+    /// <summary>
+    /// Eval and RC render the banner differently.
+    /// </summary>
+    public enum EvalBannerRenderMode
+    {
+        Eval,
+        RC
+    };
+}

@@ -1,0 +1,17 @@
+namespace ValteMex.Orion.Core.Models.Discovery
+{
+  /// <summary>
+  /// Describes a selection action
+  /// </summary>
+  public enum SelectActionType
+  {
+    /// <summary>
+    /// Specifies a select action
+    /// </summary>
+    Select,
+    /// <summary>
+    /// Specifies an unselect action.
+    /// </summary>
+    Unselect
+  }
+}

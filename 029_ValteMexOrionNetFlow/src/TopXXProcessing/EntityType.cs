@@ -1,0 +1,9 @@
+namespace ValteMex.Orion.NetFlow.TopXXProcessing
+{
+    public enum EntityType
+    {
+        TopXXApplications,
+        TopXXEndpoints,
+        TopXXConversations
+    }
+}
