@@ -638,5 +638,23 @@ namespace ValteMex.Netflow.Strings {
                 return ResourceManager.GetString("NTADBMCODE_RPH_11", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stopping the NetFlow service.
+        /// </summary>
+        public static string NTADBMCODE_MM0_40 {
+            get {
+                return ResourceManager.GetString("NTADBMCODE_MM0_40", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Defragmenting indexes.
+        /// </summary>
+        public static string NTADBMCODE_MM0_45 {
+            get {
+                return ResourceManager.GetString("NTADBMCODE_MM0_45", resourceCulture);
+            }
+        }
     }
 }

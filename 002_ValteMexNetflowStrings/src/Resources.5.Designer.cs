@@ -1092,5 +1092,41 @@ namespace ValteMex.Netflow.Strings {
                 return ResourceManager.GetString("NTAWEB_JS_Ext4Grid_Egress", resourceCulture);
             }
         }
+        
+        public static string NTALIBCODE_MM0_0 {
+            get {
+                return ResourceManager.GetString("NTALIBCODE_MM0_0", resourceCulture);
+            }
+        }
+        
+        public static string NTALIBCODE_MM0_1 {
+            get {
+                return ResourceManager.GetString("NTALIBCODE_MM0_1", resourceCulture);
+            }
+        }
+        
+        public static string NTALIBCODE_MM0_18 {
+            get {
+                return ResourceManager.GetString("NTALIBCODE_MM0_18", resourceCulture);
+            }
+        }
+        
+        public static string NTALIBCODE_MM0_24 {
+            get {
+                return ResourceManager.GetString("NTALIBCODE_MM0_24", resourceCulture);
+            }
+        }
+        
+        public static string NTALIBCODE_MM0_38 {
+            get {
+                return ResourceManager.GetString("NTALIBCODE_MM0_38", resourceCulture);
+            }
+        }
+        
+        public static string NTAWEBJS_MM0_3 {
+            get {
+                return ResourceManager.GetString("NTAWEBJS_MM0_3", resourceCulture);
+            }
+        }
     }
 }

@@ -18,7 +18,7 @@ namespace ValteMex.Orion.Core.Jobs2
         /// <summary>
         /// The UDP port to poll.
         /// </summary>
-        public UInt16 SNMPPort { get; set; }
+        public UInt32 SNMPPort { get; set; }
 
         /// <summary>
         /// The timeout in seconds.
@@ -35,7 +35,7 @@ namespace ValteMex.Orion.Core.Jobs2
         /// </summary>
         [XmlArray]
         [XmlArrayItem(typeof(SnmpRequest))]
-        public SnmpRequest[] Requests { get; set; }
+        public System.Collections.Generic.List<SnmpRequest> Requests { get; set; }
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ namespace ValteMex.Orion.Core.Jobs2
         /// <summary>
         /// A unique identifier for this request.
         /// </summary>
-        public int RequestID { get; set; }
+        public Guid RequestID { get; set; }
 
         /// <summary>
         /// The name of the property/object type to poll.
@@ -94,7 +94,12 @@ namespace ValteMex.Orion.Core.Jobs2
         /// <summary>
         /// Performs a series of queries to 'walk' down the MIB tree for all values at or under the OID specified (e.g. the values for a Windows process, or an SNMP table).
         /// </summary>
-        GetSubtree
+        GetSubtree,
+
+        /// <summary>
+        /// The name that pollers use for GetSubtree.
+        /// </summary>
+        GetSubTreeRequest = GetSubtree
     }
 
     /// <summary>
@@ -107,6 +112,13 @@ namespace ValteMex.Orion.Core.Jobs2
         /// </summary>
         Success,
         Error,
-        Timeout
+        Timeout,
+
+        /// <summary>
+        /// The names that pollers use for Success: a complete subtree walk, a single value, a table part.
+        /// </summary>
+        Complete = Success,
+        OidValue = Success,
+        TablePart = Success
     }
 }

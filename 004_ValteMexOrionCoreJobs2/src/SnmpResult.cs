@@ -17,7 +17,7 @@ namespace ValteMex.Orion.Core.Jobs2
         /// <summary>
         /// A unique identifier for this value.
         /// </summary>
-        public int RequestID { get; set; }
+        public System.Guid RequestID { get; set; }
 
         /// <summary>
         /// The ObjectID of the object this refers to.

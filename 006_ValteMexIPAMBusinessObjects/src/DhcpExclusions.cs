@@ -6,7 +6,6 @@ using System.Data.SqlTypes;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization;
-using ValteMex.IPAM.Business;
 using ValteMex.IPAM.Common;
 using ValteMex.IPAM.DHCP;
 using ValteMex.Logging;

@@ -6,10 +6,11 @@ using System;
 using System.Runtime.Serialization;
 using ValteMex.IPAM.Common;
 using System.Collections.Generic;
-using Orion = ValteMex.Orion.Common.DatabaseFunctions;
 
 namespace ValteMex.IPAM.BusinessObjects
 {
+    using Orion = ValteMex.Orion.Common.DatabaseFunctions;
+
     /// <summary>
     /// DHCP scope stored as a group node, with its own scope, server, poll and lease fields.
     /// Setters of the tracked fields only ever raise IsDirty, so a fresh or reloaded object must

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using ValteMex.IPAM.BusinessObjects.TrackableIPTypes;
 using System.Runtime.Serialization;
 
 namespace ValteMex.IPAM.BusinessObjects

@@ -9,7 +9,6 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 
-using ValteMex.IPAM.BusinessObjects.TrackableIPTypes;
 using ValteMex.IPAM.Common;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;

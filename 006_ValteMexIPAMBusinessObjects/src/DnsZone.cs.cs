@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Data;
-using ValteMex.IPAM.Common.License;
 using ValteMex.IPAM.Common;
 using ValteMex.IPAM.DHCP;
 using ValteMex.Logging;
@@ -113,6 +112,9 @@ namespace ValteMex.IPAM.BusinessObjects
         #endregion
 
         #region Public Accessors
+
+        [DataMember(Name = EIM_DNSZONEID)]
+        public Int32? DnsZoneId { get; set; }
 
         /// <summary>
         /// Gets or Sets the NodeId for this DnsZone record, returns -1 if NodeId is not set.

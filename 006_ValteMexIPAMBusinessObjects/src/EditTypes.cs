@@ -114,7 +114,7 @@ namespace ValteMex.IPAM.BusinessObjects
     /// <summary>
     /// Defines the type of DHCP reservation client. Allowed types are DHCP and BootP.
     /// </summary>
-    [DataContract(Name = "DhcpServerType", Namespace = "http://www.valtemex.example/ipam")]
+    [DataContract(Name = "DhcpReservationClientType", Namespace = "http://www.valtemex.example/ipam")]
     public enum DhcpReservationClientType
 	{
 		/// <summary>DHCP</summary>
@@ -170,7 +170,15 @@ namespace ValteMex.IPAM.BusinessObjects
 
 		/// <summary>CISCO Server</summary>
 		[EnumMember]
-        CISCO = 2
+        CISCO = 2,
+
+		/// <summary>Managed DHCP server (credential scope)</summary>
+		[EnumMember]
+        DhcpServer = 4,
+
+		/// <summary>Rogue DHCP server detection (credential scope)</summary>
+		[EnumMember]
+        RogueDhcpServer = 8
 	}
 
 	/// <summary>
@@ -346,7 +354,11 @@ namespace ValteMex.IPAM.BusinessObjects
 
 		///<summary>DNS zone node inside the tree</summary>
 		[EnumMember]
-        DnsZone = 0X00000800
+        DnsZone = 0X00000800,
+
+		///<summary>Subnet whose addresses are reserved</summary>
+		[EnumMember]
+        ReservedSubnet = 0X00001000
 	}
 
 	/// <summary>

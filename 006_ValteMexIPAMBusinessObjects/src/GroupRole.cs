@@ -11,7 +11,7 @@ namespace ValteMex.IPAM.BusinessObjects
 {
     [DataContract(Name = "GroupRole", Namespace = "http://www.valtemex.com/ipam")]
     [KnownType(typeof(AccountRole))]
-    public class GroupRole : BusinessObjectBase, IValidate, IAuditable, ICloneable
+    public partial class GroupRole : BusinessObjectBase, IValidate, IAuditable, ICloneable
     {
         public const string EIM_ENTITYNAME = "IPAM.GroupRole";
         public const string EIM_ID = "Id";

@@ -47,12 +47,12 @@ namespace ValteMex.IPAM.BusinessObjects
 		public int SubnetId
 		{
 			get { return _subnetId; }
-			set { ChangePropertyValue(ref _subnetId, o => o.SubnetId, value); }
+			set { ChangePropertyValue<NeighborDevice, int>(ref _subnetId, o => o.SubnetId, value); }
 		}
 		public Guid JobId
 		{
 			get { return _jobId; }
-			set { ChangePropertyValue(ref _jobId, o => o.JobId, value); }
+			set { ChangePropertyValue<NeighborDevice, Guid>(ref _jobId, o => o.JobId, value); }
 		}
 		#endregion
 

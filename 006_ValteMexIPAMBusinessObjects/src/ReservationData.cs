@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Runtime.Serialization;
 using ValteMex.IPAM.BusinessObjects;
-using ValteMex.IPAM.DHCP.Contract;
 
 namespace ValteMex.IPAM.BusinessObjects
 {

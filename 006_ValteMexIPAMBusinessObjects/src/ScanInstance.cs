@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
-using ValteMex.IPAM.DHCP.Properties;
 using ValteMex.Orion.Common;
 
 namespace ValteMex.IPAM.BusinessObjects

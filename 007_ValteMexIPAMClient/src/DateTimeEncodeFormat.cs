@@ -1,5 +1,4 @@
 using ValteMex.IPAM.BusinessObjects;
-using ValteMex.IPAM.Contract.BackEnd;
 using ValteMex.IPAM.Common;
 using ValteMex.IPAM.Contract.Service;
 
@@ -15,5 +14,6 @@ namespace ValteMex.IPAM.Client
         /// </summary>
         SmallDate = 0,
         EightByte = 1,
+        MinSecFormat = 2,
     }
 }

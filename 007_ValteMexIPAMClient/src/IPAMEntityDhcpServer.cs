@@ -383,7 +383,7 @@ namespace ValteMex.IPAM.Client
                 throw new ArgumentOutOfRangeException("Credential id must not be less than zero.");
             }
 
-            if (ServerType == DhcpServerType.UnknownDhcpServer)
+            if (ServerType == DhcpServerType.Unknown)
             {
                 throw new ArgumentOutOfRangeException("DHCP ServerType must by known type.");
             }
@@ -558,7 +558,7 @@ namespace ValteMex.IPAM.Client
             if(items == null || items.Count == 0)
                 throw new ArgumentException("ip address count must not be equal to zero", "items");
 
-            if(type == DhcpReservationType.UnknownReservationType)
+            if(type == DhcpReservationType.Unknown)
                 throw new ArgumentException("type must not be unknown");
 
             // Every item is checked before any call is made, so one bad entry means none of the

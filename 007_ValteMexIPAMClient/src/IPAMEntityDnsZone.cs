@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using ValteMex.IPAM.Contract.Service;
-using ValteMex.IPAM.Contract.BackEnd;
-using ValteMex.IPAM.Contract.Exceptions;
 using ValteMex.IPAM.BusinessObjects;
 
 namespace ValteMex.IPAM.Client

@@ -165,7 +165,7 @@ namespace ValteMex.IPAM.Client
 		}
 
 		private static AccountRole[] AccountRoles = new AccountRole[] {
-			AccountRole.Admin,
+			AccountRole.SiteAdmin,
 			AccountRole.PowerUser,
 			AccountRole.Operator,
 			AccountRole.ReadOnly,
@@ -187,7 +187,7 @@ namespace ValteMex.IPAM.Client
 			AccountRole.ReadOnly.ToString(),
 			AccountRole.Operator.ToString(),
 			AccountRole.PowerUser.ToString(),
-			AccountRole.Admin.ToString());
+			AccountRole.SiteAdmin.ToString());
 		/// <summary>
 		/// Resolve the matrices of group roles into 
 		/// </summary>
@@ -314,7 +314,7 @@ namespace ValteMex.IPAM.Client
 				throw new ArgumentNullException("accountId");
 
 			// Only the five concrete roles are accepted; Unknown and any other value are rejected.
-			if (role != AccountRole.Admin && role != AccountRole.PowerUser && role != AccountRole.Operator
+			if (role != AccountRole.SiteAdmin && role != AccountRole.PowerUser && role != AccountRole.Operator
 				&& role != AccountRole.ReadOnly && role != AccountRole.NoAccess)
 				throw new ArgumentOutOfRangeException("role");
 

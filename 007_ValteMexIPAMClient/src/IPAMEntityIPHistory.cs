@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 
 using ValteMex.IPAM.Contract.Service;
-using ValteMex.IPAM.Contract.Exceptions;
 using ValteMex.IPAM.BusinessObjects;
 using ValteMex.IPAM.Client.BusinessLayerProxy;
 

@@ -131,13 +131,13 @@ namespace ValteMex.IPAM.Client
             if (String.IsNullOrEmpty(namePattern))
                 throw new System.ArgumentNullException("namePattern", "Name Pattern cannot be null or empty");
 
-            // Undefined is rejected before the category and assignment rules below.
-            if (category == SettingCategory.Undefined)
+            // Unknown is rejected before the category and assignment rules below.
+            if (category == SettingCategory.Unknown)
                 throw new ArgumentOutOfRangeException("Category is invalid");
 
             switch (category)
             {
-                case SettingCategory.Globals:
+                case SettingCategory.Global:
                     // Globals must have a null AssignedTo, while every other category needs a
                     // non-empty one. The WHERE clause below depends on this pairing.
                     if (assignedTo != null)
@@ -242,9 +242,9 @@ namespace ValteMex.IPAM.Client
         /// <returns>True if overlaps should be checked</returns>
         public bool IsDuplicatedSubnetEnabled()
         {
-            var overlapSetting = this.GetGlobal(SettingCategory.Globals, "SystemSetting.EnableDuplicatedSubnets");
+            var overlapSetting = this.GetGlobal(SettingCategory.Global, "SystemSetting.EnableDuplicatedSubnets");
             bool? enabled;
-            if (overlapSetting == null || !overlapSetting.TryGetValue<bool>(out enabled))
+            if (overlapSetting == null || !overlapSetting.TryGetValue(out enabled))
             {
                 // A missing or unreadable setting counts as enabled, so overlap checks stay on by
                 // default.

@@ -52,5 +52,12 @@ namespace ValteMex.Orion.Web
             : base()
         {
         }
+
+        public DomainSearchException(System.Func<string> localizedMessage, string messagePriority, string messageType)
+            : base(localizedMessage)
+        {
+            _messagepriority = messagePriority;
+            _messagetype = messageType;
+        }
     }
 }

@@ -28,7 +28,7 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
             _exclusive = false;
             // ParseFilterID may add the missing prefix to newFilterID and sets _exclusive from a
             // leading "~", so the stored ID is the normalized one.
-            string[] arr = Utils.ParseFilterID(ref newFilterID, _REGEX_ID, Prefix, ref _exclusive);
+            string[] arr = Utils.ParseFilterID(ref newFilterID, _REGEX_ID, Prefix, out _exclusive);
             _filterID = newFilterID;
 
 

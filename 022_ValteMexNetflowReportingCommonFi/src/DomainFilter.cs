@@ -25,9 +25,9 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
         public DomainFilter(string newFilterID, IFiltersNameProvider filterNameProvider)
         {
             FiltersNameProvider = filterNameProvider;
-            // _exclusive is set by reference here, and the ID gets "D:" added when only the bare
+            // _exclusive is set through the out parameter here, and the ID gets "D:" added when only the bare
             // list was given.
-            string[] arr = Utils.ParseFilterID(ref newFilterID, _REGEX_ID, Prefix, ref _exclusive);
+            string[] arr = Utils.ParseFilterID(ref newFilterID, _REGEX_ID, Prefix, out _exclusive);
             _filterID = newFilterID;
 
             this._domains = new List<string>();

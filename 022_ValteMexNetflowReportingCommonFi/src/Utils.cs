@@ -16,11 +16,11 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
         {
             bool exclusive = false;
             string[] retStr;
-            retStr = ParseFilterID(ref filterID, regex, prefix, ref exclusive);
+            retStr = ParseFilterID(ref filterID, regex, prefix, out exclusive);
             return retStr;
         }
 
-        internal static string[] ParseFilterID(ref string filterID, string regex, string prefix, ref bool exclusive)
+        internal static string[] ParseFilterID(ref string filterID, string regex, string prefix, out bool exclusive)
         {
             try
             {

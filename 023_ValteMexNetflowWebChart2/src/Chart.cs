@@ -278,7 +278,12 @@ namespace ValteMex.Netflow.Web.Chart2
             PacketsPerSecond = 4,
             Percentage = 5,
             Visitors = 6,
-            VisitorsPerSecond = 7
+            VisitorsPerSecond = 7,
+            // The names the web library (014) uses for the same rates, and its connection counts.
+            BitRate = BitsPerSecond,
+            AvgBPSx = BitsPerSecond,
+            PacketsRate = PacketsPerSecond,
+            Connections = 8
         }
 
         #endregion

@@ -9,7 +9,6 @@ using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Proxy.I18N;
 using ValteMex.Orion.Core.Common.Proxy.Hubble;
-using Credentials = ValteMex.Orion.Core.Common.Models.Credentials;
 
 namespace ValteMex.NPM.Common
 {

@@ -549,7 +549,7 @@ namespace ValteMex.NPM.DiscoveryPlugin
                         {
                             i.DiscoveredNodeID = nodeID;
                             importDAL.AddInterface(i, dalInterface, dalPoller, interfacePollInterval, Convert.ToInt16(interfaceStatCollection), 
-                                                    interfaceRediscoveryInterval, node != null ? node.DisplayName : null);
+                                                    interfaceRediscoveryInterval, node != null ? node.DisplayName : null, null);
                             // Node child status is recomputed only once, after the loop, and only
                             // if at least one interface was actually added.
                             nodeChildsMatusNeedsRecomplute = true;

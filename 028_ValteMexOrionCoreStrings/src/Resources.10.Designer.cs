@@ -1254,5 +1254,245 @@ namespace ValteMex.Orion.Core.Strings {
                 return ResourceManager.GetString("ViewTitle_volume_details", resourceCulture);
             }
         }
+        
+        internal static string AvailabilityService_Sentence_term {
+            get {
+                return ResourceManager.GetString("AvailabilityService_Sentence_term", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_PS0_1 {
+            get {
+                return ResourceManager.GetString("CFGDATA_PS0_1", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_12 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_12", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_132 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_132", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_133 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_133", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_134 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_134", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_135 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_135", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_136 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_136", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_137 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_137", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_138 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_138", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_139 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_139", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_14 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_14", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_140 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_140", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_141 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_141", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_142 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_142", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_143 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_143", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_144 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_144", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_145 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_145", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_146 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_146", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_147 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_147", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_148 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_148", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_149 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_149", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_150 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_150", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_18 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_18", resourceCulture);
+            }
+        }
+        
+        internal static string CFGDATA_TM0_19 {
+            get {
+                return ResourceManager.GetString("CFGDATA_TM0_19", resourceCulture);
+            }
+        }
+        
+        internal static string DATEPICKER_TM1_NEXT {
+            get {
+                return ResourceManager.GetString("DATEPICKER_TM1_NEXT", resourceCulture);
+            }
+        }
+        
+        internal static string DATEPICKER_TM1_PREV {
+            get {
+                return ResourceManager.GetString("DATEPICKER_TM1_PREV", resourceCulture);
+            }
+        }
+        
+        internal static string FILEDATA_VB1_307 {
+            get {
+                return ResourceManager.GetString("FILEDATA_VB1_307", resourceCulture);
+            }
+        }
+        
+        internal static string FILEDATA_VB1_309 {
+            get {
+                return ResourceManager.GetString("FILEDATA_VB1_309", resourceCulture);
+            }
+        }
+        
+        internal static string TokenSubstException_ResourceFileNotFound_HelpfulHints {
+            get {
+                return ResourceManager.GetString("TokenSubstException_ResourceFileNotFound_HelpfulHints", resourceCulture);
+            }
+        }
+        
+        internal static string TRAPSERVICECODE_SO_22 {
+            get {
+                return ResourceManager.GetString("TRAPSERVICECODE_SO_22", resourceCulture);
+            }
+        }
+        
+        internal static string TRAPSERVICECODE_SO_23 {
+            get {
+                return ResourceManager.GetString("TRAPSERVICECODE_SO_23", resourceCulture);
+            }
+        }
+        
+        internal static string TRAPSERVICECODE_SO_24 {
+            get {
+                return ResourceManager.GetString("TRAPSERVICECODE_SO_24", resourceCulture);
+            }
+        }
+        
+        internal static string TRAPSERVICECODE_SO_5 {
+            get {
+                return ResourceManager.GetString("TRAPSERVICECODE_SO_5", resourceCulture);
+            }
+        }
+        
+        internal static string WEBJS_VB0_12 {
+            get {
+                return ResourceManager.GetString("WEBJS_VB0_12", resourceCulture);
+            }
+        }
+        
+        internal static string XMLDATA_IB0_10 {
+            get {
+                return ResourceManager.GetString("XMLDATA_IB0_10", resourceCulture);
+            }
+        }
+        
+        internal static string XMLDATA_IB0_11 {
+            get {
+                return ResourceManager.GetString("XMLDATA_IB0_11", resourceCulture);
+            }
+        }
+        
+        internal static string XMLDATA_IB0_8 {
+            get {
+                return ResourceManager.GetString("XMLDATA_IB0_8", resourceCulture);
+            }
+        }
+        
+        internal static string XMLDATA_IB0_9 {
+            get {
+                return ResourceManager.GetString("XMLDATA_IB0_9", resourceCulture);
+            }
+        }
+        
+        internal static string XMLDATA_TM0_126 {
+            get {
+                return ResourceManager.GetString("XMLDATA_TM0_126", resourceCulture);
+            }
+        }
     }
 }

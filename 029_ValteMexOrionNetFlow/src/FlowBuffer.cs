@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using ValteMex.Orion.NetFlow.Utility;
 
 namespace ValteMex.Orion.NetFlow
 {

@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Timers;
 using ValteMex.Netflow.Common;
-using ValteMex.Netflow.Common.Logging;
+using ValteMex.Logging;
 using ValteMex.Netflow.Common.Strings;
 using ValteMex.Netflow.Common.WindowsFirewall;
 using ValteMex.Netflow.DataBaseMaintenance;
@@ -334,7 +334,7 @@ namespace ValteMex.Orion.NetFlow
                 // The section name passed here ends with a space and is used exactly as written,
                 // so the lookup uses that name. When the value is missing, the flush runs every 60
                 // seconds.
-                Scheduler.Instance.Add(new ScheduledTask("ForceFlushNewIPAddresses", ForceFlushIPAddressCacheInsertBucket, null, TimeSpan.FromSeconds(Settings.GetInt("ipAddressCache ", "forceFlushInsertBucketTimer", 60)), false, true));
+                Scheduler.Instance.Add(new ScheduledTask("ForceFlushNewIPAddresses", ForceFlushIPAddressCacheInsertBucket, null, TimeSpan.FromSeconds(Settings.GetInt("ipAddressCache", "forceFlushInsertBucketTimer", 60)), false, true));
                 if (this._nameResolving)
                 {
                     Scheduler.Instance.Add(new ScheduledTask("CheckFlowCorrelationCacheExpiration", CheckFlowCorrelationCacheExpiration, null, TimeSpan.FromHours(Settings.CheckCacheExpirationTimer), false, true));

@@ -8,7 +8,7 @@ namespace ValteMex.Orion.NetFlow
     /// <summary>
     /// Packet factory class responsible for parsing sFlow v2/v4/v5 packets.
     /// </summary>
-    internal class SFlowPacketFactory: IFlowPacketFactory
+    internal partial class SFlowPacketFactory: IFlowPacketFactory
     {
         public event EventHandler<PacketConstructedEventArgs> PacketConstructed;
         public event ReceiverExceptionEventHandler Error;

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace ValteMex.Orion.NetFlow
 {
-    internal class SFlowRawHeaderIPv4PDU : SFlowRawHeaderPDU
+    internal partial class SFlowRawHeaderIPv4PDU : SFlowRawHeaderPDU
     {
         internal const int SIZEOF_STRUCT_MYIPHDR = 20;
         private bool? _ContainsPorts;

@@ -92,7 +92,7 @@ namespace ValteMex.Orion.NetFlow
                 {
                     foreach (var element in item.Elements.Values)
                     {
-                        if (element.CheckType == SchemaElementCheckType.MandatoryItem
+                        if (element.CheckType == ElementCheckType.Mandatory
                             && !input.Elements.Contains(element.MapToID))
                         {
                             support = false;

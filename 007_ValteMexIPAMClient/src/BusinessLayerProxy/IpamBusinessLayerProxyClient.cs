@@ -10,6 +10,7 @@ using ValteMex.IPAM.Contract.Service;
 using ValteMex.IPAM.Common.Security;
 using ValteMex.IPAM.Contract;
 using ValteMex.IPAM.Contract.ServiceModel;
+using ICredentials = ValteMex.IPAM.BusinessObjects.Credentials.ICredentials;
 
 namespace ValteMex.IPAM.Client.BusinessLayerProxy
 {

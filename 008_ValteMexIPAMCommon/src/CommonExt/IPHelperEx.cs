@@ -15,7 +15,7 @@ namespace Valtemex.IPAM.Common.CommonExt
         /// Formats IPv6 itself, replacing the longest run of zero groups with "::". For example,
         /// 2001:db8:0:0:0:0:0:1 becomes "2001:db8::1".
         /// </summary>
-        public static string IPtoString(IPAddress ip)
+        public static string IPtoString(this IPAddress ip)
         {
             if (ip == null)
                 throw new ArgumentNullException("ip");

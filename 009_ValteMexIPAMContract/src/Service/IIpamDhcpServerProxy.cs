@@ -46,7 +46,7 @@ namespace ValteMex.IPAM.Contract.Service
 
         [OperationContract(Name = "DhcpServerTestRawCredentials")]
         [FaultContract(typeof(IpamFaultContract))]
-        void TestCredential(Guid WebId, Int32 NodeId, ICredentials Credentials);
+        void TestCredential(Guid WebId, Int32 NodeId, ValteMex.IPAM.BusinessObjects.Credentials.ICredentials Credentials);
 
         [OperationContract(Name = "DhcpServerUpdate")]
         [FaultContract(typeof(IpamFaultContract))]

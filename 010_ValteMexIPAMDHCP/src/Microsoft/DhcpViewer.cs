@@ -798,7 +798,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                         uint valuesTotal;
                         uint apiResult = MSDhcpAPI.DhcpEnumOptionValuesV5(
                             _serverIpAddress.ToString(),
-                            dhcpFlags: 0,
+                            Flags: 0,
                             ClassName: null,
                             VendorName: null,
                             ScopeInfo: ref scopeInfo,

@@ -26,8 +26,8 @@ namespace NetflowDatabaseMaintenance.Scenes
 		    // All three choices empty is the only case rejected; any single selection lets the
 		    // wizard continue.
 		    if (_body.FlowsCleanUpSelected == false
-			    && _body.ShrinkDatabaseSelected == ShrinkLevel.None
-			    && _body.ReIndexSelected == ReIndexLevel.None)
+			    && _body.ShrinkDatabaseSelected == ShrinkLevel.Disabled
+			    && _body.ReIndexSelected == ReIndexLevel.Disabled)
 		    {
 				MessageBox.Show(GUI_NetflowDatabaseMaintenance.NTADBMCODE_MM0_25, GUI_NetflowDatabaseMaintenance.NTADBMCODE_MM0_26, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			    return false;
@@ -74,10 +74,10 @@ namespace NetflowDatabaseMaintenance.Scenes
 			if (_body.FlowsCleanUpSelected)
 				opList.Add("FlowsCleanUp", new object[] { _body.ExpiredIpsMinutesBeforeBailout });
 
-			if (_body.ShrinkDatabaseSelected != ShrinkLevel.None)
+			if (_body.ShrinkDatabaseSelected != ShrinkLevel.Disabled)
 				opList.Add("ShrinkDatabase", new object[] { _body.ShrinkDatabaseSelected });
 
-			if (_body.ReIndexSelected != ReIndexLevel.None)
+			if (_body.ReIndexSelected != ReIndexLevel.Disabled)
 			{
 				// Re-indexing is always wrapped by StopService before and StartService after, and
 				// the dictionary keeps this insertion order for the caller.

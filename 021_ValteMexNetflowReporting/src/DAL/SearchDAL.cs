@@ -12,9 +12,6 @@ using ValteMex.Orion.Core.Common.i18n;
 using ValteMex.Netflow.Common;
 using ValteMex.Netflow.Reporting.Common;
 using ValteMex.Netflow.Reporting.Common.Filters;
-using ValteMex.Netflow.Reporting.Common.Models;
-using ValteMex.Orion.Common.DAL;
-using ValteMex.Netflow.Reporting.Common.Helpers;
 using ValteMex.Netflow.Reporting.ReportingDAL;
 using Resources = ValteMex.Netflow.Strings.Resources;
 

@@ -5,12 +5,9 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using ValteMex.Netflow.Reporting.Common.Helpers;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Reporting.Common;
-using ValteMex.Netflow.Reporting.Common.Models;
 using ValteMex.Netflow.Reporting.Filters;
-using ValteMex.Orion.Common.DAL;
 
 
 namespace ValteMex.Netflow.Reporting.ReportingDAL

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using System.Linq;
-using ValteMex.Netflow.Reporting.Common.Configuration;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Reporting.Filters;
 using ValteMex.Netflow.Strings;

@@ -5,9 +5,7 @@ using System.Globalization;
 using System.Text;
 using ValteMex.Logging;
 using ValteMex.Netflow.Reporting.Common.Filters;
-using ValteMex.Netflow.Reporting.Common.Internationalization;
 using ValteMex.Netflow.Reporting.Filters;
-using ValteMex.Netflow.Reporting.ReportingDAL.Extensions;
 using ValteMex.Orion.NetFlow.Interfaces;
 
 namespace ValteMex.Netflow.Reporting.ReportingDAL
@@ -417,7 +415,7 @@ DROP TABLE #TopConversationIDspre");
 
                 // {0} is always empty here. {1} takes the pair filter.
                 absoluteCommand = string.Format(absoluteCommand, string.Empty, topBidirectionalFilter);
-                absoluteCommand = absoluteCommand.Replace("[SUMBYTESCLAUSE]", AggregationHelper.SumBytesClause(filters, addIngressSumClauseWhenInterfeIReceiveDataIsNull: true, addEgressSumClauseWhenInterfeIReceiveDataIsNull: true));
+                absoluteCommand = absoluteCommand.Replace("[SUMBYTESCLAUSE]", AggregationHelper.SumBytesClause(filters, true, true));
 
                 // Sums again across rows for the same pair and time. CAST to decimal formats the
                 // bigint keys as plain digits, giving for example "10-20".

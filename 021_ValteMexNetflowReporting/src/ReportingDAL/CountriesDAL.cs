@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using ValteMex.Data.Helpers;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Reporting.Filters;
 using ValteMex.Data;

@@ -3,12 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using ValteMex.Netflow.Common.Databases;
-using ValteMex.Netflow.Common.DomainModel;
-using ValteMex.Netflow.Common.Filtering;
-using ValteMex.Netflow.Common.Interfaces;
 using ValteMex.Netflow.Reporting.Common.Filters;
-using ValteMex.Netflow.Reporting.Common.Reports;
 using ValteMex.Netflow.Reporting.Filters;
 using ValteMex.Netflow.Strings;
 

@@ -7,17 +7,11 @@ using System.Linq;
 using System.Text;
 using log4net;
 using ValteMex.Logging;
-using MBF = ValteMex.Netflow.Common.MathBitFiddler;
-using SWCommon = ValteMex.Netflow.Common.Common;
-using ValteMex.Netflow.Reporting.Common.Diagnostics;
 using ValteMex.Netflow.Reporting.Common.Filters;
-using ValteMex.Netflow.Reporting.Common.QueryResults;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Netflow.Reporting.Filters;
-using ValteMex.Netflow.Common.DAL;
 using ValteMex.Netflow.Strings;
 using ValteMex.Netflow.Reporting.Common;
-using ValteMex.Netflow.Common.Models;
 
 namespace ValteMex.Netflow.Reporting.ReportingDAL
 {

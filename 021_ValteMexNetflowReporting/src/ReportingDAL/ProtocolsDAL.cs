@@ -10,7 +10,6 @@ using System.Net.NetworkInformation;
 using System.Security.Permissions;
 
 using ValteMex.Netflow.Reporting;
-using ValteMex.Netflow.Reporting.Options;
 using ValteMex.Netflow.Reporting.Common;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using log4net;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using ValteMex.Orion.Core.Common;
+using ValteMex.Common.Net;
 using ValteMex.NPM.Common;
 using ValteMex.NPM.Common.Models.Discovery;
 using ValteMex.Orion.Core.DiscoveryPlugin.Features;
@@ -17,7 +18,6 @@ using ValteMex.NPM.Pollers.Interface.CiscoCatalyst;
 using ValteMex.Orion.Discovery.Contract.Inventory;
 using ValteMex.NPM.Pollers.Interface.Discovery;
 using ValteMex.NPM.Pollers.Snmp;
-using ValteMex.NPM.Pollers.Snmp.Filters;
 using ValteMex.Orion.Pollers.Framework.SNMP;
 
 namespace ValteMex.NPM.DiscoveryPlugin.Activities

@@ -16,6 +16,7 @@ using ValteMex.Orion.Discovery.Contract.Inventory;
 using ValteMex.Orion.Discovery.Contract.Protocols;
 using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.SNMP;
+using InterfacesSnmpInventory = ValteMex.NPM.Pollers.Netscreen.Discovery.InterfacesSnmpInventory;
 
 namespace ValteMex.NPM.DiscoveryPlugin.Activities
 {

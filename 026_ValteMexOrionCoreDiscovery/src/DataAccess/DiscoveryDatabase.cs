@@ -60,7 +60,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                 0,
                 DateTime.MaxValue,
                 0,
-                new DiscoveryComplexStatus(DiscoveryStatus.FINISHED, string.Empty),
+                new DiscoveryComplexStatus(DiscoveryStatus.Finished, string.Empty),
                 Guid.Empty,
                 0,
                 0,
@@ -263,10 +263,10 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                     DiscoverySNMPCredentialsV3Entry.AuthenticationLevels authLevel = DiscoverySNMPCredentialsV3Entry.AuthenticationLevels.NoAuthNoPriv;
                     switch (credential.AuthLevel)
                     {
-                        case SnmpAuthenticationLevel.AUTHPRIV:
+                        case SnmpAuthenticationLevel.AuthPriv:
                             authLevel = DiscoverySNMPCredentialsV3Entry.AuthenticationLevels.AuthPriv;
                             break;
-                        case SnmpAuthenticationLevel.AUTHNOPRIV:
+                        case SnmpAuthenticationLevel.AuthNoPriv:
                             authLevel = DiscoverySNMPCredentialsV3Entry.AuthenticationLevels.AuthNoPriv;
                             break;
                         default:
@@ -290,9 +290,9 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                         }
                     }
                     DiscoverySNMPCredentialsV3Entry.EncryptionMethods encryptMethod = DiscoverySNMPCredentialsV3Entry.EncryptionMethods.None;
-                    // An encryption method is stored only for AUTHPRIV. For the other levels it is
+                    // An encryption method is stored only for AuthPriv. For the other levels it is
                     // None, even if PrivMethod is set.
-                    if (credential.AuthLevel == SnmpAuthenticationLevel.AUTHPRIV)
+                    if (credential.AuthLevel == SnmpAuthenticationLevel.AuthPriv)
                     {
                         switch (credential.PrivMethod)
                         {
@@ -397,7 +397,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                 // loaded.
                 if (isNPM)
                 {
-                    foreach (DiscoveryNodePhysicalIfEntry ifNode in DiscoveryNodePhysicalIfEntry.GetIfsByNode(discNode.NodeID, discNode.ProfileID, discNode.ManagedNodeId, false, DiscoveryNodeStatusCompare.Contains(discNode.InputStatus, DiscoveryNodeStatus.IP)))
+                    foreach (DiscoveryNodePhysicalIfEntry ifNode in DiscoveryNodePhysicalIfEntry.GetIfsByNode(discNode.NodeID, discNode.ProfileID, discNode.ManagedNodeId, false, DiscoveryNodeStatusCompare.Contains(discNode.InputStatus, DiscoveryNodeStatus.Changed)))
                     {
                         DiscoveryInterface discInterface = new DiscoveryInterface(
                             ifNode.IfID, ifNode.Type, ifNode.Description, ifNode.OperatingStatus, ifNode.InterfaceStatus, ifNode.IfxName, ifNode.PhysicalAddress, ifNode.IfxAlias);
@@ -406,7 +406,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                     }
                 }
 
-                foreach (DiscoveryNodeStorageEntry ifNode in DiscoveryNodeStorageEntry.GetStorageByNode(discNode.NodeID, discNode.ProfileID, discNode.ManagedNodeId, false, DiscoveryNodeStatusCompare.Contains(discNode.InputStatus, DiscoveryNodeStatus.IP)))
+                foreach (DiscoveryNodeStorageEntry ifNode in DiscoveryNodeStorageEntry.GetStorageByNode(discNode.NodeID, discNode.ProfileID, discNode.ManagedNodeId, false, DiscoveryNodeStatusCompare.Contains(discNode.InputStatus, DiscoveryNodeStatus.Changed)))
                 {
                     DiscoveryVolume discVolume = new DiscoveryVolume(ifNode.StorageID, (VolumeType)ifNode.Type, ifNode.Description, ifNode.VolumeStatus);
                     discNode.Volumes.Add(discVolume);

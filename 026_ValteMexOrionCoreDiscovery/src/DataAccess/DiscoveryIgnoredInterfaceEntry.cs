@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using ValteMex.Orion.Core.Common.Discovery;
-using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Common;
 
-using Memento = ValteMex.Orion.Core.Common.BackwardCompatibility.Memento;
 
 
 namespace ValteMex.Orion.Core.Discovery.DataAccess

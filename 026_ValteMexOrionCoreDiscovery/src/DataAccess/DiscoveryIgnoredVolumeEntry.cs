@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using ValteMex.Orion.Core.Common.Discovery;
-using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Common;
-using Memento = ValteMex.Orion.Core.Common.BackwardCompatibility.Memento;
 
 
 namespace ValteMex.Orion.Core.Discovery.DataAccess

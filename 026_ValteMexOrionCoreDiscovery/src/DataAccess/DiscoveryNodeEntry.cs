@@ -7,7 +7,6 @@ using System.Text;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Enums;
-using ValteMex.Orion.Core.Common.Strings;
 using ValteMex.Orion.Core.Models.OldDiscoveryModels;
 using ValteMex.Orion.Discovery;
 using System.Linq;
@@ -485,25 +484,25 @@ WHERE NodeID = @NodeID AND ProfileID = @ProfileID";
             // This repeats the ManagedNodeID assignment above. NodeStatus is rebuilt from NONE on
             // every call, so reusing an entry does not carry over old flags.
             ManagedNodeID = dbData.IsNull("ManagedNodeID") ? -1 : (int)dbData["ManagedNodeID"];
-            NodeStatus = DiscoveryNodeStatus.NONE;
+            NodeStatus = DiscoveryNodeStatus.Nothing;
             // Managed and new are exclusive, decided only by whether the view found a matching
             // Nodes row. -1 stands for "not managed".
-            NodeStatus |= ManagedNodeID == -1 ? DiscoveryNodeStatus.NEW_NODE : DiscoveryNodeStatus.NODE_ALREADY_MANAGED;
-            // because NEW_CONTENT and CORE_NODE or CORE_NODE_INTERFACE should be alternatively
-            NodeStatus |= dbData.IsNull("IgnoredNodeID") ? DiscoveryNodeStatus.CORE_NODE : DiscoveryNodeStatus.CORE_NODE_IGNORED;
-            // NEW_CONTENT is set only on managed nodes that have new interfaces or volumes. A new
+            NodeStatus |= ManagedNodeID == -1 ? DiscoveryNodeStatus.NotImported : DiscoveryNodeStatus.Imported;
+            // because Changed and NotIgnored or CORE_NODE_INTERFACE should be alternatively
+            NodeStatus |= dbData.IsNull("IgnoredNodeID") ? DiscoveryNodeStatus.NotIgnored : DiscoveryNodeStatus.Ignored;
+            // Changed is set only on managed nodes that have new interfaces or volumes. A new
             // node never gets it, even when it has volumes.
-            if (DiscoveryNodeStatusCompare.Contains(NodeStatus, DiscoveryNodeStatus.NODE_ALREADY_MANAGED))
+            if (DiscoveryNodeStatusCompare.Contains(NodeStatus, DiscoveryNodeStatus.Imported))
             {
                 if (NewVolumesCount > 0 || NewInterfacesCount > 0)
                 {
-                    NodeStatus = NodeStatus | DiscoveryNodeStatus.NEW_CONTENT;
+                    NodeStatus = NodeStatus | DiscoveryNodeStatus.Changed;
                 }
             }
 
             // The view computes IsScheduled as an int 0 or 1, so this cast relies on that column
-            // type. Exactly one of IS_SCHEDULED or NO_SCHEDULE is always set.
-            NodeStatus |= ((int)dbData["IsScheduled"] == 1) ? DiscoveryNodeStatus.IS_SCHEDULED : DiscoveryNodeStatus.NO_SCHEDULE;
+            // type. Exactly one of Scheduled or Manual is always set.
+            NodeStatus |= ((int)dbData["IsScheduled"] == 1) ? DiscoveryNodeStatus.Scheduled : DiscoveryNodeStatus.Manual;
 
 
             // new in NPM 2009
@@ -688,30 +687,30 @@ ON
 
         /// <summary>
         /// Each flag that is set adds an AND condition. Opposite flags set together, such as
-        /// CORE_NODE with CORE_NODE_IGNORED, give a filter that matches nothing. NONE gives an
+        /// NotIgnored with Ignored, give a filter that matches nothing. Nothing gives an
         /// empty string, so no WHERE clause is added.
         /// </summary>
         private static string GetSqlWhereForNodesByStatus(DiscoveryNodeStatus status)
         {
             string sqlWhere = string.Empty;
 
-            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.CORE_NODE_IGNORED))
+            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.Ignored))
             {
                 AddWhereCondition(ref sqlWhere, "AND", "IgnoredNodeID IS NOT NULL");
             }
-            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.CORE_NODE))
+            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NotIgnored))
             {
                 AddWhereCondition(ref sqlWhere, "AND", "IgnoredNodeID IS NULL");
             }
-            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NODE_ALREADY_MANAGED))
+            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.Imported))
             {
                 AddWhereCondition(ref sqlWhere, "AND", "ManagedNodeID IS NOT NULL");
             }
 
-            // NEW_NODE together with NEW_CONTENT means either one, so here they are joined with
+            // NotImported together with Changed means either one, so here they are joined with
             // OR. Apart, each becomes its own AND condition.
-            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NEW_NODE) &&
-                DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NEW_CONTENT))
+            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NotImported) &&
+                DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.Changed))
             {
                 // The whole expression goes inside one pair of parentheses, so the OR stays within
                 // its group when other AND conditions are added.
@@ -719,21 +718,21 @@ ON
             }
             else
             {
-                if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NEW_NODE))
+                if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NotImported))
                 {
                     AddWhereCondition(ref sqlWhere, "AND", "ManagedNodeID IS NULL");
                 }
-                if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NEW_CONTENT))
+                if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.Changed))
                 {
                     AddWhereCondition(ref sqlWhere, "AND", "(ManagedNodeID IS NOT NULL) AND ((NewInterfacesCount > 0) OR (NewVolumesCount > 0))");
                 }
             }
-            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.IS_SCHEDULED))
+            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.Scheduled))
             {
                 AddWhereCondition(ref sqlWhere, "AND", "IsScheduled = 1");
             }
 
-            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.NO_SCHEDULE))
+            if (DiscoveryNodeStatusCompare.Contains(status, DiscoveryNodeStatus.Manual))
             {
                 AddWhereCondition(ref sqlWhere, "AND", "IsScheduled = 0");
             }

@@ -26,7 +26,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
             // -1 marks an interface with no managed counterpart, the same value UpdateData uses
             // for a NULL ManagedInterfaceID.
             ManagedInterfaceID = -1;
-            InterfaceStatus = DiscoveryInterfaceStatus.New;
+            InterfaceStatus = DiscoveryInterfaceStatus.NotImported;
         }
 
         public int NodeID { get; private set; }
@@ -121,7 +121,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
 
             // The ignored interface is looked up through the node's IgnoredNodeID; if nothing
             // matches, @IgnoredID stays NULL and the row is inserted as not ignored.
-            const string command = @"
+            string command = @"
 DECLARE @IgnoredID int
 SELECT @IgnoredID = ID FROM DiscoveryIgnoredInterfaces WHERE IgnoredNodeID=(SELECT IgnoredNodeID FROM DiscoveryNodes WHERE ProfileID=@ProfileID AND NodeID=@NodeID) AND " + DiscoveryInterfaceCompare.SqlDiscoveryInterfacesAddIgnored + @"
 
@@ -231,9 +231,9 @@ WHERE InterfaceID = @IfID";
             IfIndex = (int)dbData["IfIndex"];
             OperatingStatus = (string)dbData["OperatingStatus"];
             IgnoredInterfaceID = dbData.IsNull("IgnoredInterfaceID") ? null : (int?)dbData["IgnoredInterfaceID"];
-            // -1 stands for "not managed"; New versus Oldmanaged status is derived from it alone.
+            // -1 stands for "not managed"; NotImported versus Imported status is derived from it alone.
             ManagedInterfaceID = dbData.IsNull("ManagedInterfaceID") ? -1 : (int)dbData["ManagedInterfaceID"];
-            InterfaceStatus = ManagedInterfaceID == -1 ? DiscoveryInterfaceStatus.New : DiscoveryInterfaceStatus.Oldmanaged;
+            InterfaceStatus = ManagedInterfaceID == -1 ? DiscoveryInterfaceStatus.NotImported : DiscoveryInterfaceStatus.Imported;
 
         }
 

@@ -55,7 +55,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
             // -1 means no managed volume matched, and VolumeStatus is derived from it, so the two
             // must stay in step.
             ManagedVolumeID = -1;
-            VolumeStatus = DiscoveryVolumeStatus.New;
+            VolumeStatus = DiscoveryVolumeStatus.NotImported;
 		}
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                 IgnoredVolumeID = null,
 
 				ManagedVolumeID = -1,
-                VolumeStatus = DiscoveryVolumeStatus.New
+                VolumeStatus = DiscoveryVolumeStatus.NotImported
 			};
 		}
 
@@ -248,7 +248,7 @@ WHERE NodeID = @NodeID AND ProfileID = @ProfileID AND StorageID = @StorageID",
             // A NULL from the LEFT JOIN means no managed volume matched by description, so the
             // volume is New; any match makes it Known.
             ManagedVolumeID = dbData.IsNull("ManagedVolumeID") ? -1 : (int)dbData["ManagedVolumeID"];
-			VolumeStatus = (ManagedVolumeID == -1) ? DiscoveryVolumeStatus.New : DiscoveryVolumeStatus.Known;
+			VolumeStatus = (ManagedVolumeID == -1) ? DiscoveryVolumeStatus.NotImported : DiscoveryVolumeStatus.Imported;
 		}
 
 		private static string GetBaseSqlSelect(int managedNodeID, bool loadIgnored)

@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 
 using ValteMex.Logging;
 
-using ValteMex.Orion.Core.DAL;
-using ValteMex.Orion.Core.Common.DiscoveryCredentials;
 using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Common.Models;
@@ -108,7 +106,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
             RuntimeInSeconds = 0;
             LastRun = DateTime.MinValue;
             EngineID = 0;
-            Status = new DiscoveryComplexStatus(DiscoveryStatus.NotStarted, string.Empty);
+            Status = new DiscoveryComplexStatus(DiscoveryStatus.Unknown, string.Empty);
             JobID = Guid.Empty;
             SIPPort = 0;
             HopCount = 0;
@@ -549,9 +547,9 @@ SNMPOnly=@SNMPOnly, IsHidden=@IsHidden, IsAutoImport=@IsAutoImport WHERE Profile
         {
             foreach (DiscoveryProfileEntry profile in GetAllProfiles())
             {
-                if (profile.Status.Status == DiscoveryStatus.Running)
+                if (profile.Status.Status == DiscoveryStatus.InProgress)
                 {
-                    profile.Status = new DiscoveryComplexStatus(DiscoveryStatus.Failed, Strings.Resources.LIBCODE_TM0_24);
+                    profile.Status = new DiscoveryComplexStatus(DiscoveryStatus.Error, Strings.Resources.LIBCODE_TM0_24);
                     // A failed Update is only logged and returns false, so one bad row does not
                     // stop the loop over the remaining profiles.
                     profile.Update();

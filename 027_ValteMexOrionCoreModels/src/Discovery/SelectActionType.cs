@@ -12,6 +12,10 @@ namespace ValteMex.Orion.Core.Models.Discovery
     /// <summary>
     /// Specifies an unselect action.
     /// </summary>
-    Unselect
+    Unselect,
+    /// <summary>
+    /// Specifies a select action that takes only the items that are enabled.
+    /// </summary>
+    SelectEnabled
   }
 }

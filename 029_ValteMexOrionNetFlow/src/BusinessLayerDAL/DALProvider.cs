@@ -13,7 +13,7 @@ namespace ValteMex.Orion.NetFlow.BusinessLayerDAL
         static DALProvider()
         {
             _objectsContainer = new ObjectsContainer();    
-            _objectsContainer.InsertObject(typeof(Common.DAL.ICollectorServicesDAL),new Common.DAL.CollectorServicesDAL());
+            _objectsContainer.InsertObject(typeof(ICollectorServicesDAL),new CollectorServicesDAL());
         }
 
         public static IDALProvider GetInstance()

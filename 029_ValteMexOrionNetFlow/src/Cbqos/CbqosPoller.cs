@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Jobs2;
-using ValteMex.Orion.NetFlow.DAL.CBQoSDAL;
+using static ValteMex.Orion.NetFlow.DAL.CBQoSDAL;
 using ValteMex.Orion.NetFlow.Interfaces;
 using Set = System.Collections.Generic.HashSet<int>;
 

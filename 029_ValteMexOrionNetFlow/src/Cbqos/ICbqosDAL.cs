@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ValteMex.Orion.NetFlow.DAL.CBQoSDAL;
+using static ValteMex.Orion.NetFlow.DAL.CBQoSDAL;
 
 namespace ValteMex.Orion.NetFlow.Cbqos
 {

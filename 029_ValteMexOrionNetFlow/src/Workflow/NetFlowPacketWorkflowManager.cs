@@ -62,11 +62,11 @@ namespace ValteMex.Orion.NetFlow.Workflow
             _storage = storage;
             _nodeCache = nodeCache;
 
-            _SuspendCacheSizeThreshold = ValteMex.Orion.Common.Settings.GetInt("workflowmgr", "suspCacheSize", 20);
-            _ResumeCacheSizeThreshold = ValteMex.Orion.Common.Settings.GetInt("workflowmgr", "resumeCacheSize", 16);
-            _SuspendNodeMultiplicant = ValteMex.Orion.Common.Settings.GetInt("workflowmgr", "nodeMult", 2);
-            _SuspendFlowThreshold = ValteMex.Orion.Common.Settings.GetInt("workflowmgr", "suspFlowCnt", 0);
-            _ResumeFlowThreshold = ValteMex.Orion.Common.Settings.GetInt("workflowmgr", "resumeFlowCnt", 0);
+            _SuspendCacheSizeThreshold = Settings.GetInt("workflowmgr", "suspCacheSize", 20);
+            _ResumeCacheSizeThreshold = Settings.GetInt("workflowmgr", "resumeCacheSize", 16);
+            _SuspendNodeMultiplicant = Settings.GetInt("workflowmgr", "nodeMult", 2);
+            _SuspendFlowThreshold = Settings.GetInt("workflowmgr", "suspFlowCnt", 0);
+            _ResumeFlowThreshold = Settings.GetInt("workflowmgr", "resumeFlowCnt", 0);
 
             _buckets = new Dictionary<System.Net.IPAddress, IWorkItemsGroup>(10);
             _workFlows = new Dictionary<System.Net.IPAddress, PacketProcessingWorkflow>();

@@ -6,7 +6,6 @@ namespace ValteMex.Orion.NetFlow
     using ValteMex.Netflow.Common;
     using ValteMex.Netflow.Strings;
     using ValteMex.Orion.Common;
-    using ValteMex.Orion.Event;
 
     public static class EventsDAL
     {

@@ -1,10 +1,10 @@
 using System;
 using Amib.Threading;
 using ValteMex.Logging;
-using ValteMex.Dravonix.NetFlow.Interfaces;
-using ValteMex.Dravonix.Common;
+using ValteMex.Orion.NetFlow.Interfaces;
+using ValteMex.Orion.Common;
 
-namespace ValteMex.Dravonix.NetFlow
+namespace ValteMex.Orion.NetFlow
 {
     /// <summary>
     /// Updates table statistics either inline or on a bounded background group of the shared thread

@@ -4,12 +4,12 @@ using System.Threading;
 using System.Data;
 using System;
 using ValteMex.Netflow.Strings;
-using ValteMex.Dravonix.Common;
-using ValteMex.Dravonix.Core.Common;
+using ValteMex.Orion.Common;
+using ValteMex.Orion.Core.Common;
 using ValteMex.Logging;
 using System.Data.SqlClient;
 
-namespace ValteMex.Dravonix.NetFlow
+namespace ValteMex.Orion.NetFlow
 {
     /// <summary>
     /// Data access for per-node, per-interval detail tables, each named

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValteMex.Dravonix.NetFlow
+namespace ValteMex.Orion.NetFlow
 {
     /// <summary>
     /// Hands out one lock object per id, created on first request and kept for the life of the

@@ -1,7 +1,7 @@
 using System;
 using ValteMex.Netflow.Common;
 
-namespace ValteMex.Dravonix.NetFlow
+namespace ValteMex.Orion.NetFlow
 {
     /// <summary>
     /// Wraps an IPv4 address held in a signed int so addresses order and compare as unsigned 32-bit

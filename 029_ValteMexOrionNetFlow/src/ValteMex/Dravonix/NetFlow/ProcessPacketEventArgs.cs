@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Dravonix.NetFlow
+namespace ValteMex.Orion.NetFlow
 {
     /// <summary>
     /// Carries the flow packet to an event handler.

@@ -12,6 +12,7 @@ namespace ValteMex.Data.Providers.NetFlow
     using ValteMex.Data.Utility;
     using ValteMex.InformationService.Addons;
     using ValteMex.Orion.Core.Common.i18n;
+    using Tuple = ValteMex.Data.Query.Tuple;
 
     public class NetFlowCustomEntitiesProvider : DataProvider, IDataProvider, ISchemaProvider
     {

@@ -1,0 +1,10 @@
+namespace ValteMex.Netflow.Common.Utility
+{
+    public enum LogSeverity
+    {
+        Debug,
+        Info,
+        Warn,
+        Error
+    }
+}

@@ -1,0 +1,24 @@
+using System.ServiceModel;
+
+namespace ValteMex.Netflow.Contracts
+{
+    /// <summary>
+    /// The NetFlow business layer that the collector hosts and the web pages call.
+    /// </summary>
+    [ServiceContract]
+    [ServiceKnownType(typeof(LicenseInfo))]
+    public interface INTABusinessLayerService
+    {
+        [OperationContract]
+        ILicenseInfo GetLicenseInfo();
+
+        [OperationContract]
+        void UpdatedCollectorService(string serverName, string port);
+
+        [OperationContract]
+        void DeleteCollectorService(string serverName);
+
+        [OperationContract]
+        void ResetUnknownTrafficNotifications(string accountId);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ValteMex.Orion.Pollers.Framework
+{
+    public enum ResultState
+    {
+        Success,
+        Failed
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for the chart library enum ChartType (third-party chart library, not available).
+namespace Infragistics.UltraChart.Shared.Styles
+{
+	/// <summary>Kind of chart; the value is also the slot of its appearance in the chart.</summary>
+	public enum ChartType
+	{
+		AreaChart = 0,
+		BarChart = 1,
+		ColumnChart = 2,
+		LineChart = 3,
+		PieChart = 4,
+		BubbleChart = 5,
+		ScatterChart = 6,
+		HeatMapChart = 7,
+		ColumnChart3D = 8,
+		BarChart3D = 9,
+		PieChart3D = 10,
+		CandleChart = 11,
+		GanttChart = 12,
+		StackAreaChart = 13,
+		StackLineChart = 14,
+		StackColumnChart = 15,
+		StackBarChart = 16,
+		ColumnLineChart = 17,
+		ScatterLineChart = 18,
+		RadarChart = 19,
+		DoughnutChart = 20,
+		SplineChart = 21,
+		SplineAreaChart = 22,
+		StackSplineAreaChart = 23,
+		StepChart = 24,
+		PointChart = 25,
+		BoxChart = 26,
+		ParetoChart = 27,
+		PolarChart = 28,
+		ProbabilityChart = 29,
+		PointChart3D = 30,
+		CompositeChart = 31,
+		Composite = CompositeChart,
+		FunnelChart = 32,
+		FunnelChart3D = 33,
+		PyramidChart = 34,
+		PyramidChart3D = 35,
+		ConeChart3D = 36,
+		SplineChart3D = 37,
+		SplineAreaChart3D = 38,
+		HistogramChart = 39,
+		TreeMapChart = 40
+	}
+}
