@@ -71,7 +71,8 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
         }
 
         /// <summary>
-        /// A source, period or flow-direction filter replaces the one held; any other filter is
+        /// The first node or interface filter becomes the source and a period or flow-direction
+        /// filter replaces the one held; any other filter (a further node or interface too) is
         /// appended.
         /// </summary>
         public void Add(INetflowFilter filter)
@@ -79,7 +80,7 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
             if (filter == null)
                 throw new ArgumentNullException("filter");
 
-            if (filter is INetflowSourceFilter)
+            if (filter is INetflowSourceFilter && NetflowSource == null)
             {
                 NetflowSource = (INetflowSourceFilter)filter;
             }

@@ -83,7 +83,7 @@ namespace ValteMex.Orion.NetFlow
                         ApplicationPort appPortItem = new ApplicationPort(
                             mapTo,
                             port,
-                            tcp && udp ? ApplicationProtocol.TCP_UDP :
+                            tcp && udp ? ApplicationProtocol.Both :
                                 tcp ? ApplicationProtocol.TCP : ApplicationProtocol.UDP,
                             (ConditionDirection)Enum.ToObject(
                                 typeof(ConditionDirection), direction)
@@ -944,7 +944,7 @@ ORDER BY a.MultiPort DESC, {1}
                 // UDP.
                 bool tcp = (int)reader["TCP"] == 1;
                 bool udp = (int)reader["UDP"] == 1;
-                collision.Protocol = tcp && udp ? ApplicationProtocol.TCP_UDP :
+                collision.Protocol = tcp && udp ? ApplicationProtocol.Both :
                     tcp ? ApplicationProtocol.TCP : ApplicationProtocol.UDP;
                 collision.Direction = (ConditionDirection)Enum.ToObject(
                     typeof(ConditionDirection), reader["Direction"]);

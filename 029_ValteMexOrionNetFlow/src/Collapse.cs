@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using ValteMex.Logging;
 using ValteMex.Netflow.Common;
+using ValteMex.Orion.Common;
 using ValteMex.Orion.NetFlow.DAL;
 
 

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using ValteMex.Logging;
 using ValteMex.Netflow.Common;
 using ValteMex.Orion.Common;
-using ValteMex.Netflow.Reporting.Common;
 using System.Runtime.Serialization;
 
 namespace ValteMex.Orion.NetFlow

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.NPM.Common.Extensions;
 
 namespace ValteMex.Orion.NetFlow
 {

@@ -1,7 +1,5 @@
 using System.Data.SqlClient;
 using System.Net;
-using ValteMex.Netflow.Strings.v8.Receiver;
-using ValteMex.Orion.Core.Common.InformationService;
 
 namespace ValteMex.Orion.NetFlow
 {

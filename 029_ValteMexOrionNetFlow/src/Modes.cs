@@ -1,4 +1,3 @@
-using ValteMex.Orion.NetFlow.Core.Configuration;
 
 namespace ValteMex.Orion.NetFlow
 {

@@ -7,9 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using ValteMex.Logging;
-using ValteMex.Logging.Interfaces;
 using ValteMex.Netflow.Common;
-using ValteMex.Orion.BusinessLayer.Interfaces.NpmService;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.NetFlow.DAL;
 

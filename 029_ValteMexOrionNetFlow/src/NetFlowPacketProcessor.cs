@@ -29,7 +29,7 @@ namespace ValteMex.Orion.NetFlow
         private readonly IPacketEventHandler _eventHandler;
         private readonly IPAddressCache _ipCache;
         private readonly INetFlowSettings _settings;
-        private readonly InterfaceIndexMapper _interfaceIndexMapper;
+        private readonly IInterfaceIndexMapper _interfaceIndexMapper;
 
         private readonly object _sync = new object();
         private readonly Dictionary<int, CachedDetailsData> _caches = new Dictionary<int, CachedDetailsData>();
@@ -46,7 +46,7 @@ namespace ValteMex.Orion.NetFlow
             IMonitoredNodeCache monitoredNodeCache, INodeInterfaceCache nodeInterfaceCache, IApplicationManager applicationManager,
             INetFlowSearchDAL searchDAL, IToSCollection tosCollection, IMonitoredProtocolCache monitoredProtocolCache,
             IUnmonitoredPortStats portStats, IPacketEventHandler eventHandler, IPAddressCache ipCache,
-            INetFlowSettings settings, InterfaceIndexMapper interfaceIndexMapper)
+            INetFlowSettings settings, IInterfaceIndexMapper interfaceIndexMapper)
         {
             _nodeId = nodeId;
             _nodeCache = nodeCache;

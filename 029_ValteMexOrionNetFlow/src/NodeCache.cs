@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using ValteMex.Orion.NetFlow.NodeManagement;
 using ValteMex.Logging;
 
 namespace ValteMex.Orion.NetFlow

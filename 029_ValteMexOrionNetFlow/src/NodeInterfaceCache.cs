@@ -44,12 +44,12 @@ namespace ValteMex.Orion.NetFlow
 
             // Throws ApplicationException if the read lock is not gained within 10 seconds.
             readerWriterLock.AcquireReaderLock( 10000 );
+            NodeInterfaceID result;
             try
             {
                 // The key uses interface ID 0, so lookups rely on NodeInterfaceID equality
                 // ignoring that field.
                 NodeInterfaceID findID = new NodeInterfaceID( nodeID, 0, interfaceIndex);
-                NodeInterfaceID result;
 
 
                 //First attempt at pure  cache lookup

@@ -23,7 +23,7 @@ namespace ValteMex.Orion.NetFlow
         /// <param name="interfaceID"></param>
         /// <param name="interfaceIndex"></param>
         /// <param name="unmanaged"></param>
-        public NodeInterfaceID(int nodeID, int interfaceID, int interfaceIndex, bool unmanaged)
+        public NodeInterfaceID(int nodeID, int interfaceID, int interfaceIndex, bool unmanaged = false)
         {
             _nodeId = nodeID;
             _id = interfaceID;

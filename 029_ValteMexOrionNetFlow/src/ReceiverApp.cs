@@ -13,10 +13,8 @@ using System.Threading;
 using System.Timers;
 using ValteMex.Netflow.Common;
 using ValteMex.Logging;
-using ValteMex.Netflow.Common.Strings;
 using ValteMex.Netflow.Common.WindowsFirewall;
 using ValteMex.Netflow.DataBaseMaintenance;
-using ValteMex.NPM.Common.Logging;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.NetFlow.Cbqos;
 using ValteMex.Orion.NetFlow.DAL;
@@ -31,7 +29,6 @@ namespace ValteMex.Orion.NetFlow
     using Microsoft.Win32;
 
     using ValteMex.Netflow.Common.Licensing;
-    using ValteMex.Netflow.Common.NetFlowInfos;
     using ValteMex.Netflow.Strings;
     using ValteMex.Orion.NetFlow.Interfaces;
 

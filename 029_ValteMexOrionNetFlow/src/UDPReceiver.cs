@@ -1,7 +1,6 @@
 using System.Net.Sockets;
 using System.Data.SqlClient;
 
-using ValteMex.Orion.Core.Common.Logging;
 using Util = ValteMex.Netflow.Common.ProtocolUtility;
 using Packet = ValteMex.Netflow.Common.NetFlowPacketHeaderSpec_v5;
 

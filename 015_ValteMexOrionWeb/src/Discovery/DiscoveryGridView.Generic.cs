@@ -175,7 +175,7 @@ namespace ValteMex.Orion.Web.Discovery
                 Type type = typeof(V);
                 // Reflection runs on every comparison. The property must be public, and its values
                 // must implement IComparable.
-                PropertyInfo property = type.GetProperty(Expression);
+                System.Reflection.PropertyInfo property = type.GetProperty(Expression);
                 if (property == null)
                     throw new ApplicationException(string.Format("Property {0} doesn't exist in {1} type", Expression, type.Name));
 

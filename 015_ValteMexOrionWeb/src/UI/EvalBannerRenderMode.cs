@@ -6,6 +6,7 @@ namespace ValteMex.Orion.Web.UI
     public enum EvalBannerRenderMode
     {
         Eval,
+        Evals = Eval,
         RC
     };
 }

@@ -155,7 +155,7 @@ COMMIT TRANSACTION";
         /// <returns></returns>
         public bool Delete()
         {
-            var result = ExecuteNonQuery("DELETE FROM SNMPCredentials WHERE CredentialsID = @CredentialsID",
+            var result = ExecuteNonQuery("DELETE FROM DiscoverySNMPCredentials WHERE CredentialsID = @CredentialsID",
                                          new SqlParameter("@CredentialsID", CredentialsID));
             return result > 0;
         }

@@ -116,7 +116,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
 
 		public bool Delete()
 		{
-			int num = BaseEntry.ExecuteNonQuery("DELETE FROM Vendors WHERE SNMPOID = @OID", new SqlParameter("@OID", OID));
+			int num = BaseEntry.ExecuteNonQuery("DELETE FROM DiscoveryVendors WHERE SNMPOID = @OID", new SqlParameter("@OID", OID));
 			return num > 0;
 		}
 

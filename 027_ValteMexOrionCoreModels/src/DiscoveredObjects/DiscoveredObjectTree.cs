@@ -197,7 +197,9 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
 
 
             //Process next level
-            if (nextLeafs.Count > 0)
+            // Only objects not yet tried as parents can attach anything more; without them the
+            // next level would repeat this one forever.
+            if (nextLeafs.Except(leafs).Any())
             {
                 // Recursion depth grows with tree depth; each call passes only the objects still
                 // unplaced.
@@ -205,8 +207,8 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
             }
             else
             {
-                // Reached only when nextLeafs is empty, which with the seeding above happens only
-                // when rest is empty too.
+                // Reached when no new parent is left, so the objects still unplaced stay
+                // unassignable, together with anything attached under them.
                 foreach (var discoveredObject in rest)
                 {
                     UnassignableObjects.Add(discoveredObject);

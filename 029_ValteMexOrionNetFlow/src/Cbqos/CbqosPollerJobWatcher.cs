@@ -4,7 +4,6 @@ using ValteMex.JobEngine;
 using ValteMex.Logging;
 using ValteMex.NPM.Common;
 using ValteMex.Orion.Core.BusinessLayer;
-using ValteMex.Orion.NetFlow.Cbqos.CbqosJob;
 
 namespace ValteMex.Orion.NetFlow.Cbqos
 {

@@ -1,5 +1,4 @@
 using System;
-using ValteMex.NPM.Common.Cbqos;
 using static ValteMex.Orion.NetFlow.DAL.CBQoSDAL;
 
 namespace ValteMex.Orion.NetFlow.Cbqos

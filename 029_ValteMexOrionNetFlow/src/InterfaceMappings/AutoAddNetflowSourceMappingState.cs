@@ -8,9 +8,6 @@ using ValteMex.Orion.Core.Common;
 using ValteMex.Logging;
 using ValteMex.Netflow.Common;
 using Packet = ValteMex.Netflow.Common.NetFlowPacketHeaderSpec_v5;
-using ValteMex.Orion.Core.Common.Cirrus;
-using ValteMex.Orion.Core.Common.BusinessLayerCommands;
-using ValteMex.Contracts.Logging;
 
 namespace ValteMex.Orion.NetFlow.InterfaceMappings
 {

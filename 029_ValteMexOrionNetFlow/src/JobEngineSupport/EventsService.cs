@@ -164,7 +164,7 @@ namespace ValteMex.Orion.NetFlow.JobEngineSupport
                         JobResult jobResult = jobInfo.Result;
                         switch (jobResult.State)
                         {
-                            case JobState.Completed:                                
+                            case JobState.Finished:                                
                                 OnJobResults(jobInfo.ScheduledJobId, jobInfo.LastExecution, jobResult);                                
                                 break;
 
@@ -173,7 +173,7 @@ namespace ValteMex.Orion.NetFlow.JobEngineSupport
                                 break;
                             
                             // Error and any unrecognised state are both reported as failures.
-                            case JobState.Error:
+                            case JobState.Failed:
                             default:
                                 OnJobFailed(jobInfo.ScheduledJobId, jobInfo.LastExecution, jobResult.Error);                                
                                 break;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ServiceModel;
 
 using ValteMex.JobEngine;
-using ValteMex.JobEngine.Contract;
 using ValteMex.Logging;
 using System.Threading;
 

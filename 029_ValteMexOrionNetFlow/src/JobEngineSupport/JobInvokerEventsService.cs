@@ -18,7 +18,7 @@ namespace ValteMex.Orion.NetFlow.JobEngineSupport
         IncludeExceptionDetailInFaults = true,
         AutomaticSessionShutdown = true,
         ConcurrencyMode = ConcurrencyMode.Multiple)]
-    internal class JobInvokerEventsService<TJobResults> : EventsService<TJobResults>, IJobSchedulerHostProvider
+    internal partial class JobInvokerEventsService<TJobResults> : EventsService<TJobResults>, IJobSchedulerHostProvider
     {
         /// <summary>
         /// The host is opened once per closed generic type, the first time that type is touched; a

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using ValteMex.IPAM.Common;
+using ValteMex.IPAM.Common.Configuration;
 using ValteMex.Logging;
 
 namespace ValteMex.Orion.NetFlow.JobEngineSupport

@@ -1,6 +1,7 @@
 namespace ValteMex.Orion.NetFlow.JobEngineSupport
 {
     using System.Configuration;
+    using ValteMex.IPAM.Common.Configuration;
 
     /// <summary>
     /// Configuration of Information Service servers.

@@ -14,7 +14,7 @@ namespace ValteMex.Orion.NetFlow.SNMP
 	/// Receives SNMP job events from the job engine and raises them as plain .NET events; the
 	/// instance itself is the WCF service object passed to ServiceHost.
 	/// </summary>
-	internal class SnmpJobEventsV2 : EventsService<SnmpJobResults>
+	internal partial class SnmpJobEventsV2 : EventsService<SnmpJobResults>
 	{
         public event Action<Guid, DateTime, SnmpJobResults> SnmpJobResultsReceived;
 		public event Action<Guid, DateTime> SnmpJobCanceled;

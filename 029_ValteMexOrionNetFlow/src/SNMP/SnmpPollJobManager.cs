@@ -2,7 +2,6 @@ namespace ValteMex.Orion.NetFlow.SNMP
 {
     using ValteMex.Logging;
     using ValteMex.JobEngine;
-    using ValteMex.JobEngine.Contract2;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,4 +1,3 @@
-using ValteMex.Orion.NetFlow.Entities.TopXX;
 
 namespace ValteMex.Orion.NetFlow.TopXXProcessing
 {

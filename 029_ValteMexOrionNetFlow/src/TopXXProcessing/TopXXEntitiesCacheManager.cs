@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ValteMex.Netflow.Common;
 using ValteMex.Orion.NetFlow.AutoFlushing;
 using ValteMex.Logging;
-using ValteMex.Orion.NetFlow.Aggregation;
 using ValteMex.Orion.NetFlow.Interfaces;
 using ValteMex.Orion.NetFlow.PropertyAccessors;
 

@@ -1,7 +1,4 @@
-using ValteMex.Orion.NetFlow.Entities;
-using ValteMex.Orion.NetFlow.Entities.TopXX;
 using ValteMex.Orion.NetFlow.Interfaces;
-using ValteMex.Orion.NetFlow.Contracts.CBQoS;
 
 namespace ValteMex.Orion.NetFlow.TopXXProcessing
 {

@@ -156,7 +156,7 @@ namespace ValteMex.Orion.NetFlow.Workflow
 
                 long totalBytesToFlush = 0;
                 foreach (NetFlowDetailRow flow in flowsList)
-                    totalBytesToFlush += flow.TotalBytes;
+                    totalBytesToFlush += (long)flow.TotalBytes;
 
                 int t = 0;
                 long sum = 0;
@@ -168,7 +168,7 @@ namespace ValteMex.Orion.NetFlow.Workflow
                 for (; ((double)sum) < 0.01 * totalBytesToFlush * perNode && t < flowsList.Count; t++)
                 {
                     NetFlowDetailRow flow = flowsList[t];
-                    sum += flow.TotalBytes;
+                    sum += (long)flow.TotalBytes;
                 }
 
 

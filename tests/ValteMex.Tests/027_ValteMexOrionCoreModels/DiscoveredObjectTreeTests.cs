@@ -43,13 +43,17 @@ namespace ValteMex.Tests.OrionCoreModels
         }
 
         [Fact]
-        public void Tree_WithoutGroups_PutsChildrenUnderTheNode()
+        public void Tree_WithoutGroups_PutsChildrenUnderTheNode_AndOrphansApart()
         {
             var objects = Result().GetDiscoveredObjects().ToList();
+            var orphan = new DiscoveredVolume { DiscoveredNodeID = 9, VolumeIndex = 1 };
+            objects.Add(orphan);
             var tree = new DiscoveredObjectTree(objects, new IDiscoveredObjectGroup[0], new ISelectionType[0]);
 
             Assert.Equal(2, tree.RootObjects[0].Children.OfType<DiscoveredVolume>().Count());
             Assert.Equal(2, tree.RootObjects[1].Children.Count);
+            Assert.Contains(orphan, tree.UnassignableObjects);
+            Assert.Equal(4, tree.GetAllTreeObjectsOfType<DiscoveredVolume>().Count);
         }
     }
 }

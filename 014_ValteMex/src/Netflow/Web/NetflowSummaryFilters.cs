@@ -3,7 +3,7 @@ using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Netflow.Common;
 using ValteMex.Netflow.Reporting.Common.Filters;
-using ValteMex.Netflow.Reporting.Common.Filters.FlowDirectionFilter;
+using static ValteMex.Netflow.Reporting.Common.Filters.FlowDirectionFilter;
 using ValteMex.Netflow.Web.Reporting.Filters;
 
 namespace ValteMex.Netflow.Web

@@ -6,7 +6,7 @@ using ValteMex.Netflow.Web.Utility;
 using ValteMex.Netflow.Web.DAL;
 using ValteMex.Netflow.Web.UI;
 using ValteMex.Netflow.Web.Reporting;
-using ValteMex.Netflow.Web.Utility.ChartDU;
+using static ValteMex.Netflow.Web.Utility.ChartDU;
 using ValteMex.Orion.Web.DAL;
 using ValteMex.Logging;
 using Type = System.Type;

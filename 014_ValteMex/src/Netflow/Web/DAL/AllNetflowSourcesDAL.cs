@@ -4,6 +4,7 @@ using System.Data;
 using System.Globalization;
 
 using ValteMex.Netflow.Common;
+using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.NPM.Web;
 using ValteMex.Orion.Web;
 using Resources = ValteMex.Netflow.Strings.Resources;

@@ -8,7 +8,7 @@ using ValteMex.Orion.NetFlow;
 
 namespace ValteMex.Netflow.Web.DAL
 {
-    public class NetflowCollectorServicesDAL : INetflowCollectorServicesDAL
+    public partial class NetflowCollectorServicesDAL : INetflowCollectorServicesDAL
     {
         private const string QUERY_SELECT = @"SELECT ServerName, FlowCollectorKeepAlive AS KeepAlive, NetFlowPort FROM Orion.NetFlow.Engine";
 

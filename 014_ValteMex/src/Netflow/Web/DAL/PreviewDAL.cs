@@ -14,6 +14,7 @@ namespace ValteMex.Netflow.Web.DAL {
     using ValteMex.Logging;
     using ValteMex.Netflow.Reporting.Common.Filters;
     using ValteMex.Netflow.Web.Reporting.Filters;
+    using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
     using ValteMex.Netflow.Strings;
     using System.Text;
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Data;
 
 using ValteMex.Netflow.Common;
+using ValteMex.Orion.Core.Common;
 using ValteMex.Netflow.Web.DALInterfaces;
 
 namespace ValteMex.Netflow.Web.DAL

@@ -26,8 +26,8 @@ namespace ValteMex.Netflow.Web.UI
                 NetflowObject nfWithPriority = (NetObject as NetflowObject);
                 if (nfWithPriority != null && 
                     nfWithPriority.Filters.NetflowSource is NodeFilter &&
-                    FlowDirectionTypeHelper.Contains(nfWithPriority.Filters.FlowDirection, FlowDirectionFilter.FlowDirectionType.Outbound) &&
-                    FlowDirectionTypeHelper.Contains(nfWithPriority.Filters.FlowDirection, FlowDirectionFilter.FlowDirectionType.Inbound)
+                    FlowDirectionTypeHelper.Contains(nfWithPriority.Filters.FlowDirection, FlowDirectionFilter.FlowDirectionType.Egress) &&
+                    FlowDirectionTypeHelper.Contains(nfWithPriority.Filters.FlowDirection, FlowDirectionFilter.FlowDirectionType.Ingress)
                     )
                 {
                     // A node-sourced detail view must show a single direction, so a filter holding

@@ -4,6 +4,7 @@ using ValteMex.Netflow.Strings;
 using ValteMex.Netflow.Web.UI;
 using ValteMex.Netflow.Web.Reporting;
 using ValteMex.Netflow.Web.Reporting.Filters;
+using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
 using ValteMex.Orion.NPM.Web;
 using ValteMex.Orion.Web;
 using System;

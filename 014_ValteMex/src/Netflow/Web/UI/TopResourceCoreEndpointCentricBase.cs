@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using ValteMex.Netflow.Strings;
 using ValteMex.Netflow.Web.Filters;
 using ValteMex.Netflow.Web.Reporting.Filters;
+using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
 using ValteMex.Orion.NPM.Web;
 using ValteMex.Orion.Web;
 using ValteMex.Orion.Web.UI;

@@ -6,6 +6,7 @@ using ValteMex.Netflow.Web.Chart2;
 using ValteMex.Netflow.Web.DAL;
 using ValteMex.Netflow.Web.Reporting;
 using ValteMex.Netflow.Web.Reporting.Filters;
+using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
 using ValteMex.Netflow.Web.Utility;
 using ValteMex.Orion.NPM.Web;
 using ValteMex.Orion.Web;

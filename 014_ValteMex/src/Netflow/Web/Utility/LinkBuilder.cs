@@ -5,6 +5,7 @@ using System.Linq;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Web.UI;
 using ValteMex.Netflow.Web.Reporting.Filters;
+using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
 using ValteMex.Logging;
 
 namespace ValteMex.Netflow.Web.Utility

@@ -68,5 +68,16 @@ namespace ValteMex.Orion.Common
 
         public static Guid GetGuid(IDataReader reader, string column) { return GetGuid(reader, reader.GetOrdinal(column)); }
         public static Guid GetGuid(IDataReader reader, int index) { return reader.IsDBNull(index) ? Guid.Empty : (Guid)reader.GetValue(index); }
+
+        /// <summary>
+        /// A user-given SQL fragment (a filter) without what could end the statement or hide the rest
+        /// of it: statement separators and comment markers are removed.
+        /// </summary>
+        public static string CleanSQLParam(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return value;
+            return value.Replace(";", string.Empty).Replace("--", string.Empty).Replace("/*", string.Empty).Replace("*/", string.Empty);
+        }
     }
 }

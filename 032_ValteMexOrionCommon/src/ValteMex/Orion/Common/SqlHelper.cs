@@ -41,6 +41,14 @@ namespace ValteMex.Orion.Common
             }
         }
 
+        /// <summary>
+        /// Runs the text as a command and returns its reader; closing the reader closes the connection.
+        /// </summary>
+        public static IDataReader ExecuteReader(string commandText)
+        {
+            return ExecuteReader(GetTextCommand(commandText));
+        }
+
         public static object ExecuteScalar(SqlCommand command)
         {
             using (var connection = DatabaseFunctions.OpenNewDatabaseConnection())

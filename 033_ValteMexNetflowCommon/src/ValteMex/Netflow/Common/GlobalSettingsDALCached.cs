@@ -54,6 +54,21 @@ namespace ValteMex.Netflow.Common
         /// <summary>Minutes the uncompressed (detail) flow data is kept; the setting counts 15-minute steps.</summary>
         public static int KeepUncompressedDataInMinutes { get { return Settings.GetInt("RetainUncompressedDataIn15MinuteIncrements") * 15; } }
 
+        // Settings of the web pages (014).
+        public static bool AutoRefreshEnabled { get { return Settings.GetBool("AutoRefreshEnabled"); } }
+        public static int AutoRefreshSeconds { get { return Settings.GetInt("AutoRefreshSeconds"); } }
+        public static string ChartGlobalDataUnits { get { return Settings.GetString("ChartGlobalDataUnits"); } }
+        public static string ChartStyleOnDetailView { get { return Settings.GetString("ChartStyleOnDetailView"); } }
+        public static string ChartStyleOnSummaryView { get { return Settings.GetString("ChartStyleOnSummaryView"); } }
+        public static string DefaultCbqosFlowDirection { get { return Settings.GetString("DefaultCbqosFlowDirection"); } }
+        public static string DefaultDetailTimePeriod { get { return Settings.GetString("DefaultDetailTimePeriod"); } }
+        public static string DefaultSummaryFlowDirection { get { return Settings.GetString("DefaultSummaryFlowDirection"); } }
+        public static string DefaultSummaryTimePeriod { get { return Settings.GetString("DefaultSummaryTimePeriod"); } }
+        public static bool DnsOnDemandServerCacheEnabled { get { return Settings.GetBool("DnsOnDemandServerCacheEnabled"); } }
+        /// <summary>Days the compressed flow data is kept, as the setting's text.</summary>
+        public static string KeepCompressedData { get { return Settings.GetString("RetainCompressedDataInDays"); } }
+        public static bool WebUseAsync { get { return Settings.GetBool("WebUseAsync"); } }
+
         /// <summary>The setting names a member; any other value reads as TopAndUserFilter.</summary>
         public static PercentageType PercentagesType
         {

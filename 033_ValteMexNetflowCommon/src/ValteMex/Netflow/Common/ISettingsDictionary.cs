@@ -9,6 +9,9 @@ namespace ValteMex.Netflow.Common
         bool ContainsKey(string key);
         bool GetBool(string key);
         int GetInt(string key);
+        /// <summary>The value, or defaultValue when the key has none.</summary>
+        bool GetBool(string key, bool defaultValue);
+        int GetInt(string key, int defaultValue);
         string GetString(string key);
     }
 }

@@ -27,6 +27,7 @@ namespace ValteMex.Netflow.Common
         ApplicationCollision,
         DefaultApplicationCollision,
         ApplicationPacketsCollision,
+        APPUNMONITOREDIDNOTFOUND,
         TopEntities,
         UnknownIpDetectedFromFlows,
         UnsupportedFlowTypeWarning,

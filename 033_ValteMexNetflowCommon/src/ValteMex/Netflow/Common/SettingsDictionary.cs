@@ -49,6 +49,16 @@ namespace ValteMex.Netflow.Common
             return Convert.ToInt32(GetValue(key), CultureInfo.InvariantCulture);
         }
 
+        public bool GetBool(string key, bool defaultValue)
+        {
+            return GetValue(key) == null ? defaultValue : GetBool(key);
+        }
+
+        public int GetInt(string key, int defaultValue)
+        {
+            return GetValue(key) == null ? defaultValue : GetInt(key);
+        }
+
         public string GetString(string key)
         {
             return Convert.ToString(GetValue(key), CultureInfo.InvariantCulture);

@@ -30,7 +30,7 @@ namespace ValteMex.Orion.Discovery.Contract.Inventory
         protected void RunAndWatch(IInventoryProgress progress, string name, Action action)
         {
             Task task = Task.Run(action);
-            while (!task.Wait(500))
+            while (Task.WaitAny(new[] { task }, 500) < 0)
                 _log.DebugFormat("{0} inventory: {1:0}%", name, progress.Progress);
             task.GetAwaiter().GetResult();
         }
