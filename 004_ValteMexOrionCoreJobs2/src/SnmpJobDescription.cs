@@ -94,12 +94,7 @@ namespace ValteMex.Orion.Core.Jobs2
         /// <summary>
         /// Performs a series of queries to 'walk' down the MIB tree for all values at or under the OID specified (e.g. the values for a Windows process, or an SNMP table).
         /// </summary>
-        GetSubtree,
-
-        /// <summary>
-        /// The name that pollers use for GetSubtree.
-        /// </summary>
-        GetSubTreeRequest = GetSubtree
+        GetSubtree
     }
 
     /// <summary>
@@ -112,13 +107,6 @@ namespace ValteMex.Orion.Core.Jobs2
         /// </summary>
         Success,
         Error,
-        Timeout,
-
-        /// <summary>
-        /// The names that pollers use for Success: a complete subtree walk, a single value, a table part.
-        /// </summary>
-        Complete = Success,
-        OidValue = Success,
-        TablePart = Success
+        Timeout
     }
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.BusinessLayer;
 using ValteMex.Orion.Core.Strings;
+using ValteMex.Orion.Web.DAL;
 using ValteMex.Orion.Web.Helpers;
 
 namespace ValteMex.Orion.Web

@@ -6,6 +6,7 @@ using System.Web.Profile;
 using System.Text;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Logging;
+using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Indications;
 using ValteMex.Orion.Web.Extensions;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
-using System.Web.HtmlControls;
+using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 

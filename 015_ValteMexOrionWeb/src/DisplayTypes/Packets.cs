@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using ValteMex.Orion.Core.Strings;
-using DataUnitMagnitude = ValteMex.Orion.Web.DisplayTypes.BytesConstants.DataUnitMagnitude;
+using DataUnitMagnitude = ValteMex.Orion.Web.DisplayTypes.DataUnitMagnitude;
 
 namespace ValteMex.Orion.Web.DisplayTypes
 {

@@ -10,6 +10,7 @@ using ValteMex.Orion.NetFlow.SNMP;
 
 namespace ValteMex.Orion.NetFlow.Cbqos
 {
+    using Node = ValteMex.Orion.Core.Common.Models.Node;
     class CbqosPollJobFactory : ICbqosPollJobFactory
     {
         #region Private fields

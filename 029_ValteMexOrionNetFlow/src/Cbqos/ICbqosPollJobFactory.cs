@@ -5,6 +5,7 @@ using ValteMex.Orion.Core.Common.Models;
 
 namespace ValteMex.Orion.NetFlow.Cbqos
 {
+    using Node = ValteMex.Orion.Core.Common.Models.Node;
     internal interface ICbqosPollJobFactory
     {
         /// <summary>

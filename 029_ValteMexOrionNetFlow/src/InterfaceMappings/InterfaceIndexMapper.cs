@@ -327,7 +327,7 @@ namespace ValteMex.Orion.NetFlow.InterfaceMappings
                 {
 
                     var snmpResult = new SnmpResult();
-                    snmpResult.ResultType = SnmpResultType.OidValue;
+                    snmpResult.ResultType = SnmpResultType.Success;
 
                     foreach (var kvp in interfaceMappingStrings)
                     {

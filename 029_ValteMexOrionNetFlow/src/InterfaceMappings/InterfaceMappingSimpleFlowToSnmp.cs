@@ -26,7 +26,7 @@ namespace ValteMex.Orion.NetFlow.InterfaceMappings
         public SnmpRequest GetSnmpRequest()
         {
             // A subtree walk returns every row under the table OID in one request.
-            return new SnmpRequest { OID = this.mappingTableOid, RequestType = SnmpRequestType.GetSubTreeRequest, RequestID = this.RequestId };
+            return new SnmpRequest { OID = this.mappingTableOid, RequestType = SnmpRequestType.GetSubtree, RequestID = this.RequestId };
         }
 
         private static Log log = new Log();

@@ -103,7 +103,7 @@ namespace ValteMex.Orion.NetFlow.InterfaceMappings
 			SnmpResult result = snmpResults.Results.Where(it => it.OIDs.Count > 0).FirstOrDefault() 
 				?? snmpResults.Results[0];
 
-			if (result.ResultType == SnmpResultType.Complete)
+			if (result.ResultType == SnmpResultType.Success)
 			{
 				if (InterfaceMappingTypes.ContainsKey(result.RequestID) == false)
 					throw new InvalidOperationException(String.Format("Unknown interface mapping result received. GUID={0}", result.RequestID));

@@ -10,6 +10,7 @@ using SnmpV3PrivacyType = ValteMex.Orion.Core.Common.Models.SNMPv3PrivacyType;
 
 namespace ValteMex.Orion.NetFlow.SNMP
 {
+    using Node = ValteMex.Orion.Core.Common.Models.Node;
 	/// <summary>
 	/// Reads node and engine rows straight from the database for SNMP polling.
 	/// </summary>
@@ -30,7 +31,7 @@ namespace ValteMex.Orion.NetFlow.SNMP
 				{
 					if (reader.Read())
 					{
-						node.Id = DatabaseFunctions.GetInt32(reader, "NodeID");
+						node.ID = DatabaseFunctions.GetInt32(reader, "NodeID");
 						node.IpAddress = DatabaseFunctions.GetString(reader, "IP_Address");
 						node.EngineID = DatabaseFunctions.GetInt32(reader, "EngineID");
 

@@ -7,6 +7,7 @@ using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Jobs2;
 
 namespace ValteMex.Orion.NetFlow.SNMP {
+    using Node = ValteMex.Orion.Core.Common.Models.Node;
 
 	internal static class SnmpJobHelper {
 
@@ -41,7 +42,7 @@ namespace ValteMex.Orion.NetFlow.SNMP {
 		    var jobDescription = SnmpJob.CreateJobDescription(snmpJob);
             jobDescription.JobNamespace = "orion.nta";
 		    jobDescription.TargetNode.Address = npmNode.IpAddress;
-		    jobDescription.TargetNode.AddressType = AddressType.IPv4;
+		    jobDescription.TargetNode.AddressType = AddressType.IPV4;
 		    // Only snmpRequests and npmNode are null-checked; legacyEngine and rsa are passed on
 		    // as given.
 		    jobDescription.Credential = new Credential(new SnmpCredentialsV2(npmNode.ReadOnlyCredentials), rsa);

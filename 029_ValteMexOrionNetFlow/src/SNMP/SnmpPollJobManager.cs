@@ -1,5 +1,6 @@
 namespace ValteMex.Orion.NetFlow.SNMP
 {
+    using Node = ValteMex.Orion.Core.Common.Models.Node;
     using ValteMex.Logging;
     using ValteMex.JobEngine;
     using System;

@@ -45,7 +45,7 @@ namespace ValteMex.Orion.NetFlow.SNMP
                 string index;
 
                 OidParser.GetOidSuffValues(_requestOid, oid.OID, out index, out suffix);
-                _rows.Add(new SnmpResultRow(_requestOid, index, suffix, oid.Value));
+                _rows.Add(new SnmpResultRow(_requestOid, index, suffix, Convert.ToString(oid.Value, System.Globalization.CultureInfo.InvariantCulture)));
             }
         }
 

@@ -78,10 +78,10 @@ namespace ValteMex.Tests.OrionCoreJobs2
         {
             using (var agent = new FakeSnmpAgent(_mib, rejectBulk))
             {
-                var request = new SnmpRequest { RequestID = Guid.NewGuid(), RequestType = SnmpRequestType.GetSubTreeRequest, OID = root };
+                var request = new SnmpRequest { RequestID = Guid.NewGuid(), RequestType = SnmpRequestType.GetSubtree, OID = root };
                 var result = Run(agent, version, request).Results.Single();
 
-                Assert.Equal(SnmpResultType.Complete, result.ResultType);
+                Assert.Equal(SnmpResultType.Success, result.ResultType);
                 Assert.Equal(request.RequestID, result.RequestID);
                 var expected = _mib.Where(v => v.Key.StartsWith(root + ".")).OrderBy(v => v.Key, Comparer<string>.Create(FakeSnmpAgent.CompareOids)).ToList();
                 Assert.Equal(expected.Select(v => v.Key), result.OIDs.Select(o => o.OID));
@@ -114,7 +114,7 @@ namespace ValteMex.Tests.OrionCoreJobs2
         {
             var results = new SnmpJobResults { RetrieveTime = new DateTime(2026, 1, 2, 3, 4, 5), Results = new List<SnmpResult> { new SnmpResult
             {
-                RequestID = Guid.NewGuid(), ResultType = SnmpResultType.TablePart, RequestOID = IfDescr, PropertyName = "ifDescr", ErrorMessage = "none"
+                RequestID = Guid.NewGuid(), ResultType = SnmpResultType.Success, RequestOID = IfDescr, PropertyName = "ifDescr", ErrorMessage = "none"
             } } };
             results.Results[0].OIDs.Add(new SnmpOID(IfDescr + ".1", "eth0", "65746830"));
             results.Results[0].Labels.Add(new SnmpOID(IfType + ".1", "6", null));
@@ -124,7 +124,7 @@ namespace ValteMex.Tests.OrionCoreJobs2
 
             Assert.Contains("<ResultType>Success</ResultType>", xml);
             Assert.Equal(results.Results[0].RequestID, back.RequestID);
-            Assert.Equal(SnmpResultType.Complete, back.ResultType);
+            Assert.Equal(SnmpResultType.Success, back.ResultType);
             Assert.Equal(new[] { "ifDescr", IfDescr, "none" }, new[] { back.PropertyName, back.RequestOID, back.ErrorMessage });
             Assert.Equal(new object[] { IfDescr + ".1", "eth0", "65746830" }, new[] { back.OIDs[0].OID, back.OIDs[0].Value, back.OIDs[0].HexValue });
             Assert.Equal(new object[] { IfType + ".1", "6", null }, new[] { back.Labels[0].OID, back.Labels[0].Value, back.Labels[0].HexValue });

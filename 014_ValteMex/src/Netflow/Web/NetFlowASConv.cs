@@ -49,8 +49,8 @@ namespace ValteMex.Netflow.Web
                         _ASID1 = Convert.ToInt32(objID.Substring(0, objID.IndexOf("-")));
                         _ASID2 = Convert.ToInt32(objID.Substring(objID.IndexOf("-") + 1));
 
-                        _ASName1 = AutonomousSystemDAL.GetAsName(_ASID1);
-                        _ASName2 = AutonomousSystemDAL.GetAsName(_ASID2);
+                        _ASName1 = ValteMex.Netflow.Reporting.ReportingDAL.AutonomousSystemDAL.GetAutonomousSystemName(_ASID1);
+                        _ASName2 = ValteMex.Netflow.Reporting.ReportingDAL.AutonomousSystemDAL.GetAutonomousSystemName(_ASID2);
 
                         // Replaces the filter collection built above, this time from the whole key
                         // minus its first character.

@@ -35,7 +35,7 @@ namespace ValteMex.Netflow.Web
                     // Skips the "NS:" prefix; when no digits follow, the empty match makes
                     // Substring throw, and the catch turns that into an ArgumentException.
                     _asNumber = Convert.ToInt32(_as.Substring(3));
-                    _asName = ValteMex.Netflow.Web.Reporting.ReportingDAL.AutonomousSystemDAL.GetAsName(_asNumber);
+                    _asName = ValteMex.Netflow.Reporting.ReportingDAL.AutonomousSystemDAL.GetAutonomousSystemName(_asNumber);
                     // The key is passed without its first character when building filters.
                     _filters = Reporting.Filters.FiltersHelper.CreateFilterCollection(netObjectId.Substring(1));
                 }

@@ -11,7 +11,8 @@ using ValteMex.Orion.Web;
 namespace ValteMex.Netflow.Web
 {
     /// <summary>
-    /// Conversation between two endpoints, keyed as "NC:ipSort1-ipSort2;filters".
+    /// Conversation between two endpoints, keyed as "NC:address1-address2;filters" with dotted or sortable
+    /// addresses ("NC:10.0.0.1-10.0.0.2", "NC:10000000001-10000000002").
     /// </summary>
     public class NetflowConversation : NetflowObject
     {
@@ -31,14 +32,16 @@ namespace ValteMex.Netflow.Web
             NetObjectID = netObjectId;
             try
             {
-                Match match = Regex.Match(netObjectId, @"^NC:(\d+)-(\d+)");
+                Match match = Regex.Match(netObjectId, @"^NC:([^-;]+)-([^;]+)");
                 if (!match.Success)
                 {
-                    throw new FormatException("The key holds no \"ipSort1-ipSort2\" pair.");
+                    throw new FormatException("The key holds no \"address1-address2\" pair.");
                 }
-                _ipSort1 = Convert.ToInt64(match.Groups[1].Value);
-                _ipSort2 = Convert.ToInt64(match.Groups[2].Value);
-                _name = string.Format("{0} - {1}", HostsDAL.GetHostname(match.Groups[1].Value), HostsDAL.GetHostname(match.Groups[2].Value));
+                string ipSort1 = Utils.ParseIPString(match.Groups[1].Value);
+                string ipSort2 = Utils.ParseIPString(match.Groups[2].Value);
+                _ipSort1 = Convert.ToInt64(ipSort1);
+                _ipSort2 = Convert.ToInt64(ipSort2);
+                _name = string.Format("{0} - {1}", HostsDAL.GetHostname(ipSort1), HostsDAL.GetHostname(ipSort2));
                 _filters = FiltersHelper.CreateFilterCollection(netObjectId.Substring(1));
             }
             catch (Exception e)

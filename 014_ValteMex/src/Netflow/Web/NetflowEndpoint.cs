@@ -11,13 +11,14 @@ using ValteMex.Orion.Web;
 namespace ValteMex.Netflow.Web
 {
     /// <summary>
-    /// One endpoint, keyed as "NE:ipSort;filters".
+    /// One endpoint, keyed as "NE:endpoint;filters" where the endpoint is a dotted or sortable address or a host
+    /// name, as the endpoint filter takes it.
     /// </summary>
     public class NetflowEndpoint : NetflowObject
     {
         private static readonly Log _log = new Log();
 
-        private readonly long _key;
+        private readonly string _endpoint;
         private readonly string _name;
 
         public NetflowEndpoint(string netObjectId)
@@ -30,14 +31,15 @@ namespace ValteMex.Netflow.Web
             NetObjectID = netObjectId;
             try
             {
-                Match match = Regex.Match(netObjectId, @"^NE:(\d+)");
+                Match match = Regex.Match(netObjectId, @"^NE:([^;]+)");
                 if (!match.Success)
                 {
-                    throw new FormatException("The key holds no ipSort.");
+                    throw new FormatException("The key holds no endpoint.");
                 }
-                _key = Convert.ToInt64(match.Groups[1].Value);
-                _name = HostsDAL.GetHostname(match.Groups[1].Value);
+                _endpoint = match.Groups[1].Value;
                 _filters = FiltersHelper.CreateFilterCollection(netObjectId.Substring(1));
+                EndpointFilter.Endpoint endpoint = _filters.GetFilter<EndpointFilter>(true).Endpoints[0];
+                _name = endpoint.EndpointType == EndpointFilter.EndpointType.IP ? HostsDAL.GetHostname(endpoint.Value) : endpoint.Value;
             }
             catch (Exception e)
             {
@@ -48,7 +50,7 @@ namespace ValteMex.Netflow.Web
 
         public override string UnfilteredNetObjectID
         {
-            get { return string.Format("NE:{0};{1}", _key, ((INetflowFilter)Filters.NetflowSource).FilterID); }
+            get { return string.Format("NE:{0};{1}", _endpoint, ((INetflowFilter)Filters.NetflowSource).FilterID); }
         }
 
         public override string Name
@@ -56,9 +58,9 @@ namespace ValteMex.Netflow.Web
             get { return _name; }
         }
 
-        public long IPSort
+        public string Endpoint
         {
-            get { return _key; }
+            get { return _endpoint; }
         }
 
         public override bool IsDirectional
@@ -67,7 +69,7 @@ namespace ValteMex.Netflow.Web
         }
 
         /// <summary>
-        /// These objects can't be listed; always an empty list.
+        /// Endpoints can't be listed; always an empty list.
         /// </summary>
         public static IEnumerable<NetObject> GetAllObjects()
         {

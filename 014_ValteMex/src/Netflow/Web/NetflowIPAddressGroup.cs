@@ -38,7 +38,7 @@ namespace ValteMex.Netflow.Web
                     // Substring throw, so it lands in the catch.
                     int id = Convert.ToInt32(Regex.Match(netObjectId, IPAddressGroupKeyPostfixSearchPattern).Value.Substring(3));
                     this._groupId = id;
-                    this._groupName = IPGroupsDAL.GetIPAddressGroupName(this._groupId);
+                    this._groupName = ValteMex.Netflow.Reporting.ReportingDAL.IPGroupsDAL.GetIPAddressGroupName(this._groupId);
                     this._groupRanges = IPGroupsDAL.GetIPAddressRanges(this._groupId);
                     // Filters are built from the key without its first character.
                     this._filters = FiltersHelper.CreateFilterCollection(netObjectId.Substring(1));

@@ -35,8 +35,8 @@ namespace ValteMex.Netflow.Web
                 // Takes the digits after "NP:"; for "NP:6;x" the number is 6. If no digits follow,
                 // Substring fails and the error is logged and rethrown.
                 _protocolNumber = Convert.ToInt32(new Regex(pattern).Match(netObjectId).Value.Substring(3));
-                _longProtocolName = Reporting.ReportingDAL.ProtocolsDAL.GetProtocolName(_protocolNumber, false);
-                _shortProtocolName = Reporting.ReportingDAL.ProtocolsDAL.GetProtocolName(_protocolNumber, true);
+                _longProtocolName = ValteMex.Netflow.Reporting.ReportingDAL.ProtocolsDAL.GetProtocolName(_protocolNumber, false);
+                _shortProtocolName = ValteMex.Netflow.Reporting.ReportingDAL.ProtocolsDAL.GetProtocolName(_protocolNumber, true);
                 // The filter collection is built from the key without its first character.
                 _filters = Reporting.Filters.FiltersHelper.CreateFilterCollection(netObjectId.Substring(1));
             }

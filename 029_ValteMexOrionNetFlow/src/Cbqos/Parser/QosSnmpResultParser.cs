@@ -153,7 +153,7 @@ namespace ValteMex.Orion.NetFlow.CBQoS.Parser
                 // Support is judged only by the config index request: it must come back as a table
                 // part whose first OID has a value.
                 return cbqosIndicator != null
-                    && cbqosIndicator.ResultType == SnmpResultType.TablePart
+                    && cbqosIndicator.ResultType == SnmpResultType.Success
                     && cbqosIndicator.OIDs.Count > 0
                     && cbqosIndicator.OIDs[0].Value != null;
             }

@@ -10,9 +10,9 @@ namespace ValteMex.Netflow.Web.UI
 	public class NetObjectReportParameters
 	{
 		private readonly Interface iface;
-		private readonly Reporting.Filters.FlowDirectionFilter.FlowDirectionType flowDirection;
+		private readonly ValteMex.Netflow.Reporting.Common.Filters.FlowDirectionFilter.FlowDirectionType flowDirection;
 
-		public NetObjectReportParameters(Interface iface, Reporting.Filters.FlowDirectionFilter.FlowDirectionType flowDirection)
+		public NetObjectReportParameters(Interface iface, ValteMex.Netflow.Reporting.Common.Filters.FlowDirectionFilter.FlowDirectionType flowDirection)
 		{
 			this.iface = iface;
 			this.flowDirection = flowDirection;
@@ -23,7 +23,7 @@ namespace ValteMex.Netflow.Web.UI
 			get { return iface; }
 		}
 
-		public Reporting.Filters.FlowDirectionFilter.FlowDirectionType FlowDirection
+		public ValteMex.Netflow.Reporting.Common.Filters.FlowDirectionFilter.FlowDirectionType FlowDirection
 		{
 			get { return flowDirection; }
 		}

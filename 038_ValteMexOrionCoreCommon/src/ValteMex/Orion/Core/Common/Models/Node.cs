@@ -13,5 +13,12 @@ namespace ValteMex.Orion.Core.Common.Models
         [DataMember] public int ID { get; set; }
         [DataMember] public int EngineID { get; set; }
         [DataMember] public string Status { get; set; }
+        [DataMember] public string Name { get; set; }
+        [DataMember] public string IpAddress { get; set; }
+        [DataMember] public string ObjectSubType { get; set; }
+        [DataMember] public SNMPVersion SNMPVersion { get; set; }
+        [DataMember] public uint SNMPPort { get; set; }
+        [DataMember] public bool SNMPV2Only { get; set; }
+        [DataMember] public SnmpCredentialsV2 ReadOnlyCredentials { get; set; } = new SnmpCredentialsV2();
     }
 }

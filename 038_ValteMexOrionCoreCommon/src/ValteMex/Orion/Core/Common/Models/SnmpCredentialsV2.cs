@@ -15,6 +15,26 @@ namespace ValteMex.Orion.Core.Common.Models
     {
         public const string SnmpCredentialType = "http://schemas.valtemex.com/2008/Orion#snmpCredentialsV2";
 
+        public SnmpCredentialsV2()
+        {
+        }
+
+        /// <summary>
+        /// A copy of the given credential (e.g. a node's read-only credential handed to a job).
+        /// </summary>
+        public SnmpCredentialsV2(SnmpCredentialsV2 credentials)
+        {
+            CommunityString = credentials.CommunityString;
+            SNMPv3UserName = credentials.SNMPv3UserName;
+            SnmpV3Context = credentials.SnmpV3Context;
+            SNMPv3AuthType = credentials.SNMPv3AuthType;
+            SNMPv3AuthPassword = credentials.SNMPv3AuthPassword;
+            SNMPV3AuthKeyIsPwd = credentials.SNMPV3AuthKeyIsPwd;
+            SNMPv3PrivacyType = credentials.SNMPv3PrivacyType;
+            SNMPv3PrivacyPassword = credentials.SNMPv3PrivacyPassword;
+            SNMPV3PrivKeyIsPwd = credentials.SNMPV3PrivKeyIsPwd;
+        }
+
         [DataMember] public string CommunityString { get; set; }
         [DataMember] public string SNMPv3UserName { get; set; }
         [DataMember] public string SnmpV3Context { get; set; }

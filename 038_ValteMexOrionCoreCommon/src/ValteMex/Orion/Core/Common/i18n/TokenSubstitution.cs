@@ -12,6 +12,7 @@ namespace ValteMex.Orion.Core.Common.i18n
     /// Replaces the string tokens of a text, <c>@{R=resource;K=key}</c> with an optional
     /// <c>;E=js</c> or <c>;E=xml</c> to encode the value, by the strings that
     /// <see cref="ResourceManagerRegistrar"/> finds. A token it cannot resolve is left as it is.
+    /// XML that is not well-formed after the replacement raises <see cref="TokenSubstException"/>.
     /// </summary>
     public static class TokenSubstitution
     {
@@ -48,12 +49,28 @@ namespace ValteMex.Orion.Core.Common.i18n
         /// </summary>
         public static void LoadXml(XmlDocument document, string path)
         {
-            document.LoadXml(Parse(File.ReadAllText(path, Encoding.UTF8)));
+            string text = Parse(File.ReadAllText(path, Encoding.UTF8));
+            try
+            {
+                document.LoadXml(text);
+            }
+            catch (XmlException ex)
+            {
+                throw new TokenSubstException(string.Format("{0} is not well-formed XML after token substitution", path), ex);
+            }
         }
 
         public static XDocument LoadXDoc(string path)
         {
-            return XDocument.Parse(Parse(File.ReadAllText(path, Encoding.UTF8)));
+            string text = Parse(File.ReadAllText(path, Encoding.UTF8));
+            try
+            {
+                return XDocument.Parse(text);
+            }
+            catch (XmlException ex)
+            {
+                throw new TokenSubstException(string.Format("{0} is not well-formed XML after token substitution", path), ex);
+            }
         }
 
         private static string SecurityElementEscape(string value)

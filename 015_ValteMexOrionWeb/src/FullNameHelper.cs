@@ -1,7 +1,7 @@
 using System.Text;
 using System.Web;
 
-namespace ValteMex.Shared
+namespace ValteMex.Orion.Web
 {
     /// <summary>
     /// Builds the display name of an entity from its ancestors' names (root first), as HTML.

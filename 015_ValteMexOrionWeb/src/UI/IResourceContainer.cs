@@ -1,0 +1,9 @@
+namespace ValteMex.Orion.Web.UI
+{
+    /// <summary>
+    /// A page that hosts resources.
+    /// </summary>
+    public interface IResourceContainer
+    {
+    }
+}
