@@ -8,7 +8,6 @@ using System.DirectoryServices;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Strings;
-using ValteMex.Orion.Web.Standard.Services;
 
 namespace ValteMex.Orion.Web
 {

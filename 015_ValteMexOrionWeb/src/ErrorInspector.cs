@@ -13,7 +13,6 @@ using ValteMex.InformationService.Contract2;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
-using ValteMex.Orion.Core.Common.JobEngine;
 using ValteMex.Orion.Core.Strings;
 using ValteMex.Orion.Web.DAL;
 using ValteMex.Orion.Web.InformationService;
@@ -174,7 +173,7 @@ namespace ValteMex.Orion.Web
 
                     if (schedulerError)
                     {
-                        bool isFull = RegistrySettings.IsFullOrion();
+                        bool isFull = Core.Common.RegistrySettings.IsFullOrion();
                         string fullKind = isFull ? Resources.LIBCODE_PCC_42 : Resources.LIBCODE_PCC_43;
                         // Hint differs between full and web-only installs via fullKind.
                         string resolution = "<li>" + Resources.LIBCODE_PCC_55 + @"
@@ -196,7 +195,7 @@ namespace ValteMex.Orion.Web
 			else if (error is EndpointNotFoundException)
 			{
 				EndpointNotFoundException endpointNotFoundException = error as EndpointNotFoundException;
-                bool isFull = RegistrySettings.IsFullOrion();
+                bool isFull = Core.Common.RegistrySettings.IsFullOrion();
                 string title = Resources.LIBCODE_PCC_45;
                 string resolution = Resources.LIBCODE_PCC_46;
                 string service = Resources.LIBCODE_PCC_SWIS3;
@@ -255,7 +254,7 @@ namespace ValteMex.Orion.Web
 				{
 					// Matches only a SOAP 1.2 Sender fault with WS-Security subcode
 					// InvalidSecurity on web-only installs.
-					if (RegistrySettings.IsWebOnly() &&
+					if (Core.Common.RegistrySettings.IsWebOnly() &&
                         faultException.Code.SubCode != null &&
                         faultException.Code.IsPredefinedFault &&
                         !faultException.Code.IsReceiverFault &&

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Web;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Strings;
-using ValteMex.Orion.Web.Configuration;
 using Resources = ValteMex.Orion.Core.Strings.Resources;
 
 namespace ValteMex.Orion.Web

@@ -1,6 +1,4 @@
-using ValteMex.Orion.Web.WebsiteLocalizer;
 
-using ValteMex.Orion.Core.Common.Localization;
 
 namespace ValteMex.Orion.Web
 {

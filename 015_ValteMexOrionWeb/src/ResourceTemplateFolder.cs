@@ -4,8 +4,6 @@ using System.IO;
 using System.Xml;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.i18n;
-using ValteMex.Orion.Core.Common.Localization;
-using ValteMex.Orion.Web.WebsiteLocalizer;
 using System.Web;
 using ValteMex.Logging;
 using System.Globalization;

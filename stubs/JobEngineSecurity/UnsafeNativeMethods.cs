@@ -1,8 +1,10 @@
 // Stands in for the native certificate helper of the JobEngine security library (Windows only, not
 // to be had): creates a self-signed certificate for the collector's JobEngine event listeners, in
-// managed code.
+// managed code. Where the runtime lacks CertificateRequest (Mono) it reports failure, and the
+// callers open their listeners without a service certificate.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
@@ -22,19 +24,25 @@ namespace ValteMex.Orion.NetFlow
             certificate = IntPtr.Zero;
             try
             {
-                using (var rsa = RSA.Create(2048))
-                {
-                    var request = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                    var cert = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(10));
-                    lock (_certificates)
-                        _certificates.Add(cert);
-                    certificate = cert.Handle;
-                    return true;
-                }
+                certificate = CreateCertificate(name);
+                return true;
             }
-            catch (CryptographicException)
+            catch (Exception ex) when (ex is CryptographicException || ex is TypeLoadException)
             {
                 return false;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static IntPtr CreateCertificate(string name)
+        {
+            using (var rsa = RSA.Create(2048))
+            {
+                var request = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                var cert = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(10));
+                lock (_certificates)
+                    _certificates.Add(cert);
+                return cert.Handle;
             }
         }
     }

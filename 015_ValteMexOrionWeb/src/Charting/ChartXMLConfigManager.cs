@@ -6,7 +6,6 @@ using System.Xml;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.i18n;
 using ValteMex.Orion.Core.Common.Models;
-using ValteMex.Orion.Core.Common.Models.Anchoring;
 using ValteMex.Shared;
 using System.IO;
 using ValteMex.Orion.Web.DAL;

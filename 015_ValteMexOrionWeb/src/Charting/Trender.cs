@@ -5,9 +5,7 @@ using System.Xml.Linq;
 
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Web.DAL;
-using ValteMex.Orion.Core.Common.Charting.Core;
 
-using ValteMex.Orion.Core.Common.Charting.Core.Trends;
 
 
 namespace ValteMex.Orion.Web.Charting

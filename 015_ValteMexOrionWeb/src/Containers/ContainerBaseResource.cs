@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using ValteMex.Orion.Core.Models.Resources;
 using ValteMex.Orion.Web.DAL;
 
 namespace ValteMex.Orion.Web.Containers

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using ValteMex.Orion.Core.Common.DAL;
 using ValteMex.Orion.Core.Strings;
 using ValteMex.Shared;
 

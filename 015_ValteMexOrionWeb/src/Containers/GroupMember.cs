@@ -5,9 +5,7 @@ using ValteMex.Logging;
 
 using ValteMex.Orion.Web.DAL;
 using ValteMex.Orion.Core.Strings;
-using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Common.i18n;
-using ValteMex.Orion.Core.Cache;
 
 namespace ValteMex.Orion.Web.Containers
 {

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
-using ValteMex.Orion.Web.Extensions;
 using ValteMex.Orion.Web.InformationService;
 
 namespace ValteMex.Orion.Web.DAL

@@ -1,4 +1,3 @@
-using ValteMex.Orion.Core.Common.Accounts;
 
 namespace ValteMex.Orion.Web.DAL
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using ValteMex.Orion.Web.DAL.DAL;
 using ValteMex.Orion.Web.DAL;
 using ValteMex.Orion.NPM.Web;
-using ValteMex.Orion.NPM.Web.DAL;
 
 namespace ValteMex.Orion.Web.DAL
 {

@@ -8,7 +8,6 @@ using ValteMex.Logging;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Models;
 using ValteMex.Orion.Web.Charting.MultipleSourceCharts;
-using ValteMex.Orion.Web.Extensions;
 using ValteMex.Orion.Web.Helpers;
 using ValteMex.Orion.Web.InformationService;
 

@@ -5,7 +5,6 @@ using System.Web;
 using System.Xml;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using ValteMex.Orion.Web.ProfilePropertyEngine;
 using ValteMex.Orion.Core.Common.i18n;
 
 

@@ -5,12 +5,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common.Models;
-using ValteMex.Orion.Web.Javascript;
-using ValteMex.Orion.Web.SqlFiltering;
-using ValteMex.Orion.Web.i18n;
 using System.Web.UI;
 using HtmlTextWriter = System.Web.UI.HtmlTextWriter;
-using ScriptManager = ValteMex.Orion.Web.Javascript.ScriptManager;
 
 namespace ValteMex.Orion.Web.Discovery
 {

@@ -1,5 +1,4 @@
 using ValteMex.Orion.Core.Common;
-using ValteMex.Orion.Core.Models.MacAddress.NodeUsageTracking;
 using System.Web.SessionState;
 using ValteMex.Logging;
 

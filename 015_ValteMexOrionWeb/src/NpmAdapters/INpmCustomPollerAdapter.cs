@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using ValteMex.NPM.Common.Models;
-using ValteMex.Orion.Core.Models.MapData;
-using ValteMex.Orion.Core.Models.OrionNodeEntities;
 using ValteMex.Orion.Web.Charting;
 
 namespace ValteMex.Orion.Web.NpmAdapters

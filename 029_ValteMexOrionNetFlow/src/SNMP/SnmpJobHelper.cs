@@ -42,7 +42,7 @@ namespace ValteMex.Orion.NetFlow.SNMP {
 		    var jobDescription = SnmpJob.CreateJobDescription(snmpJob);
             jobDescription.JobNamespace = "orion.nta";
 		    jobDescription.TargetNode.Address = npmNode.IpAddress;
-		    jobDescription.TargetNode.AddressType = AddressType.IPV4;
+		    jobDescription.TargetNode.AddressType = ValteMex.JobEngine.AddressType.IPV4;
 		    // Only snmpRequests and npmNode are null-checked; legacyEngine and rsa are passed on
 		    // as given.
 		    jobDescription.Credential = new Credential(new SnmpCredentialsV2(npmNode.ReadOnlyCredentials), rsa);

@@ -4,7 +4,6 @@ using System.Xml;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Web.DAL;
-using ValteMex.Orion.Web.DAL.Impl;
 
 namespace ValteMex.Orion.Web.Discovery.Results
 {

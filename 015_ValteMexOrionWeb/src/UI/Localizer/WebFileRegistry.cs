@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using ValteMex.Internationalization.Extensions;
 using ValteMex.Logging;
 using ValteMex.Orion.Web.UI;
 using ValteMex.Orion.Core.Common.i18n;

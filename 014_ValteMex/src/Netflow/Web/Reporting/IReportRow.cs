@@ -9,6 +9,6 @@ namespace ValteMex.Netflow.Web.Reporting
 
         string Name { get; }
 
-        double TotalBytes { get; }
+        long TotalBytes { get; }
     }
 }

@@ -26,15 +26,15 @@ namespace ValteMex.Orion.Core.Common
     {
         private static readonly Log _log = new Log();
 
-        private readonly Action<Exception> _exceptionHandler;
+        private readonly HandleBusinessLayerException _exceptionHandler;
 
-        private CoreBusinessLayerProxy(Action<Exception> exceptionHandler, Binding binding, EndpointAddress address)
+        private CoreBusinessLayerProxy(HandleBusinessLayerException exceptionHandler, Binding binding, EndpointAddress address)
             : base(binding, address)
         {
             _exceptionHandler = exceptionHandler;
         }
 
-        public static CoreBusinessLayerProxy CreateCoreBusinessLayerProxy(Action<Exception> exceptionHandler)
+        public static CoreBusinessLayerProxy CreateCoreBusinessLayerProxy(HandleBusinessLayerException exceptionHandler)
         {
             return CreateCoreBusinessLayerProxy(exceptionHandler, null, true);
         }
@@ -43,7 +43,7 @@ namespace ValteMex.Orion.Core.Common
         /// The business layer of the engine, unless localOnly is set or the engine is unknown: then
         /// that of this server.
         /// </summary>
-        public static CoreBusinessLayerProxy CreateCoreBusinessLayerProxy(Action<Exception> exceptionHandler, int? engineId, bool localOnly)
+        public static CoreBusinessLayerProxy CreateCoreBusinessLayerProxy(HandleBusinessLayerException exceptionHandler, int? engineId, bool localOnly)
         {
             string host = (!localOnly && engineId.HasValue ? GetEngineAddress(engineId.Value) : null) ?? "127.0.0.1";
             string port = ConfigurationManager.AppSettings["CoreBusinessLayerPort"] ?? "17777";

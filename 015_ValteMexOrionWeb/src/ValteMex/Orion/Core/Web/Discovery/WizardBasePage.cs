@@ -8,7 +8,6 @@ using ValteMex.Orion.Common;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Models;
-using ScriptManager = ValteMex.Orion.Web.Javascript.ScriptManager;
 using ValteMex.Orion.Core.Strings;
 using ValteMex.Orion.Web.DAL;
 using System.ServiceModel;
