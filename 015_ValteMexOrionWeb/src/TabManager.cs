@@ -43,7 +43,7 @@ namespace ValteMex.Orion.Web
 
                             // A web-only install checks modules locally; otherwise the business
                             // layer proxy is asked.
-                            if (RegistrySettings.IsWebOnly())
+                            if (ValteMex.Orion.Core.Common.RegistrySettings.IsWebOnly())
                             {
                                 isModuleInstalled = ModulesCollector.IsModuleInstalledbyTabName(tab.TabName);
                             }
@@ -155,7 +155,7 @@ namespace ValteMex.Orion.Web
                             Tab tab = CreateFromReader(reader, includeMenuItems);
                             if (useModuleInstallChecker)
                             {
-                                if (RegistrySettings.IsWebOnly())
+                                if (ValteMex.Orion.Core.Common.RegistrySettings.IsWebOnly())
                                 {
                                     isModuleInstalled = ModulesCollector.IsModuleInstalledbyTabName(tab.TabName);
                                 }

@@ -12,6 +12,7 @@ using ValteMex.NPM.Common.Models;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Web.DAL;
+using SettingsDAL = ValteMex.Orion.Web.DAL.SettingsDAL;
 using ValteMex.Orion.Web.Helpers;
 using ValteMex.Orion.Web.NpmAdapters;
 

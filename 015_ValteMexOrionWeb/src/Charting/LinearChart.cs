@@ -13,13 +13,8 @@ using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Shared.Styles;
 using Infragistics.UltraChart.Shared.Styles.Orders;
 using Infragistics.WebUI.UltraWebChart;
-using ValteMex.Charting.v2.Enums;
-using ValteMex.InformationService.Linq;
 using ValteMex.Logging;
-using ValteMex.NPM.Charting.Models;
 using ValteMex.NPM.Common.Models;
-using ValteMex.NPM.Web.Resources;
-using ValteMex.NPM.Web.Utility;
 
 namespace ValteMex.Orion.Web.Charting
 {

@@ -7,7 +7,6 @@ using System.Web;
 using ValteMex.Orion.Common;
 using System.Linq;
 using ValteMex.NPM.Common;
-using ValteMex.NPM.Common.CustomPoller;
 using ValteMex.NPM.Common.Models;
 
 namespace ValteMex.Orion.Web.Charting

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using ValteMex.NPM.Common.CustomPoller;
 using ValteMex.NPM.Common.Models;
 using ValteMex.Orion.Core.Strings;
 

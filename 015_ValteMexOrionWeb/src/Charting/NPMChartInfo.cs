@@ -11,7 +11,6 @@ using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Core.Layout;
 using System.Drawing;
 using System.Xml.Schema;
-using ValteMex.NPM.Common.CustomPoller;
 using ValteMex.NPM.Common.Models;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Web.NpmAdapters;

@@ -1,5 +1,4 @@
 using System;
-using ValteMex.NPM.Common.CustomPoller;
 using ValteMex.NPM.Common.Models;
 using ValteMex.Orion.Core.Strings;
 

@@ -9,7 +9,6 @@ using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Shared.Styles;
 using ValteMex.Logging;
 using ValteMex.NPM.Common.Models;
-using ValteMex.NPM.Web;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Web;
 using System.Drawing;

@@ -10,8 +10,6 @@ using ValteMex.InformationService.Contract2;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common.Indications;
-using ValteMex.Orion.Core.Models.Accounts;
-using ValteMex.Orion.Core.Common.Accounts;
 using ValteMex.Orion.Core.Common;
 
 namespace ValteMex.Orion.Web.DAL

@@ -9,7 +9,6 @@ using ValteMex.Logging;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Indications;
-using ValteMex.Orion.Web.Extensions;
 
 namespace ValteMex.Orion.Web.DAL
 {

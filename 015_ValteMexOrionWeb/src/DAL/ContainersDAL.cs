@@ -17,6 +17,8 @@ using ValteMex.Shared;
 using ValteMex.Logging;
 using ValteMex.InformationService.Contract2;
 using System.ServiceModel;
+using Container = ValteMex.Orion.Core.Common.Models.Container;
+using ContainerMember = ValteMex.Orion.Core.Common.Models.ContainerMember;
 
 namespace ValteMex.Orion.Web.DAL
 {

@@ -83,7 +83,7 @@ UNION
 
 		internal static string GetUriForEntityInternal(string type, int objID, bool wrapInQuotes, Func<String, DataTable> QueryFunc)
 		{
-			string sqlTemp = string.Format("Select Uri From {0} Where {1}={2}", type, NetObjectHelper.GetIdColumn(type), objID);
+			string sqlTemp = string.Format("Select Uri From {0} Where {1}={2}", type, NetObjectTypeToSWISEntityMapper.GetIdColumn(type), objID);
 			var dt = QueryFunc(sqlTemp);
 			string returnValue = wrapInQuotes ? "''" : string.Empty;
 			foreach (DataRow dr in dt.Rows)

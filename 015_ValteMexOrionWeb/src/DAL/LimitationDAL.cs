@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using ValteMex.Orion.Web.DAL;
-using ValteMex.Orion.NPM.Web;
 
 namespace ValteMex.Orion.Web.DAL
 {

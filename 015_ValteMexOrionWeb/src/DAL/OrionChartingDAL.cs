@@ -32,7 +32,7 @@ namespace ValteMex.Orion.Web.DAL
             string nodeIds = info.ElementList;
             DateTime start = info.StartTime;
             DateTime end = info.EndTime;
-            string agg = info.AggregationType;
+            string agg = info.AggregationType.ToString();
             string extraWhere = string.IsNullOrEmpty(info.Where) ? string.Empty : string.Format("AND ({0})", info.Where);
             string dataIdColumn = string.IsNullOrEmpty(info.DataIdColumnName) ? "NodeID" : info.DataIdColumnName;
 

@@ -27,7 +27,7 @@ namespace ValteMex.Orion.Web.Discovery
         private static readonly Dictionary<DiscoveryNodeStatus, string> statusTexts = new Dictionary
             <DiscoveryNodeStatus, string>
             {
-                {DiscoveryNodeStatus.New, Core.Strings.Resources.ScheduleDiscoveryHelper_ListItem_3},
+                {DiscoveryNodeStatus.NotImported, Core.Strings.Resources.ScheduleDiscoveryHelper_ListItem_3},
                 {DiscoveryNodeStatus.Changed, Core.Strings.Resources.ScheduleDiscoveryHelper_ListItem_4},
                 {DiscoveryNodeStatus.Imported, Core.Strings.Resources.ScheduleDiscoveryHelper_ListItem_5},
                 {DiscoveryNodeStatus.Ignored, Core.Strings.Resources.ScheduleDiscoveryHelper_ListItem_6}
@@ -221,11 +221,11 @@ namespace ValteMex.Orion.Web.Discovery
         {
             string iconFilePath = "Unknown";
 
-            // Statuses are tested in the order Ignored, New, Changed, Imported, and the first
-            // match wins, so a status matching several of them gets the earliest one's icon.
+            // Statuses are tested in the order Ignored, NotImported (new), Changed, Imported, and
+            // the first match wins, so a status matching several of them gets the earliest one's icon.
             if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.Ignored))
                 iconFilePath = "../images/StatusIcons/icon_ignored_16x16.gif";
-            else if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.New))
+            else if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.NotImported))
                 iconFilePath =
                     PathResolver.GetVirtualPath("Orion", @"Discovery/images/StatusIcons/icon_found_16x16.gif");
             else if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.Changed))
@@ -249,8 +249,8 @@ namespace ValteMex.Orion.Web.Discovery
             // Same order as the icon check, so text and icon always describe the same status.
             if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.Ignored))
                 textStatus = GetStatusText(DiscoveryNodeStatus.Ignored);
-            else if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.New))
-                textStatus = GetStatusText(DiscoveryNodeStatus.New);
+            else if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.NotImported))
+                textStatus = GetStatusText(DiscoveryNodeStatus.NotImported);
             else if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.Changed))
                 textStatus = GetStatusText(DiscoveryNodeStatus.Changed);
             else if (DiscoveryNodeStatusCompare.Contains(this.NodeStatus, DiscoveryNodeStatus.Imported))

@@ -23,7 +23,7 @@ namespace ValteMex.Orion.Web.Discovery
 
         private static Dictionary<DiscoveryNodeStatus, string> statusDictionary = new Dictionary<DiscoveryNodeStatus, string>
                                                                        {
-                                                                           {DiscoveryNodeStatus.New, Resources.ScheduleDiscoveryHelper_ListItem_1},
+                                                                           {DiscoveryNodeStatus.NotImported, Resources.ScheduleDiscoveryHelper_ListItem_1},
                                                                            {DiscoveryNodeStatus.Ignored, Resources.ScheduleDiscoveryHelper_ListItem_2},
                                                                            {DiscoveryNodeStatus.Imported, Resources.ScheduleDiscoveryHelper_ListItem_3},
                                                                            {DiscoveryNodeStatus.NoResults, Resources.ScheduleDiscoveryHelper_ListItem_4},

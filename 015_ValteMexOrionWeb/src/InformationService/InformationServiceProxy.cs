@@ -19,9 +19,9 @@ namespace ValteMex.Orion.Web.InformationService
     {
         private static readonly Log _log = new Log();
         private const string LicenseFaultText = "LicenseStoreException";
-        private readonly InfoServiceProxy _proxy;
+        private readonly OrionInfoServiceProxy _proxy;
 
-        private InformationServiceProxy(InfoServiceProxy proxy)
+        private InformationServiceProxy(OrionInfoServiceProxy proxy)
         {
             _proxy = proxy;
         }
@@ -35,7 +35,7 @@ namespace ValteMex.Orion.Web.InformationService
         {
             string endpoint = string.Format(ConfigurationManager.AppSettings["SWOISv3.RemoteEndpoint"], serverName);
             string user = HttpContext.Current.Profile.UserName;
-            var proxy = new InfoServiceProxy("OrionTcpBinding_InformationServicev3", endpoint,
+            var proxy = new OrionInfoServiceProxy("OrionTcpBinding_InformationServicev3", endpoint,
                 new UsernameCredentials(user, OrionMembershipProvider.GetPassword(user)));
             proxy.Open();
             return new InformationServiceProxy(proxy);

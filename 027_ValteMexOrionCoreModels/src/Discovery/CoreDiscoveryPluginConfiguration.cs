@@ -74,5 +74,11 @@ namespace ValteMex.Orion.Core.Models.Discovery
 		/// Not a data member, so it is lost when the object is serialized.
 		/// </summary>
 		public bool IsBack { get; set; }
+
+		[System.Runtime.Serialization.DataMemberAttribute]
+		public int WmiRetries { get; set; }
+
+		[System.Runtime.Serialization.DataMemberAttribute]
+		public TimeSpan WmiRetryInterval { get; set; }
 	}	
 }

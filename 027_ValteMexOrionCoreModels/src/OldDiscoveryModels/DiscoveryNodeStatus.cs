@@ -17,7 +17,10 @@ namespace ValteMex.Orion.Core.Models.OldDiscoveryModels
         NotIgnored = 0x08,
         NotImported = 0x10,
         Scheduled = 0x20,
-        Manual = 0x40
+        Manual = 0x40,
+        NoResults = 0x80,
+        AlreadyImported = 0x100,
+        Unmanaged = 0x200
     }
 
     #endregion

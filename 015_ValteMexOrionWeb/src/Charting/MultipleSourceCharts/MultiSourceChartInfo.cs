@@ -5,6 +5,7 @@ using System.Xml;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Strings;
 using ValteMex.Orion.Web.DAL;
+using SettingsDAL = ValteMex.Orion.Web.DAL.SettingsDAL;
 using ValteMex.Orion.Web.Helpers;
 using System.Xml.Xsl;
 

@@ -3,6 +3,7 @@ using ValteMex.Logging;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Web.DAL;
+using SettingsDAL = ValteMex.Orion.Web.DAL.SettingsDAL;
 
 using Log = ValteMex.Logging.Log;
 

@@ -175,5 +175,24 @@ namespace ValteMex.Orion.Web.Charting.v2
             return result;
         }
 
+        /// <summary>
+        /// Pairs the points of a min and a max series sampled on the same dates into min/max
+        /// points; a date where either is null gets a null point.
+        /// </summary>
+        public static DataSeries CombineMinMaxSeries(DataSeries minSeries, DataSeries maxSeries, string tagName)
+        {
+            var result = new DataSeries { TagName = tagName, Label = minSeries.Label, NetObjectId = minSeries.NetObjectId };
+            int count = Math.Min(minSeries.Data.Count, maxSeries.Data.Count);
+            for (int i = 0; i < count; i++)
+            {
+                DataPoint min = minSeries.Data[i];
+                DataPoint max = maxSeries.Data[i];
+                result.AddPoint(min.IsNullPoint || max.IsNullPoint
+                    ? DataPoint.CreateNullPoint(min.UnixTime)
+                    : DataPoint.CreateMinMaxPoint(min.UnixTime, min.Value, max.Value));
+            }
+            return result;
+        }
+
     }
 }

@@ -5,7 +5,6 @@ namespace ValteMex.Netflow.Web.DAL {
     using System;
     using System.Data;
     using System.Globalization;
-    using Common.Filters;
     using Orion.Common;
     using Orion.Web;
     using Reporting;

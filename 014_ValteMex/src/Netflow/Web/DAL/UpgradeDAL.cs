@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using ValteMex.Netflow.Web.DAL;
-using ValteMex.Netflow.Web.Reporting.SQL;
 
 namespace ValteMex.Netflow.Web.DAL
 {

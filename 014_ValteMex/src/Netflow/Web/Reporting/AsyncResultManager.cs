@@ -87,6 +87,19 @@ namespace ValteMex.Netflow.Web.Reporting
             return new KeyValuePair<ReportingDS, int>(result.Result, result.PercentageComplete);
         }
 
+        /// <summary>Cancels and forgets the result kept under the key, if any.</summary>
+        public static void RemoveRequest(object key)
+        {
+            lock (_lock)
+            {
+                if (key != null && _results.TryGetValue(key, out Entry entry))
+                {
+                    entry.Result.Cancel("Request removed.");
+                    _results.Remove(key);
+                }
+            }
+        }
+
         /// <summary>A live result is being polled and is not removed by CleanUp.</summary>
         public static void MarkResultAsLive(object key, bool live)
         {

@@ -1,5 +1,4 @@
 using ValteMex.Netflow.Web.Reporting.Filters;
-using ValteMex.Netflow.Reporting.Common.Filters.Visitor.ReportWriter;
 using ValteMex.Netflow.Web.Reporting.ReportingDAL;
 
 namespace ValteMex.Netflow.Web.UI

@@ -1,8 +1,6 @@
 using System;
 
 using ValteMex.Netflow.Reporting.Common.Filters;
-using ValteMex.Netflow.Reporting.Common.Filters.Interfaces;
-using ValteMex.Netflow.Web.Reporting.QueryTypes;
 using ValteMex.Netflow.Web.Reporting.ReportingDAL;
 using ValteMex.Netflow.Web.UI;
 using ValteMex.Orion.Web;

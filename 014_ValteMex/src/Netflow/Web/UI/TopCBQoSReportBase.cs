@@ -49,7 +49,7 @@ namespace ValteMex.Netflow.Web.UI
     {
       if (AppendColors && ChartStyle != ChartStyle.NoChart)
       {
-        if (ChartType == ChartType.Pie || ChartType == ChartType.Pie3D)
+        if (ChartType == ChartType.Pie2D || ChartType == ChartType.Pie3D)
         {
           // The area-chart flag is always false on this path, so the small-slice pass below always
           // runs for pies.

@@ -54,7 +54,7 @@ namespace ValteMex.Netflow.Web.UI
         protected abstract System.Web.UI.Control LoadingControl { get; }
 
         public abstract override string EditURL { get; }
-        protected abstract ReportingDAL.ReportingDALBase DAL { get; }
+        protected abstract Reporting.ReportingDAL.ReportingDALBase DAL { get; }
         protected TopResourceBase()
         {
         }

@@ -2,13 +2,11 @@ using ValteMex.Netflow.Common;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Web.DAL;
 using ValteMex.Netflow.Web.Reporting.ReportingDAL;
-using ValteMex.Netflow.Web.UI.Resources;
 using ValteMex.Orion.Web.UI;
 using ValteMex.Orion.NPM.Web;
 using ValteMex.Netflow.Strings;
 using System;
 using System.Collections.Generic;
-using ValteMex.Netflow.Common.Utils;
 
 namespace ValteMex.Netflow.Web.UI
 {

@@ -17,11 +17,9 @@ using ValteMex.Netflow.Web.AsyncResults;
 using ValteMex.Netflow.Web.Utility;
 using ValteMex.Logging;
 using ValteMex.Orion.Web.Charting.v2;
-using ValteMex.Netflow.Common.Logging;
 using ValteMex.Netflow.Web.Reporting.Filters;
 using ValteMex.Netflow.Web.AsyncResultsCoreCharts;
 using ValteMex.Netflow.Strings;
-using ValteMex.Netflow.Web.Filters;
 
 namespace ValteMex.Netflow.Web.UI
 {

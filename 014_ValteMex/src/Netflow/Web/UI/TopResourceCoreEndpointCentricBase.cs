@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using ValteMex.Netflow.Strings;
-using ValteMex.Netflow.Web.Filters;
 using ValteMex.Netflow.Web.Reporting.Filters;
 using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
 using ValteMex.Orion.NPM.Web;
@@ -11,7 +10,6 @@ using ValteMex.Orion.Web.UI;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Web.Utility;
 using ValteMex.Logging;
-using ValteMex.Netflow.Common.Logging;
 
 namespace ValteMex.Netflow.Web.UI
 {

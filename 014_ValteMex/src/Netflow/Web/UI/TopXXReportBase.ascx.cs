@@ -16,10 +16,8 @@ namespace ValteMex.Netflow.Web.UI
     using Valtemex.NetFlow.Common.Extensions;
     using ValteMex.Netflow.Reporting.Common.Filters;
     using ValteMex.Netflow.Strings;
-    using ValteMex.Netflow.Web.Common;
     using ValteMex.Netflow.Web.Reporting;
     using ValteMex.Netflow.Web.Utility;
-    using ValteMex.Netflow.Web.Utility.Html;
     using ValteMex.Orion.Web;
     using ValteMex.Orion.Web.DisplayTypes;
 

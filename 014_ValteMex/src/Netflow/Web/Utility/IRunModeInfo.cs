@@ -1,7 +1,5 @@
 using ValteMex.Netflow.Common;
 using ValteMex.Netflow.Reporting.Common;
-using ValteMex.Netflow.Reporting.Common.Domain;
-using ValteMex.Netflow.Reporting.Common.Domain.Reports;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Web.DAL.CBQoS;
 

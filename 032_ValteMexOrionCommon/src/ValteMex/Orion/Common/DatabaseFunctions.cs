@@ -66,6 +66,9 @@ namespace ValteMex.Orion.Common
         public static DateTime GetDateTime(IDataReader reader, string column) { return GetDateTime(reader, reader.GetOrdinal(column)); }
         public static DateTime GetDateTime(IDataReader reader, int index) { return reader.IsDBNull(index) ? DateTime.MinValue : Convert.ToDateTime(reader.GetValue(index)); }
 
+        /// <summary>The column's date marked as the given kind (the database stores local or UTC times without saying which).</summary>
+        public static DateTime GetDateTime(IDataReader reader, int index, DateTimeKind kind) { return DateTime.SpecifyKind(GetDateTime(reader, index), kind); }
+
         public static Guid GetGuid(IDataReader reader, string column) { return GetGuid(reader, reader.GetOrdinal(column)); }
         public static Guid GetGuid(IDataReader reader, int index) { return reader.IsDBNull(index) ? Guid.Empty : (Guid)reader.GetValue(index); }
 

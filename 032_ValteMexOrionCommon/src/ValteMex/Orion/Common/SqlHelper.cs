@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Diagnostics;
+using System.Linq;
 
 namespace ValteMex.Orion.Common
 {
@@ -11,6 +13,21 @@ namespace ValteMex.Orion.Common
     {
         /// <summary>Queries that take longer than this are logged as long-running.</summary>
         public static readonly TimeSpan LongRunningQueryTime = TimeSpan.FromSeconds(30);
+
+        /// <summary>Raised after each command run here, with its text, parameters and time (a profiler listens).</summary>
+        public static event EventHandler<SqlExecutedEventArgs> SqlExecuted;
+
+        private static T Run<T>(SqlCommand command, Func<T> run)
+        {
+            var handler = SqlExecuted;
+            if (handler == null)
+                return run();
+            var watch = Stopwatch.StartNew();
+            T result = run();
+            string parameters = string.Join(", ", command.Parameters.Cast<SqlParameter>().Select(p => p.ParameterName + "=" + p.Value));
+            handler(null, new SqlExecutedEventArgs(command.CommandText, parameters, watch.Elapsed));
+            return result;
+        }
 
         public static SqlCommand GetTextCommand(string commandText)
         {
@@ -32,7 +49,7 @@ namespace ValteMex.Orion.Common
             try
             {
                 command.Connection = connection;
-                return command.ExecuteReader(CommandBehavior.CloseConnection);
+                return Run(command, () => command.ExecuteReader(CommandBehavior.CloseConnection));
             }
             catch
             {
@@ -54,7 +71,7 @@ namespace ValteMex.Orion.Common
             using (var connection = DatabaseFunctions.OpenNewDatabaseConnection())
             {
                 command.Connection = connection;
-                return command.ExecuteScalar();
+                return Run(command, command.ExecuteScalar);
             }
         }
 
@@ -63,7 +80,7 @@ namespace ValteMex.Orion.Common
             using (var connection = DatabaseFunctions.OpenNewDatabaseConnection())
             {
                 command.Connection = connection;
-                return command.ExecuteNonQuery();
+                return Run(command, command.ExecuteNonQuery);
             }
         }
 
@@ -75,12 +92,23 @@ namespace ValteMex.Orion.Common
 
         public static DataTable ExecuteDataTable(SqlCommand command)
         {
+            return ExecuteDataTable(command, new DataTable());
+        }
+
+        /// <summary>Adds the command's rows to the given table (merged by its primary key, if it has one) and returns it.</summary>
+        public static DataTable ExecuteDataTable(SqlCommand command, DataTable table)
+        {
             using (var reader = ExecuteReader(command))
-            {
-                var table = new DataTable();
                 table.Load(reader);
-                return table;
-            }
+            return table;
+        }
+
+        /// <summary>Runs the command on the caller's open connection, in the transaction when one is given; the connection stays open.</summary>
+        public static IDataReader ExecuteReader(SqlCommand command, SqlConnection connection, SqlTransaction transaction)
+        {
+            command.Connection = connection;
+            command.Transaction = transaction;
+            return Run(command, command.ExecuteReader);
         }
 
         /// <summary>Runs the command on the caller's open connection.</summary>
@@ -94,7 +122,7 @@ namespace ValteMex.Orion.Common
         {
             command.Connection = connection;
             command.Transaction = transaction;
-            return command.ExecuteScalar();
+            return Run(command, command.ExecuteScalar);
         }
 
         /// <summary>Runs the command on the caller's open connection.</summary>
@@ -108,7 +136,7 @@ namespace ValteMex.Orion.Common
         {
             command.Connection = connection;
             command.Transaction = transaction;
-            return command.ExecuteNonQuery();
+            return Run(command, command.ExecuteNonQuery);
         }
 
         /// <summary>True when the query returns at least one row.</summary>

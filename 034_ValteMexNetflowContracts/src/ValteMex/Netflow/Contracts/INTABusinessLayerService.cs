@@ -1,13 +1,14 @@
+using System;
 using System.ServiceModel;
 
 namespace ValteMex.Netflow.Contracts
 {
     /// <summary>
-    /// The NetFlow business layer that the collector hosts and the web pages call.
+    /// The NetFlow business layer that the collector hosts and the web pages call; a client is disposed after use.
     /// </summary>
     [ServiceContract]
     [ServiceKnownType(typeof(LicenseInfo))]
-    public interface INTABusinessLayerService
+    public interface INTABusinessLayerService : IDisposable
     {
         [OperationContract]
         ILicenseInfo GetLicenseInfo();

@@ -49,6 +49,8 @@ namespace ValteMex.Netflow.Web.Reporting.ReportingDAL
         /// <summary>
         /// Reads the top rows and, when <paramref name="includeChartArea"/> is set, their bytes per interval. A row
         /// without a key is the total of all traffic: it becomes the top table's TotalBytes instead of an item.
+        /// <paramref name="includeTotalTraffic"/> asks the library for that total; <paramref name="viewID"/> is not
+        /// read, since the library's queries take no view.
         /// </summary>
         public ReportingDS GetReport(IFilterCollection filters, int count, bool tx, bool rx, bool includeTotalTraffic, bool includeChartArea, string topKey, int? viewID)
         {

@@ -1,3 +1,5 @@
+using ValteMex.LicenseServer;
+
 namespace ValteMex.Orion.Core.Common
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace ValteMex.Orion.Core.Common
     /// </summary>
     public class RemoteFeatureManager : FeatureManager
     {
+        /// <summary>
+        /// Whether the named feature ("Syslog", "Traps", ...) is licensed.
+        /// </summary>
+        public bool IsFeatureEnabled(string featureName)
+        {
+            return LicenseStore.IsFeatureAllowed(featureName);
+        }
     }
 }

@@ -23,6 +23,16 @@ namespace ValteMex.Orion.Core.Common
             }
         }
 
+        /// <summary>
+        /// The polling method named by a node's ObjectSubType ("ICMP", "SNMP", "WMI", any case); ICMP for
+        /// anything else.
+        /// </summary>
+        public static NodeSubType MapNodeSubType(string objectSubType)
+        {
+            NodeSubType subType;
+            return Enum.TryParse((objectSubType ?? string.Empty).Trim(), true, out subType) ? subType : NodeSubType.ICMP;
+        }
+
         public static SnmpAuthMethod MapAuthType(SNMPv3AuthType authType)
         {
             switch (authType)

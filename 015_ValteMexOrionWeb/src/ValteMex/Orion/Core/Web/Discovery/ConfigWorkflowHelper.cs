@@ -5,16 +5,11 @@ using System.Web.SessionState;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common;
-using ValteMex.Orion.Core.Common.DiscoveryCentral;
 using ValteMex.Orion.Core.Common.Models;
-using ValteMex.Orion.Core.Common.SwisDao;
 using ValteMex.Orion.Core.Models;
-using ValteMex.Orion.Core.Models.Credential;
 using ValteMex.Orion.Core.Models.Discovery;
-using ValteMex.Orion.Core.Web.Discovery.Common.Helpers;
 using ValteMex.Orion.Web;
 using ValteMex.Orion.Web.Discovery;
-using SwisOrionDAL = ValteMex.Orion.Core.Common.SwisDAL.Orion;
 
 namespace ValteMex.Orion.Core.Web.Discovery
 {

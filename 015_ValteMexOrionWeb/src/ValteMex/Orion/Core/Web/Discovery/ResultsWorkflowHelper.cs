@@ -6,7 +6,6 @@ using System.Collections;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Enums;
-using ValteMex.Orion.Core.Common.Exceptions;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Models.DiscoveredObjects;
 using ValteMex.Orion.Core.Models.OldDiscoveryModels;
@@ -381,12 +380,12 @@ namespace ValteMex.Orion.Core.Web.Discovery
             {
                 using (CoreBusinessLayerProxy businessProxy = CoreBusinessLayerProxy.CreateCoreBusinessLayerProxy(BusinessLayerExceptionHandler))
                 {
-                    // The combined flags ask for both undefined and discovered nodes, so already
-                    // imported ones are included.
-                    DiscoveryNodeStatus nodeStatus = DiscoveryNodeStatus.Undefined | DiscoveryNodeStatus.Discovered;
+                    // Nothing sets no status condition, so every discovered node is asked for and
+                    // already imported ones are included.
+                    DiscoveryNodeStatus nodeStatus = DiscoveryNodeStatus.Nothing;
 
                     bool result;
-                    results = businessProxy.GetDiscoveryResultsList(nodeStatus, DiscoveryResultsFilterType.ByProfileId,
+                    results = businessProxy.GetDiscoveryResultsList(nodeStatus, DiscoveryResultsFilterType.ProfileID,
                         profileID, false, out result, true);
 
                     discoveryResult = discoveryResult = businessProxy.GetDiscoveryResult(profileID);
@@ -422,10 +421,10 @@ namespace ValteMex.Orion.Core.Web.Discovery
                 using (CoreBusinessLayerProxy businessProxy = CoreBusinessLayerProxy.CreateCoreBusinessLayerProxy(BusinessLayerExceptionHandler))
                 {
                     // Unlike the complete load, this asks for nodes not yet imported.
-                    DiscoveryNodeStatus nodeStatus = DiscoveryNodeStatus.Undefined |
+                    DiscoveryNodeStatus nodeStatus = DiscoveryNodeStatus.Nothing |
                                                      DiscoveryNodeStatus.NotImported;
                     bool result;
-                    results = businessProxy.GetDiscoveryResultsList(nodeStatus, DiscoveryResultsFilterType.ByProfileId,
+                    results = businessProxy.GetDiscoveryResultsList(nodeStatus, DiscoveryResultsFilterType.ProfileID,
                         profileID, false, out result, true);
 
                     // First throws InvalidOperationException when no result has this profile id.

@@ -24,6 +24,9 @@ namespace ValteMex.Orion.Core.Common.Models
         [DataMember] public string InterfaceTypeDescription { get; set; }
         [DataMember] public string InterfaceIcon { get; set; }
         [DataMember] public double InterfaceSpeed { get; set; }
+        [DataMember] public double InBandwidth { get; set; }
+        [DataMember] public double OutBandwidth { get; set; }
+        [DataMember] public int InterfaceMTU { get; set; }
         [DataMember] public string PhysicalAddress { get; set; }
         [DataMember] public string ObjectSubType { get; set; }
         [DataMember] public bool CollectAvailability { get; set; }

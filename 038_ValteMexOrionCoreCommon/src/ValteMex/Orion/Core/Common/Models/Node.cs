@@ -20,5 +20,18 @@ namespace ValteMex.Orion.Core.Common.Models
         [DataMember] public uint SNMPPort { get; set; }
         [DataMember] public bool SNMPV2Only { get; set; }
         [DataMember] public SnmpCredentialsV2 ReadOnlyCredentials { get; set; } = new SnmpCredentialsV2();
+        [DataMember] public SnmpCredentialsV2 ReadWriteCredentials { get; set; } = new SnmpCredentialsV2();
+        [DataMember] public NodeSubType NodeSubType { get; set; }
+        [DataMember] public string GroupStatus { get; set; }
+        [DataMember] public string StatusDescription { get; set; }
+        [DataMember] public TimeSpan PollInterval { get; set; }
+        [DataMember] public TimeSpan StatCollection { get; set; }
+        [DataMember] public TimeSpan TopologyPollInterval { get; set; }
+        [DataMember] public int RediscoveryInterval { get; set; }
+        [DataMember] public DateTime NextPoll { get; set; }
+        [DataMember] public DateTime NextRediscovery { get; set; }
+        [DataMember] public DateTime UnManageFrom { get; set; }
+        [DataMember] public DateTime UnManageUntil { get; set; }
+        [DataMember] public bool Allow64BitCounters { get; set; }
     }
 }
