@@ -236,22 +236,22 @@ namespace ValteMex.Orion.Web.Charting
         }
 
         /// <summary>
-        /// Adds a column layer for the bar series of the derived chart (its List&lt;NumericSeries&gt;
-        /// field): one series per subset, or per table of a custom poller chart, all on the first
-        /// subset's field.
+        /// Adds a column layer for the bar series of the derived chart (its _dataBarSeries, or its
+        /// _dataSeries of NumericSeries): one series per subset, or per table of a custom poller
+        /// chart, all on the first subset's field. A chart with rate series (_rateSeries) draws
+        /// bars for its even subsets only, the odd ones being the rates, in the palette colour.
         /// </summary>
         protected void CreateBarChartLayer(AxisItem yAxis, ChartArea chartArea)
         {
-            List<NumericSeries> bars = null;
-            for (Type type = GetType(); bars == null && type != typeof(ChartBase); type = type.BaseType)
-                foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                    if (field.FieldType == typeof(List<NumericSeries>))
-                        bars = (List<NumericSeries>)field.GetValue(this);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            Type type = GetType();
+            var field = type.GetField("_dataBarSeries", flags) ?? type.GetField("_dataSeries", flags);
+            List<NumericSeries> bars = field == null ? null : field.GetValue(this) as List<NumericSeries>;
             if (bars == null)
                 return;
-            IList<Subset> subsets = (IList<Subset>)GetType().GetProperty("ChartSubsets").GetValue(this, null);
-            var cp = GetType().GetProperty("IsCPChart");
-            bool isCP = cp != null && (bool)cp.GetValue(this, null);
+            IList<Subset> subsets = (IList<Subset>)type.GetProperty("ChartSubsets").GetValue(this, null);
+            bool isCP = (bool)type.GetProperty("IsCPChart").GetValue(this, null);
+            bool totals = type.GetField("_rateSeries", flags) != null;
 
             AxisItem xAxis = new AxisItem();
             xAxis.axisNumber = AxisNumber.X_Axis;
@@ -267,10 +267,11 @@ namespace ValteMex.Orion.Web.Charting
             layer.AxisX = xAxis;
             layer.AxisY = yAxis;
             layer.ChartArea = chartArea;
-            for (int i = 0; i < bars.Count; i++)
+            for (int i = 0; i < bars.Count; i += totals && !isCP ? 2 : 1)
             {
-                Subset subset = subsets[isCP ? 0 : Math.Min(i, subsets.Count - 1)];
-                bars[i].PEs.Add(new PaintElement(isCP ? LayerColors[i % LayerColors.Length] : subset.Color));
+                Subset subset = subsets[isCP ? 0 : i];
+                if (!totals && (!isCP || bars.Count > 1))
+                    bars[i].PEs.Add(new PaintElement(isCP ? LayerColors[i % LayerColors.Length] : subset.Color));
                 bars[i].Data.LabelColumn = "DateTime";
                 bars[i].Data.ValueColumn = subset.Field;
                 bars[i].Label = subset.Name;
