@@ -256,8 +256,12 @@ namespace ValteMex.Orion.Web.Charting
             AxisItem xAxis = new AxisItem();
             xAxis.axisNumber = AxisNumber.X_Axis;
             xAxis.DataType = AxisDataType.String;
-            xAxis.SetLabelAxisType = SetLabelAxisType.GroupBySeries;
-            xAxis.Labels.Font = LabelsFont;
+            xAxis.MajorGridLines.Visible = false;
+            xAxis.Labels.Visible = false;
+            xAxis.Labels.SeriesLabels.Visible = false;
+            xAxis.SetLabelAxisType = SetLabelAxisType.ContinuousData;
+            xAxis.TickmarkStyle = AxisTickStyle.DataInterval;
+            xAxis.TickmarkPercentage = 100;
             xAxis.Extent = BottomExtent;
             xAxis.LineThickness = 1;
             chartArea.Axes.Add(xAxis);
