@@ -33,7 +33,6 @@ namespace ValteMex.Orion.Web.Charting
         };
 
         private const int Margin = 4;
-        private static int _labelKey;
 
         protected UltraChart _chart;
 
@@ -174,7 +173,7 @@ namespace ValteMex.Orion.Web.Charting
                 axis.RangeMax = maxValue;
             }
 
-            string key = "YLABEL" + System.Threading.Interlocked.Increment(ref _labelKey);
+            string key = "LABEL_" + axisNumber;
             if (_chart.LabelHash == null)
                 _chart.LabelHash = new Hashtable();
             _chart.LabelHash[key] = GetRenderer(unit);
@@ -285,10 +284,13 @@ namespace ValteMex.Orion.Web.Charting
             _chart.CompositeChart.ChartLayers.Add(layer);
         }
 
-        /// <summary>The legend text of a custom poller row: its label, or the assignment when it has none.</summary>
-        protected string GetLabelStringForRowId(CustomPollerAssignment assignment, string rowId)
+        /// <summary>
+        /// The legend text of a custom poller row: the label its table carries (the Label column
+        /// of its first row), the same for every assignment.
+        /// </summary>
+        protected string GetLabelStringForRowId(CustomPollerAssignment assignment, string rowLabel)
         {
-            return string.IsNullOrEmpty(rowId) && assignment != null ? assignment.ToString() : rowId;
+            return rowLabel;
         }
 
         /// <summary>False for NaN, infinities and the MinValue/MaxValue seeds of min/max searches.</summary>

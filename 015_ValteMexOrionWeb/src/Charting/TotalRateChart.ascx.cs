@@ -359,10 +359,10 @@ namespace ValteMex.Orion.Web.Charting
 
 			chartArea.Axes.Add(invisibleAxisItem);
 
-			// Point layers are left out of the legend, so the scatter markers do not duplicate the
-			// rate entries.
+			// Scatter (point) layers are left out of the legend, so the scatter markers do not
+			// duplicate the rate entries.
 			foreach (ChartLayerAppearance layer in _chart.CompositeChart.ChartLayers)
-				if (layer.ChartType != ChartType.PointChart)
+				if (layer.ChartType != ChartType.ScatterChart)
 					legend.ChartLayers.Add(layer);
 
 			// Add the legend to the CompositeChart

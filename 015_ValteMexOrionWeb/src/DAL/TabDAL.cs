@@ -47,7 +47,7 @@ FROM UserTabs ut INNER JOIN Tabs t ON t.ID = ut.TabID WHERE ut.TabID = @TabID OR
         public static void GetTabs(string accountId, bool includeNoneBars, Action<IDataReader> readRow)
         {
             SqlCommand command = SqlHelper.GetTextCommand("SELECT * FROM (" + UserTabsSql + @") tabs
-WHERE @IncludeNone = 1 OR tabs.MenuBarID <> @None ORDER BY tabs.TabPosition");
+WHERE @IncludeNone = 1 OR ISNULL(tabs.MenuBarID, '') <> @None ORDER BY tabs.TabPosition");
             command.Parameters.AddWithValue("@AccountID", accountId ?? String.Empty);
             command.Parameters.AddWithValue("@IncludeNone", includeNoneBars);
             command.Parameters.AddWithValue("@None", NoneBar);

@@ -15,6 +15,7 @@ namespace ValteMex.Orion.Core.Common
     /// The operations of the Core business layer service that its clients call.
     /// </summary>
     [ServiceContract(Name = "CoreBusinessLayer", Namespace = "http://schemas.valtemex.com/2008/Orion")]
+    [Proxy.Hubble.Hubble]
     public interface ICoreBusinessLayer
     {
         [OperationContract] string GetSiteAddress();

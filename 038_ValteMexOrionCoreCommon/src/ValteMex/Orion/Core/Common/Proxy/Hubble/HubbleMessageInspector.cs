@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.ServiceModel;
 using System.ServiceModel.Channels;
-using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using ValteMex.Orion.Common;
 
 namespace ValteMex.Orion.Core.Common.Proxy.Hubble
 {
     /// <summary>
-    /// Times each call of a service client it is added to (as an endpoint behaviour) while the call
-    /// profiler is active. The services here report no queries of their own, so the list is empty.
+    /// Times each call of a client of a [Hubble] contract while the call profiler is active. The
+    /// services here report no queries of their own, so the list of queries is empty.
     /// </summary>
-    public class HubbleMessageInspector : IClientMessageInspector, IEndpointBehavior
+    public class HubbleMessageInspector : IClientMessageInspector
     {
         /// <summary>Whether calls are timed.</summary>
         public static bool IsActive { get; set; }
@@ -20,7 +20,7 @@ namespace ValteMex.Orion.Core.Common.Proxy.Hubble
         /// <summary>Raised when a timed call has come back.</summary>
         public static event EventHandler<HubbleDataEventArgs> HubbleDataReceived;
 
-        public object BeforeSendRequest(ref Message request, System.ServiceModel.IClientChannel channel)
+        public object BeforeSendRequest(ref Message request, IClientChannel channel)
         {
             return IsActive ? new KeyValuePair<string, Stopwatch>(request.Headers.Action, Stopwatch.StartNew()) : (object)null;
         }
@@ -34,23 +34,6 @@ namespace ValteMex.Orion.Core.Common.Proxy.Hubble
             var call = (KeyValuePair<string, Stopwatch>)correlationState;
             string action = call.Key ?? String.Empty;
             handler(null, new HubbleDataEventArgs(action.Substring(action.LastIndexOf('/') + 1), call.Value.Elapsed, new List<SqlExecutedEventArgs>()));
-        }
-
-        public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
-        {
-            clientRuntime.MessageInspectors.Add(this);
-        }
-
-        public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
-        {
-        }
-
-        public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
-        {
-        }
-
-        public void Validate(ServiceEndpoint endpoint)
-        {
         }
     }
 }

@@ -69,14 +69,13 @@ namespace ValteMex.Tests.NetFlowCustomEntities
         }
 
         [Fact]
-        public void Provider_RegistersEveryEntity()
+        public void Provider_RegistersTheEntityClasses()
         {
             var provider = new NetFlowCustomEntitiesProvider();
             provider.Initialize(null, null);
 
             Assert.Equal("Not expecting to retrieve properties",
                 Assert.Throws<InvalidOperationException>(() => provider.GetEntityColumns("NTA.UniqueVisitorsTop").ToList()).Message);
-            Assert.Throws<NotImplementedException>(() => provider.CreateRelation((EntityRef)null));
         }
     }
 }

@@ -34,6 +34,10 @@ namespace ValteMex.Tests.Reporting
         [InlineData("E:~10.0.0.1", WhichFilterApply.Flow, "( StartTime >= '2020-01-01T09:45:00' AND StartTime < '2020-01-01T11:00:00' ) AND  ( (SourceIPSort  <>  10000000001 AND  DestIPSort  <>  10000000001) ) ")]
         [InlineData("C:10.0.0.1-10.0.0.2", WhichFilterApply.Flow, "( StartTime >= '2020-01-01T09:45:00' AND StartTime < '2020-01-01T11:00:00' ) AND  ( ((SourceIPSort  =  10000000001 AND DestIPSort  =  10000000002) OR  (DestIPSort  =  10000000001 AND SourceIPSort  =  10000000002)) ) ")]
         [InlineData("TS:0,184", WhichFilterApply.Flow, "( StartTime >= '2020-01-01T09:45:00' AND StartTime < '2020-01-01T11:00:00' ) AND (  ToS  =  N'0'   OR  ToS  =  N'184' )")]
+        [InlineData("G:3,7", WhichFilterApply.Flow, "( StartTime >= '2020-01-01T09:45:00' AND StartTime < '2020-01-01T11:00:00' ) AND  (EXISTS (SELECT * FROM IPAddressGroups AS Groups WHERE (Groups.Enabled=1) AND ( (SourceIPSort BETWEEN Groups.IPRangeStart AND Groups.IPRangeEnd) OR (DestIPSort BETWEEN Groups.IPRangeStart AND Groups.IPRangeEnd) ) AND ( (Groups.IPAddressGroupID = N'3') OR  (Groups.IPAddressGroupID = N'7')) )) ")]
+        [InlineData("S:~100,200", WhichFilterApply.Join, " AND  ( (SourceAS  <>  100 AND  DestAS  <>  100) AND (SourceAS  <>  200 AND  DestAS  <>  200) ) ")]
+        [InlineData("SC:100-200", WhichFilterApply.Flow, "( StartTime >= '2020-01-01T09:45:00' AND StartTime < '2020-01-01T11:00:00' ) AND  ( ((SourceAS  =  100 AND DestAS  =  200) OR  (DestAS  =  100 AND SourceAS  =  200)) ) ")]
+        [InlineData("CM:17;FD:Egress", WhichFilterApply.Flow, "( StartTime >= '2020-01-01T09:45:00' AND StartTime < '2020-01-01T11:00:00' )")]
         public void WhereClause_PerFilterKindAndScope(string id, WhichFilterApply scope, string expected)
         {
             Assert.Equal(expected, new WhereClauseBuilder().BuildWhereClause(Filters(id + ";" + Period), null, scope));
@@ -74,6 +78,13 @@ namespace ValteMex.Tests.Reporting
         {
             public string Top(IFilterCollection f) { return BuildTopQuery(f, 10, true, false, null, false, null); }
             public string Detail(IFilterCollection f) { return BuildDetailQuery(f, true, true, true, new ArrayList { "US" }, null); }
+        }
+
+        private class Transferred : TransferredDataDAL
+        {
+            public string Top(IFilterCollection f, params string[] args) { return BuildTopQuery(f, 5, true, true, Args(args), false, null); }
+            public string Detail(IFilterCollection f, params string[] args) { return BuildDetailQuery(f, false, true, true, new ArrayList(), Args(args)); }
+            private static Dictionary<string, string> Args(string[] args) { return args.ToDictionary(a => a.Split('=')[0], a => a.Split('=')[1]); }
         }
 
         private static readonly Regex Token = new Regex(@"\[[A-Z_0-9]{4,}\]");
@@ -133,6 +144,22 @@ namespace ValteMex.Tests.Reporting
             Assert.DoesNotContain("--NATIVE DEST JOIN", top);
             Assert.Contains("CREATE TABLE #DetailDump (CountryCode varchar(2), StartTime datetime, TotalBytes bigint)", detail);
             Assert.Contains("WITH ROLLUP", detail);
+        }
+
+        [Fact]
+        public void TransferredDataTopAndDetail_SplitAnEndpointViewIntoTxAndRx()
+        {
+            var filters = Filters("E:10.0.0.1;" + Period);
+            string top = new Transferred().Top(filters, "TransferredDataType=Bytes", "ReturnAsTransferred=false");
+            string detail = new Transferred().Detail(filters, "TransferredDataType=Packets", "ReturnAsTransferred=false");
+
+            Assert.False(Token.IsMatch(top), Token.Match(top).Value);
+            Assert.False(Token.IsMatch(detail), Token.Match(detail).Value);
+            Assert.Contains("AND  ( (DestIPSort  =  10000000001) ) ", top);
+            Assert.Contains("AND  ( (SourceIPSort  =  10000000001) ) ", top);
+            Assert.DoesNotContain("(SourceIPSort  =  10000000001) ) ", new Transferred().Top(filters, "TransferredDataType=Bytes", "ReturnAsTransferred=true"));
+            Assert.Contains("TotalPackets", detail);
+            Assert.Throws<ArgumentNullException>(() => new Transferred().Top(filters, "TransferredDataType=Bytes"));
         }
 
         [Theory]
