@@ -24,7 +24,8 @@ namespace ValteMex.Orion.Web
             jQuery,
             Ext,
             ExtDebug,
-            ExtCssOnly
+            ExtCssOnly,
+            ExtJs = Ext
         }
 
         private readonly WebFileQueued _file;
@@ -48,6 +49,14 @@ namespace ValteMex.Orion.Web
         public static OrionInclude LegacyFile(string absolutePath)
         {
             return new OrionInclude(PathResolver.Instance.FileByAbsolutePath(absolutePath));
+        }
+
+        /// <summary>
+        /// Queues the files of a script framework of the given version.
+        /// </summary>
+        public static void CoreFramework(Framework framework, string version)
+        {
+            WebFileRegistry.AddFramework(PathResolver.Instance, framework, version);
         }
 
         public OrionInclude SetSection(Section section)

@@ -8,6 +8,29 @@ namespace ValteMex.Orion.Web
     public class OrionView : Page
     {
         private ViewInfo _viewInfo;
+        private NetObject _netObject;
+
+        /// <summary>
+        /// The net object shown: the one named by the request's NetObject unless one is set.
+        /// </summary>
+        public NetObject NetObject
+        {
+            get
+            {
+                if (_netObject == null && !string.IsNullOrEmpty(Request["NetObject"]))
+                    _netObject = NetObjectFactory.Create(Request["NetObject"]);
+                return _netObject;
+            }
+            set { _netObject = value; }
+        }
+
+        /// <summary>
+        /// The type of the view shown.
+        /// </summary>
+        public virtual string ViewType
+        {
+            get { return ViewInfo == null ? null : ViewInfo.ViewType; }
+        }
 
         public ViewInfo ViewInfo
         {

@@ -8,6 +8,7 @@ namespace ValteMex.Orion.Web.UI
         Secondary,
         Primary,
 		Small,
-		Resource
+		Resource,
+		SmallNeutral
     }
 }

@@ -23,6 +23,7 @@ namespace ValteMex.Orion.Web.UI
         Delete,
         Edit,
         DiscoverNodes,
-		AddDevice
+		AddDevice,
+		Apply
     }
 }

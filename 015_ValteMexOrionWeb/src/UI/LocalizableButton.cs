@@ -55,6 +55,7 @@ namespace ValteMex.Orion.Web.UI
                 case ButtonType.Secondary:
                     this.CssClass += " sw-btn-secondary sw-btn";
                     break;
+                case ButtonType.SmallNeutral:
                 case ButtonType.Small:
                     this.CssClass += " sw-btn-small sw-btn";
                     break;

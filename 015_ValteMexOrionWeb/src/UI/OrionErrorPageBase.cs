@@ -34,5 +34,14 @@ namespace ValteMex.Orion.Web.UI
                 context.Session[ErrorKey] = details;
         }
 
+        /// <summary>
+        /// Keeps the error and hands the request over to its error page.
+        /// </summary>
+        public static void TransferToErrorPage(HttpContext context, ErrorInspectorDetails details)
+        {
+            CacheError(context, details);
+            context.Server.Transfer(details.ErrorPageResolved);
+        }
+
     }
 }

@@ -13,6 +13,7 @@ using Xunit;
 
 namespace ValteMex.Tests.Infragistics
 {
+    [Collection("Chart drawing")]
     public class ChartImageTests
     {
         /// <summary>A request whose response bytes are kept.</summary>

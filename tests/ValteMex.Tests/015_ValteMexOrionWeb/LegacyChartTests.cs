@@ -11,6 +11,7 @@ using Xunit;
 
 namespace ValteMex.Tests.OrionWeb
 {
+    [Collection("Chart drawing")]
     public class LegacyChartTests
     {
         private sealed class DrawnLinearChart : LinearChart

@@ -42,6 +42,11 @@ namespace ValteMex.Orion.Web.Charting.v2
 
         public ChartResourceSettings ChartResourceSettings { get; private set; }
 
+        /// <summary>
+        /// The zoom the chart opens with; the resource's ChartInitialZoom setting unless set.
+        /// </summary>
+        public string InitialZoom { get; set; }
+
         protected string DisplayDetails { get; set; }
 
         /// <summary>
@@ -212,7 +217,7 @@ namespace ValteMex.Orion.Web.Charting.v2
             typedBag["CalculateTrendLine"] = ChartResourceSettings.CalculateTrendLine;
             typedBag["CalculateSum"] = ChartResourceSettings.CalculateSum;
             typedBag["Calculate95thPercentile"] = ChartResourceSettings.Calculate95thPercentile;
-            typedBag["initialZoom"] = ChartResourceSettings.ChartInitialZoom;
+            typedBag["initialZoom"] = InitialZoom ?? ChartResourceSettings.ChartInitialZoom;
             typedBag["ResourceProperties"] = GetResourcePropertiesAsDictionary();
 
             return typedBag;

@@ -87,9 +87,17 @@ namespace ValteMex.Netflow.Web.Reporting.Filters
             _filters.Add(filter);
         }
 
+        /// <summary>
+        /// The filters, with a flow direction that the filter ID set among them (the universal collection keeps it apart).
+        /// </summary>
         public IEnumerator<INetflowFilter> GetEnumerator()
         {
-            return _filters.GetEnumerator();
+            IEnumerable<INetflowFilter> filters = _filters;
+            if (_filters.FlowDirectionIsSetManually)
+            {
+                filters = filters.Concat(new INetflowFilter[] { FlowDirectionFilter.CreateFlowDirectionFilterFromEnum(_filters.FlowDirection) });
+            }
+            return filters.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
