@@ -311,6 +311,8 @@ namespace ValteMex.Orion.Web.Charting
 					CreateRateLineLayer(_commonY2Axis, chartArea);
 					break;
 			}
+			// The rate lines' time axis is the one OnDataBinding pads by half a sample.
+			_numericXAxis = _rateLineXAxis;
 
 			// This top X2 axis draws no data. Its Extent reserves space above the plot for the
 			// legend and titles.

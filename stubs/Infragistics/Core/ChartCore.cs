@@ -8,6 +8,7 @@ using System.Globalization;
 using Infragistics.UltraChart.Core.Core2D;
 using Infragistics.UltraChart.Core.Layout;
 using Infragistics.UltraChart.Core.Primitives;
+using Infragistics.UltraChart.Core.Util;
 using Infragistics.UltraChart.Data;
 using Infragistics.UltraChart.Data.Series;
 using Infragistics.UltraChart.Resources;
@@ -318,6 +319,8 @@ namespace Infragistics.UltraChart.Core
 		private Axis2D XMapping(PlotLayer layer)
 		{
 			layer.Time = layer.Series.Exists(delegate(PlotSeries s) { return s.Time; });
+			if (layer.AxisX.RangeType == AxisRangeType.Custom)
+				return new Axis2D(layer.AxisX.RangeMin, layer.AxisX.RangeMax, layer.Plot.Left, layer.Plot.Right);
 			if (!layer.Time)
 			{
 				int count = 1;
@@ -436,13 +439,17 @@ namespace Infragistics.UltraChart.Core
 				}
 			}
 			int room = ticks.Count > 1 ? (int)Math.Abs(layer.X.Map(ticks[1]) - layer.X.Map(ticks[0])) : plot.Width;
+			TextOrientation orientation = axis.Labels.Orientation;
+			if (orientation == TextOrientation.Auto)
+				orientation = contexts.Exists(delegate(Hashtable c) { return TextWidth(ItemFormat(axis.Labels), c, axis.Labels.Font) > room; }) ? TextOrientation.VerticalLeftFacing : TextOrientation.Horizontal;
+			bool vertical = orientation == TextOrientation.VerticalLeftFacing || orientation == TextOrientation.VerticalRightFacing;
 			for (int i = 0; i < ticks.Count; i++)
 			{
 				float x = layer.X.Map(ticks[i]);
 				if (axis.MajorGridLines.Visible)
 					AddLine(x, plot.Top, x, plot.Bottom, axis.MajorGridLines.Color, axis.MajorGridLines.Thickness);
 				if (axis.Labels.Visible)
-					AddText(new Rectangle((int)x - room / 2, plot.Bottom + 4, Math.Max(room, 10), Math.Max(axis.Extent - 6, 12)), ItemFormat(axis.Labels), contexts[i], Style(axis.Labels.Font, axis.Labels.FontColor, StringAlignment.Center, StringAlignment.Near));
+					AddText(new Rectangle((int)x - room / 2, plot.Bottom + 4, Math.Max(room, 10), Math.Max(axis.Extent - 6, 12)), ItemFormat(axis.Labels), contexts[i], Style(axis.Labels.Font, axis.Labels.FontColor, StringAlignment.Center, vertical ? StringAlignment.Center : StringAlignment.Near, orientation));
 			}
 			if (axis.LineThickness > 0)
 				AddLine(plot.Left, plot.Bottom, plot.Right, plot.Bottom, axis.LineColor, axis.LineThickness);
@@ -594,7 +601,7 @@ namespace Infragistics.UltraChart.Core
 				return;
 			PlotPoint others = new PlotPoint(-1, 0, settings.OthersCategoryText, false);
 			Rectangle plot = layer.Plot;
-			int diameter = (int)(Math.Min(plot.Width, plot.Height) * settings.RadiusFactor / 100.0) - 40;
+			int diameter = (int)(Math.Min(plot.Width, plot.Height) * Math.Min(settings.RadiusFactor, 100) / 100.0) - 40;
 			Rectangle pie = new Rectangle(plot.X + (plot.Width - diameter) / 2, plot.Y + (plot.Height - diameter) / 2, Math.Max(diameter, 10), Math.Max(diameter, 10));
 			float angle = -90;
 			for (int i = 0; i <= slices.Count; i++)
@@ -747,9 +754,17 @@ namespace Infragistics.UltraChart.Core
 			_scene.Add(primitive);
 		}
 
-		private static LabelStyle Style(Font font, Color color, StringAlignment horizontal, StringAlignment vertical)
+		private static LabelStyle Style(Font font, Color color, StringAlignment horizontal, StringAlignment vertical, TextOrientation orientation = TextOrientation.Horizontal)
 		{
-			return new LabelStyle(font ?? _font, color, false, false, false, horizontal, vertical, TextOrientation.Horizontal);
+			return new LabelStyle(font ?? _font, color, false, false, false, horizontal, vertical, orientation);
+		}
+
+		/// <summary>The width of a label once its tokens are filled.</summary>
+		private int TextWidth(string format, Hashtable context, Font font)
+		{
+			using (Bitmap scratch = new Bitmap(1, 1))
+			using (Graphics measure = Graphics.FromImage(scratch))
+				return (int)measure.MeasureString(LabelFormatter.Format(format, context, _component.GetProperty("LabelHash") as Hashtable), font ?? _font).Width;
 		}
 
 		private static string ItemFormat(AxisLabelAppearance labels)

@@ -1,6 +1,7 @@
 // Stand-in for the chart library primitive Text (third-party chart library, not available).
 using System.Collections;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using Infragistics.UltraChart.Core.Util;
 using Infragistics.UltraChart.Shared.Styles;
 
@@ -57,7 +58,16 @@ namespace Infragistics.UltraChart.Core.Primitives
 			using (Brush brush = new SolidBrush(labelStyle.FontColor))
 			using (StringFormat format = labelStyle.CreateStringFormat())
 			{
-				if (bounds.Width > 0 && bounds.Height > 0)
+				if (labelStyle.Orientation == TextOrientation.VerticalLeftFacing || labelStyle.Orientation == TextOrientation.VerticalRightFacing)
+				{
+					// Vertical text is drawn horizontally in the bounds turned about their centre.
+					GraphicsState state = graphics.Save();
+					graphics.TranslateTransform(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
+					graphics.RotateTransform(labelStyle.Orientation == TextOrientation.VerticalLeftFacing ? -90 : 90);
+					graphics.DrawString(_text, font, brush, new RectangleF(-bounds.Height / 2f, -bounds.Width / 2f, bounds.Height, bounds.Width), format);
+					graphics.Restore(state);
+				}
+				else if (bounds.Width > 0 && bounds.Height > 0)
 					graphics.DrawString(_text, font, brush, bounds, format);
 				else
 					graphics.DrawString(_text, font, brush, bounds.Location, format);

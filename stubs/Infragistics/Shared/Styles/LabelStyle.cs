@@ -65,8 +65,6 @@ namespace Infragistics.UltraChart.Shared.Styles
 				format.FormatFlags |= StringFormatFlags.NoWrap;
 			if (!ClipText)
 				format.FormatFlags |= StringFormatFlags.NoClip;
-			if (Orientation == TextOrientation.VerticalLeftFacing || Orientation == TextOrientation.VerticalRightFacing)
-				format.FormatFlags |= StringFormatFlags.DirectionVertical;
 			return format;
 		}
 	}
