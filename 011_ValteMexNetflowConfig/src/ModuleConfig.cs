@@ -65,6 +65,7 @@ namespace ValteMex.Netflow.Config
 
         public static int GetLoadingDelayForThreshold(int threshold)
         {
+            TryUpdate();
             // A negative threshold would have no key <= it, so the same value as the built-in
             // default is returned instead.
             if (threshold < 0)

@@ -36,8 +36,11 @@ namespace ValteMex.Orion.Web
             if (user == null || user.IsLockedOut || user.ExpirationDate < DateTime.Now)
                 return false;
 
+            // A stored password that cannot be decrypted is unusable: it lets no password in, not even an empty one.
             string encryptedPassword = MembershipAccountDAL.GetEncryptedPassword(username);
-            if (!String.Equals(EncryptionHelper.DecryptPassword(encryptedPassword) ?? String.Empty, password ?? String.Empty))
+            string storedPassword = EncryptionHelper.DecryptPassword(encryptedPassword);
+            if ((!String.IsNullOrEmpty(encryptedPassword) && String.IsNullOrEmpty(storedPassword))
+                || !String.Equals(storedPassword ?? String.Empty, password ?? String.Empty))
                 return false;
 
             return MembershipAccountDAL.ChangePassword(username, encryptedPassword);

@@ -1034,7 +1034,7 @@ namespace ValteMex.Netflow.Web.Chart2
             chart.RenderControl(chartWriter);
 
             // Session holds, under this control's ClientID, the list of chart ids rendered before;
-            // it is null on the first render for this ClientID, and then no cleanup runs.
+            // the first render for this ClientID starts it with its own id, and has nothing to purge.
             var chartImages = ((List<string>)(this.Context.Session[this.ClientID]));
             List<string> removeChartImages = new List<string>();
             List<string> currentImages = new List<string>();
@@ -1072,6 +1072,10 @@ namespace ValteMex.Netflow.Web.Chart2
                     }
                 }
                 removeChartImages.ForEach(n => this.Context.Session.Remove(n));
+            }
+            else
+            {
+                this.Context.Session[this.ClientID] = new List<string> { _id };
             }
 
             var tmpChartID = this.ClientID + "_tmpChart";

@@ -18,12 +18,13 @@ namespace ValteMex.Tests.NetflowConfig
                     + "<asyncResources><loadingDelay threshold=\"5000\" delay=\"1500\" /><loadingDelay threshold=\"bad\" delay=\"1\" /></asyncResources></configuration>");
                 ModuleConfig.InstanceConfigurationFile = path;
 
+                // The loading delay is the first value asked for (as AjaxResourceHost does).
+                Assert.Equal(1500, ModuleConfig.GetLoadingDelayForThreshold(5000));
+                Assert.Equal(750, ModuleConfig.GetLoadingDelayForThreshold(4999));
                 Assert.Equal(2500, ModuleConfig.AsyncPollTime);
                 Assert.Equal(5, ModuleConfig.AsyncActivityTimeout);
                 Assert.Equal(77, ModuleConfig.MaxSearchResults);
                 Assert.Equal(250, ModuleConfig.MaxSearchResultsPerPage);
-                Assert.Equal(750, ModuleConfig.GetLoadingDelayForThreshold(4999));
-                Assert.Equal(1500, ModuleConfig.GetLoadingDelayForThreshold(5000));
                 Assert.Equal(750, ModuleConfig.GetLoadingDelayForThreshold(-1));
 
                 File.WriteAllText(path, "<configuration><ajax><pollTime>900</pollTime></ajax></configuration>");

@@ -34,6 +34,15 @@ namespace ValteMex.Tests.OrionWeb
         }
 
         [Theory]
+        [InlineData("Best", "Best status")]
+        [InlineData("2", "Worst status")]
+        [InlineData("mixed", "Mixed status")]
+        public void StringExtensions_GroupRollupTypeIsShownByName(string rollupType, string expected)
+        {
+            Assert.Equal(expected, rollupType.LocalizeEvaluationMethodFromString());
+        }
+
+        [Theory]
         [InlineData("raw", ReportFormat.Csv)]
         [InlineData("TXT", ReportFormat.Text)]
         [InlineData("excell", ReportFormat.Xls)]

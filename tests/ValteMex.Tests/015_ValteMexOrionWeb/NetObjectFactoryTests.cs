@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Xml;
+using ValteMex.Orion.NPM.Web;
 using ValteMex.Orion.Web;
 using Xunit;
 
@@ -42,6 +46,20 @@ namespace ValteMex.Tests.OrionWeb
             Assert.Equal("Probe", NetObjectFactory.GetFriendlyNameForNetObjectType(typeof(Probe)));
             Assert.Null(NetObjectFactory.GetPrefixForNetObjectType(typeof(NoList)));
             Assert.Throws<NetObjectFactoryException>(() => NetObjectFactory.GetViewTypeForNetObject("TNL:1"));
+        }
+
+        [Fact]
+        public void NpmModuleConfigLetsTheFactoryCreateNodesAndInterfaces()
+        {
+            var doc = new XmlDocument();
+            doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../web/Orion/NPM/NPM.config"));
+            NetObjectFactory.InitializeModule("NPM", doc);
+
+            Assert.Equal("N", NetObjectFactory.GetPrefixForNetObjectType(typeof(Node)));
+            Assert.Equal("I", NetObjectFactory.GetPrefixForNetObjectType(typeof(Interface)));
+            // The NPM net object's constructor runs and reads its row: here it ends at the database.
+            foreach (string id in new[] { "N:5", "I:7" })
+                Assert.Throws<TargetInvocationException>(() => NetObjectFactory.Create(id));
         }
     }
 }

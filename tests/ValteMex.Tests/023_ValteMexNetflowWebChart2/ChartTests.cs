@@ -1,14 +1,35 @@
 using System;
 using System.Data;
 using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.SessionState;
+using System.Web.UI;
 using ValteMex.Netflow.Web.Chart2;
 using Xunit;
 
 namespace ValteMex.Tests.WebChart2
 {
+    [Collection("Chart drawing")]
     public class ChartTests
     {
+        /// <summary>The chart as a page holds it (the naming container of its image): initialized, then rendered once.</summary>
+        private sealed class PageChart : Chart, INamingContainer
+        {
+            public PageChart(DataTable data)
+            {
+                ID = "traffic";
+                ClientIDMode = ClientIDMode.Static;
+                DataSource = data;
+                ImagePipePageName = "pipe.aspx";
+                OnInit(EventArgs.Empty);
+                RenderControl(new HtmlTextWriter(new StringWriter()));
+            }
+        }
+
         public ChartTests()
         {
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
@@ -91,6 +112,35 @@ namespace ValteMex.Tests.WebChart2
             data.Columns.Add("Value", typeof(double));
             data.Rows.Add(1.0);
             Assert.Same(data, new Chart().ReduceAxeX(data));
+        }
+    
+        [Fact]
+        public void SecondRender_PurgesTheFirstImageFromSession()
+        {
+            var context = new HttpContext(new SimpleWorkerRequest("/", Path.GetTempPath(), "page.aspx", "", new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            try
+            {
+                var data = new DataTable();
+                data.Columns.Add("Name", typeof(string));
+                data.Columns.Add("Bytes", typeof(double));
+                data.Rows.Add("HTTP", 10.0);
+                Func<string[]> images = () => context.Session.Keys.Cast<string>().Where(key => key.Contains("NTACHART")).ToArray();
+
+                new PageChart(data);
+                string[] first = images();
+                new PageChart(data);
+
+                Assert.NotEmpty(first);
+                Assert.NotEmpty(images());
+                Assert.Empty(images().Intersect(first));
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Web;
@@ -93,6 +94,12 @@ namespace ValteMex.Orion.NPM.Web
                 : myLimit.Type.TableName.Equals("Nodes", StringComparison.InvariantCultureIgnoreCase) ? "N:" + Convert.ToInt32(this["NodeID"])
                 : null;
             return id == null || Array.Exists(myLimit.GetNetObjectIDs(), objId => objId.Equals(id, StringComparison.InvariantCultureIgnoreCase));
+        }
+
+        /// <summary>Every interface, by caption (what the net object factory lists for "I:").</summary>
+        public static IEnumerable<NetObject> GetAllObjects()
+        {
+            return Node.GetAll("SELECT InterfaceID FROM Interfaces ORDER BY Caption", id => new Interface("I:" + id));
         }
 
         private double? ToDouble(string field)

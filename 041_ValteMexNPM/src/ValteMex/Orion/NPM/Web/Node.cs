@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Net;
 using ValteMex.Orion.Common;
@@ -70,6 +71,26 @@ namespace ValteMex.Orion.NPM.Web
                 return true;
             }
             return Array.Exists(myLimit.GetNetObjectIDs(), id => id.Equals("N:" + NodeID, StringComparison.InvariantCultureIgnoreCase));
+        }
+
+        /// <summary>Every node, by caption (what the net object factory lists for "N:").</summary>
+        public static IEnumerable<NetObject> GetAllObjects()
+        {
+            return GetAll("SELECT NodeID FROM Nodes ORDER BY Caption", id => new Node("N:" + id));
+        }
+
+        /// <summary>A net object made by <paramref name="create"/> for each ID that the query returns.</summary>
+        internal static List<NetObject> GetAll(string query, Func<int, NetObject> create)
+        {
+            var ids = new List<int>();
+            using (IDataReader reader = SqlHelper.ExecuteReader(query))
+            {
+                while (reader.Read())
+                {
+                    ids.Add(Convert.ToInt32(reader[0]));
+                }
+            }
+            return ids.ConvertAll(id => create(id));
         }
 
         /// <summary>The number after "PREFIX:" of a net object ID.</summary>

@@ -8,11 +8,11 @@ namespace ValteMex.Orion.Core.BusinessLayer.DAL
     public sealed class ScheduledDiscoveryNotificationItemDAL : GenericPopupNotificationItemDAL
     {
         public static readonly Guid ScheduledDiscoveryNotificationItemId = new Guid("{420BF65E-9B05-4CB3-BDEE-85637C218480}");
-        public static readonly Guid ScheduledDiscoveryNotificationTypeGuid = new Guid("{2A1A4B0E-31E4-4A1E-9C4D-4E1A5C7B9E10}");
 
+        /// <summary>The item is only read (its type comes with its row); nothing here creates one.</summary>
         protected override Guid GetNotificationItemTypeId()
         {
-            return ScheduledDiscoveryNotificationTypeGuid;
+            throw new NotSupportedException("The notification type of scheduled discovery items is not known here.");
         }
 
         protected override Guid GetPopupNotificationItemId()
