@@ -328,9 +328,7 @@ namespace ValteMex.Orion.NetFlow
                 Scheduler.Instance.Add(new ScheduledTask("RefreshNodeInterfaceCacheManagedState", RefreshNodeInterfaceCacheManagedState, null, Settings.RefreshNodeInterfaceCacheManagedStateInterval));
                 Scheduler.Instance.Add(new ScheduledTask("RefreshToSIDList", RefreshToSIDList, null, TimeSpan.FromMilliseconds(Settings.RefreshToSIDTimer)));
                 Scheduler.Instance.Add(new ScheduledTask("RefreshMonitoredProtocolIDList", RefreshMonitoredProtocolIDList, null, TimeSpan.FromMilliseconds(Settings.RefreshMonitoredProtocolIDTimer)));
-                // The section name passed here ends with a space and is used exactly as written,
-                // so the lookup uses that name. When the value is missing, the flush runs every 60
-                // seconds.
+                // When the value is missing, the flush runs every 60 seconds.
                 Scheduler.Instance.Add(new ScheduledTask("ForceFlushNewIPAddresses", ForceFlushIPAddressCacheInsertBucket, null, TimeSpan.FromSeconds(Settings.GetInt("ipAddressCache", "forceFlushInsertBucketTimer", 60)), false, true));
                 if (this._nameResolving)
                 {

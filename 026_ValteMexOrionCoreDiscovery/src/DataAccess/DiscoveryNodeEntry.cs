@@ -481,14 +481,14 @@ WHERE NodeID = @NodeID AND ProfileID = @ProfileID";
             TotalVolumesCount = GetValueOrDefault(dbData, "TotalVolumesCount", 0);
 
 
-            // This repeats the ManagedNodeID assignment above. NodeStatus is rebuilt from NONE on
+            // This repeats the ManagedNodeID assignment above. NodeStatus is rebuilt from Nothing on
             // every call, so reusing an entry does not carry over old flags.
             ManagedNodeID = dbData.IsNull("ManagedNodeID") ? -1 : (int)dbData["ManagedNodeID"];
             NodeStatus = DiscoveryNodeStatus.Nothing;
             // Managed and new are exclusive, decided only by whether the view found a matching
             // Nodes row. -1 stands for "not managed".
             NodeStatus |= ManagedNodeID == -1 ? DiscoveryNodeStatus.NotImported : DiscoveryNodeStatus.Imported;
-            // because Changed and NotIgnored or CORE_NODE_INTERFACE should be alternatively
+            // NotIgnored and Ignored are exclusive, decided by whether the node is on the ignore list.
             NodeStatus |= dbData.IsNull("IgnoredNodeID") ? DiscoveryNodeStatus.NotIgnored : DiscoveryNodeStatus.Ignored;
             // Changed is set only on managed nodes that have new interfaces or volumes. A new
             // node never gets it, even when it has volumes.

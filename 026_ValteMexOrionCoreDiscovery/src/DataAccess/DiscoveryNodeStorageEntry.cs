@@ -246,7 +246,7 @@ WHERE NodeID = @NodeID AND ProfileID = @ProfileID AND StorageID = @StorageID",
                 Description = (string)dbData["Description"];
 
             // A NULL from the LEFT JOIN means no managed volume matched by description, so the
-            // volume is New; any match makes it Known.
+            // volume is NotImported; any match makes it Imported.
             ManagedVolumeID = dbData.IsNull("ManagedVolumeID") ? -1 : (int)dbData["ManagedVolumeID"];
 			VolumeStatus = (ManagedVolumeID == -1) ? DiscoveryVolumeStatus.NotImported : DiscoveryVolumeStatus.Imported;
 		}

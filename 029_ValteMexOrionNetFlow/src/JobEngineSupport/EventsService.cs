@@ -172,7 +172,7 @@ namespace ValteMex.Orion.NetFlow.JobEngineSupport
                                 OnJobCanceled(jobInfo.ScheduledJobId, jobInfo.LastExecution);
                                 break;
                             
-                            // Error and any unrecognised state are both reported as failures.
+                            // Failed and any unrecognised state are both reported as failures.
                             case JobState.Failed:
                             default:
                                 OnJobFailed(jobInfo.ScheduledJobId, jobInfo.LastExecution, jobResult.Error);                                

@@ -104,7 +104,7 @@ namespace ValteMex.Orion.NetFlow.Workflow
 
             // force flush for all workflows
             foreach (PacketProcessingWorkflow flow in _workFlows.Values)
-                flow.FlushData(false);
+                flow.FlushData(true);
         }
 
         private void FlushIfNeeded(object state)

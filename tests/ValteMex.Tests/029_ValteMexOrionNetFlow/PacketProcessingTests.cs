@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using Amib.Threading;
 using ValteMex.Orion.NetFlow;
+using ValteMex.Orion.NetFlow.Workflow;
 using Xunit;
 
 namespace ValteMex.Tests.OrionNetFlow
@@ -71,11 +73,30 @@ namespace ValteMex.Tests.OrionNetFlow
             }
         }
 
-        private static IFlowPacket Parse(IFlowPacketFactory factory, Datagram d)
+        private static IFlowPacket Parse(IFlowPacketFactory factory, Datagram d, DateTime? received = null)
         {
             IFlowPacket packet;
             factory.Error += delegate { };
-            return factory.TryConstructPacket(d.Fragment(), d.Count, Sender, null, Now, out packet) ? packet : null;
+            return factory.TryConstructPacket(d.Fragment(), d.Count, Sender, null, received ?? Now, out packet) ? packet : null;
+        }
+
+        private static NetFlowPacketProcessor Processor()
+        {
+            var caches = new FakeMonitoredNodeCache();
+            caches.Monitored.Add(101);
+            var lookups = new FakeLookups();
+            return new NetFlowPacketProcessor(7, null, new FakeNodeCache(), caches, caches, lookups, null, lookups, lookups, lookups, lookups,
+                new IPAddressCache(0, lookups), lookups, lookups);
+        }
+
+        private class ProcessorFactory : IPacketProcessorFactory
+        {
+            public NetFlowPacketProcessor Processor = PacketProcessingTests.Processor();
+            public NetFlowPacketProcessor CreatePacketProcessor(IPAddress address, out Node node)
+            {
+                node = new Node(7, false, address.ToString(), null, false, true);
+                return Processor;
+            }
         }
 
         [Theory]
@@ -93,11 +114,7 @@ namespace ValteMex.Tests.OrionNetFlow
             Assert.Equal("10.0.0.1:1234>10.0.0.2:80/6 1-2", string.Format("{0}:{1}>{2}:{3}/{4} {5}-{6}", flow.SourceIPAddress, flow.SourcePort,
                 flow.DestinationIPAddress, flow.DestinationPort, flow.IPProtocolType, flow.InputIfIndex, flow.OutputIfIndex));
 
-            var caches = new FakeMonitoredNodeCache();
-            caches.Monitored.Add(101);
-            var lookups = new FakeLookups();
-            var processor = new NetFlowPacketProcessor(7, null, new FakeNodeCache(), caches, caches, lookups, null, lookups, lookups, lookups, lookups,
-                new IPAddressCache(0, lookups), lookups, lookups);
+            var processor = Processor();
             var flushed = new List<CachedDetailsData>();
             processor.FlushHandler = data => flushed.Add(data);
             processor.ProcessPacket(packet);
@@ -109,6 +126,25 @@ namespace ValteMex.Tests.OrionNetFlow
             Assert.True(row.TotalBytes > 0 && row.TotalPackets > 0);
         }
     
+        [Fact]
+        public void ShutdownFlushesTheFlowJustReceived()
+        {
+            var factory = new ProcessorFactory();
+            using (var pool = new SmartThreadPool(2000, 4, 1))
+            {
+                var manager = new NetFlowPacketWorkflowManager(null, factory, null, null, pool, new FakeNodeCache());
+                // The sender's first datagram opens its workflow (the datagram itself goes unparsed: no packet factory here).
+                Assert.True(manager.ProcessPacket(new RawFlowPacket(new Datagram().Fragment(), 0, Sender)));
+                var flushed = new List<CachedDetailsData>();
+                factory.Processor.FlushHandler = flushed.Add;
+                IFlowPacketFactory packetFactory;
+                var datagram = Build("v5", out packetFactory);
+                factory.Processor.ProcessPacket(Parse(packetFactory, datagram, DateTime.Now));
+                manager.Shutdown();
+                Assert.Single(flushed.SelectMany(d => d.DetailsData.Keys));
+            }
+        }
+
         [Theory]
         [InlineData("v5", "short")]
         [InlineData("v9", "truncated")]

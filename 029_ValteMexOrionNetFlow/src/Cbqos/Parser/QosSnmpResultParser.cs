@@ -150,8 +150,8 @@ namespace ValteMex.Orion.NetFlow.CBQoS.Parser
                 SnmpResult cbqosIndicator = results.Results.Find(
                     result => result.RequestID == this.requests.ConfigIndexRequest.RequestID);
 
-                // Support is judged only by the config index request: it must come back as a table
-                // part whose first OID has a value.
+                // Support is judged only by the config index request: it must come back as a success
+                // whose first OID has a value.
                 return cbqosIndicator != null
                     && cbqosIndicator.ResultType == SnmpResultType.Success
                     && cbqosIndicator.OIDs.Count > 0

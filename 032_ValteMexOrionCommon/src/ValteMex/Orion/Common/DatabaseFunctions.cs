@@ -10,14 +10,10 @@ namespace ValteMex.Orion.Common
     /// </summary>
     public static class DatabaseFunctions
     {
+        /// <summary>An opened connection to the Orion database; disposed when it cannot be opened.</summary>
         public static SqlConnection CreateConnection()
         {
-            return new SqlConnection(OrionConfiguration.ConnectionString);
-        }
-
-        public static SqlConnection OpenNewDatabaseConnection()
-        {
-            var connection = CreateConnection();
+            var connection = new SqlConnection(OrionConfiguration.ConnectionString);
             try
             {
                 connection.Open();
@@ -28,6 +24,11 @@ namespace ValteMex.Orion.Common
                 throw;
             }
             return connection;
+        }
+
+        public static SqlConnection OpenNewDatabaseConnection()
+        {
+            return CreateConnection();
         }
 
         /// <summary>

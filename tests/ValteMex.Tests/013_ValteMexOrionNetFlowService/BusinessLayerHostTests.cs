@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.ServiceModel;
+using System.Xml.Linq;
+using ValteMex.Netflow.Contracts;
+using ValteMex.Orion.NetFlow;
+using Xunit;
+
+namespace ValteMex.Tests.NetFlowService
+{
+    public class BusinessLayerHostTests
+    {
+        [Fact]
+        public void BusinessLayerHostOpensFromTheServiceConfig_AndAnswersOn127001()
+        {
+            // The collector's own App.config (copied beside the tests), its database at a closed local port so that SQL fails at once.
+            var config = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ValteMex.Orion.NetFlow.Service.exe.config"));
+            config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString",
+                "Data Source=127.0.0.1,1;Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2");
+            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests.NetFlowService.config");
+            config.Save(file);
+            var domain = AppDomain.CreateDomain("NetFlowService", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+            try
+            {
+                domain.DoCallBack(StartAndCall);
+                Assert.Equal("17778 System.Data.SqlClient.SqlException", domain.GetData("answer"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void StartAndCall()
+        {
+            var plugin = new NTABusinessLayerPlugin();
+            plugin.Start();
+            var client = new NTABusinessLayerProxy("127.0.0.1", plugin.BusinessLayerPort);
+            try
+            {
+                client.DeleteCollectorService("COLLECTOR");
+            }
+            catch (FaultException<ExceptionDetail> ex)
+            {
+                // The call reached the service, whose DAL found no database; its fault came back.
+                AppDomain.CurrentDomain.SetData("answer", plugin.BusinessLayerPort + " " + ex.Detail.Type);
+            }
+            finally
+            {
+                client.Abort();
+                plugin.Stop();
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using ValteMex.Orion.Common;
+using Xunit;
+
+namespace ValteMex.Tests.OrionCommon
+{
+    public class DatabaseFunctionsTests
+    {
+        [Fact]
+        public void CreateConnection_OpensIt_SoAClosedPortFailsThere()
+        {
+            // Nothing listens on 127.0.0.1:1.
+            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests.ClosedPort.config");
+            File.WriteAllText(file, "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='Data Source=127.0.0.1,1;"
+                + "Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2'/></connectionStrings></configuration>");
+            var domain = AppDomain.CreateDomain("ClosedPort", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+            try
+            {
+                domain.DoCallBack(CreateConnection);
+                Assert.Equal(typeof(SqlException).Name, domain.GetData("failure"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void CreateConnection()
+        {
+            try
+            {
+                DatabaseFunctions.CreateConnection().Dispose();
+            }
+            catch (SqlException ex)
+            {
+                AppDomain.CurrentDomain.SetData("failure", ex.GetType().Name);
+            }
+        }
+    }
+}
