@@ -36,9 +36,9 @@ namespace ValteMex.Netflow.Reporting
         /// <summary>
         /// Runs a batch lazily as an iterator and yields the same reader for every row, so callers
         /// must read each record before moving on and must enumerate fully, or dispose, to close
-        /// the connection.
+        /// the connection. The parameters are those the batch names.
         /// </summary>
-        public static IEnumerable<IDataRecord> GetData(string sqlQuery)
+        public static IEnumerable<IDataRecord> GetData(string sqlQuery, params SqlParameter[] parameters)
         {
             var queryPlans = new List<string>();
 
@@ -62,6 +62,7 @@ namespace ValteMex.Netflow.Reporting
                     var start = DateTime.Now;
                     cmd.Connection = conn;
                     cmd.CommandText = sqlQuery;
+                    cmd.Parameters.AddRange(parameters);
                     cmd.CommandTimeout = MsSqlCommandTimeout;
                     SqlDataReader reader = null;
 

@@ -43,9 +43,14 @@ namespace ValteMex.Netflow.Reporting
         /// The per-view select of a Top query, once for the source side of the flows (tx) and once
         /// for the destination side (rx). The destination side of a two-sided query skips flows
         /// whose both sides are the same entity ([DTNATIVEDEDUPLICATION]), so they count once.
+        /// Neither side chosen reads both, as with no direction chosen.
         /// </summary>
         public static string GetTopInnerTopXxSelect(string template, bool rx, bool tx)
         {
+            if (!rx && !tx)
+            {
+                rx = tx = true;
+            }
             var branches = new List<string>();
             if (tx)
             {
@@ -84,7 +89,7 @@ namespace ValteMex.Netflow.Reporting
         SELECT " + extraColumns + @" [DTDIRECTIONCOLUMNS] ' + @TableName + '.*
         FROM ' + @TableName + @WithNoLock + '
         " + (nativeJoin ? "[DTNATIVEJOIN] AND [FLOWFILTERS]" : "WHERE [FLOWFILTERS]");
-            return "(" + GetTopInnerTopXxSelect(select, rx, tx) + ") AS FlowData";
+            return "(" + GetTopInnerTopXxSelect(select, rx, tx) + ") AS TopXXTable";
         }
 
         /// <summary>
@@ -257,11 +262,13 @@ DROP TABLE #NetflowSources
         }
 
         /// <summary>
-        /// The tokens of the per-view flow SQL, which always stands inside @cmd.
+        /// The tokens of the per-view flow SQL, which always stands inside @cmd. The native filter
+        /// names the tables that the DAL joins to the flows, so it goes into [DTNATIVEFILTER] where
+        /// the template holds one, else among the flow filters.
         /// </summary>
         private static void ReplaceFlowTokens(StringBuilder sql, IFilterCollection filters, NativeFilterInfo nativeFilterInfo)
         {
-            WhichFilterApply joinScope = nativeFilterInfo == null ? WhichFilterApply.Join : WhichFilterApply.Join | WhichFilterApply.Native;
+            WhichFilterApply flowScope = sql.ToString().Contains("[DTNATIVEFILTER]") ? WhichFilterApply.Flow : WhichFilterApply.Flow | WhichFilterApply.Native;
             string transmitted = string.Empty, received = string.Empty;
             if (filters.ViewDefinitionFilter != null && _whereClauseBuilder.CanProvideBidirectionalFiltering(filters))
             {
@@ -270,8 +277,9 @@ DROP TABLE #NetflowSources
             }
 
             ReplaceTimeBuckets(sql, filters, "StartTime");
-            sql.Replace("[FLOWFILTERS]", Escape(_whereClauseBuilder.BuildWhereClause(filters, nativeFilterInfo, WhichFilterApply.Flow), true))
-               .Replace("[JOINFILTERS]", Escape(_whereClauseBuilder.BuildWhereClause(filters, nativeFilterInfo, joinScope), true))
+            sql.Replace("[DTNATIVEFILTER]", Escape(_whereClauseBuilder.BuildWhereClause(filters, nativeFilterInfo, WhichFilterApply.Native), true))
+               .Replace("[FLOWFILTERS]", Escape(_whereClauseBuilder.BuildWhereClause(filters, nativeFilterInfo, flowScope), true))
+               .Replace("[JOINFILTERS]", Escape(_whereClauseBuilder.BuildWhereClause(filters, nativeFilterInfo, WhichFilterApply.Join), true))
                .Replace("[DTJOIN]", Escape(BuildJoins(filters, nativeFilterInfo), true))
                .Replace("[DTFILTER_SRC]", Escape(transmitted, true))
                .Replace("[DTFILTER_DST]", Escape(received, true))

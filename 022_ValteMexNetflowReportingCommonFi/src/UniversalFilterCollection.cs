@@ -6,14 +6,16 @@ using System.Linq;
 namespace ValteMex.Netflow.Reporting.Common.Filters
 {
     /// <summary>
-    /// The filters of one view or query. The NetFlow source (node or interface), the time period
-    /// and the flow direction are held apart; enumerating yields only the other filters, so a
-    /// consumer adds the source and the period once, through their own properties.
+    /// The filters of one view or query. The NetFlow source (node or interface) and the time period
+    /// are held apart; enumerating yields the other filters, among them the flow direction filter
+    /// (one at most) once a direction is set, so a consumer adds the source and the period once,
+    /// through their own properties.
     /// </summary>
     public class UniversalFilterCollection : IFilterCollection
     {
         private List<INetflowFilter> _filters = new List<INetflowFilter>();
         private INetflowFilter _viewDefinitionFilter;
+        private FlowDirectionFilter.FlowDirectionType _flowDirection;
 
         /// <summary>
         /// Parses a filter ID such as "I:42;A:80.T;TD:...".
@@ -40,7 +42,7 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
             var ids = new List<string>();
             if (NetflowSource != null)
                 ids.Add(NetflowSource.FilterID);
-            ids.AddRange(_filters.Select(f => f.FilterID));
+            ids.AddRange(_filters.Where(f => !(f is FlowDirectionFilter)).Select(f => f.FilterID));
             ITimePeriodFilter period = ownTimePeriodFilterProvider(PeriodFilter);
             if (period != null)
                 ids.Add(period.FilterID);
@@ -65,15 +67,15 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
 
         public void SetFlowDirection(bool ingress, bool egress)
         {
-            FlowDirection = (ingress ? FlowDirectionFilter.FlowDirectionType.Ingress : 0) |
-                            (egress ? FlowDirectionFilter.FlowDirectionType.Egress : 0);
-            FlowDirectionIsSetManually = true;
+            Add(FlowDirectionFilter.CreateFlowDirectionFilterFromEnum(
+                (ingress ? FlowDirectionFilter.FlowDirectionType.Ingress : 0) |
+                (egress ? FlowDirectionFilter.FlowDirectionType.Egress : 0)));
         }
 
         /// <summary>
-        /// The first node or interface filter becomes the source and a period or flow-direction
-        /// filter replaces the one held; any other filter (a further node or interface too) is
-        /// appended.
+        /// The first node or interface filter becomes the source, a period filter replaces the one
+        /// held and a flow-direction filter the one listed; any other filter (a further node or
+        /// interface too) is appended.
         /// </summary>
         public void Add(INetflowFilter filter)
         {
@@ -90,7 +92,9 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
             }
             else if (filter is FlowDirectionFilter)
             {
+                _filters.RemoveAll(f => f is FlowDirectionFilter);
                 FlowDirection = ((FlowDirectionFilter)filter).Direction;
+                _filters.Add(filter);
                 FlowDirectionIsSetManually = true;
             }
             else
@@ -124,7 +128,20 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
             set { _viewDefinitionFilter = value; }
         }
 
-        public FlowDirectionFilter.FlowDirectionType FlowDirection { get; set; }
+        /// <summary>
+        /// Setting it also changes the flow-direction filter listed, if there is one.
+        /// </summary>
+        public FlowDirectionFilter.FlowDirectionType FlowDirection
+        {
+            get { return _flowDirection; }
+            set
+            {
+                _flowDirection = value;
+                int listed = _filters.FindIndex(f => f is FlowDirectionFilter);
+                if (listed >= 0)
+                    _filters[listed] = FlowDirectionFilter.CreateFlowDirectionFilterFromEnum(value);
+            }
+        }
 
         public bool FlowDirectionIsSetManually { get; private set; }
 
@@ -154,6 +171,21 @@ namespace ValteMex.Netflow.Reporting.Common.Filters
             var clone = (UniversalFilterCollection)MemberwiseClone();
             clone._filters = new List<INetflowFilter>(_filters);
             return clone;
+        }
+
+        /// <summary>
+        /// Drops every filter that matches (the source, the period and the flow direction too) and
+        /// takes the rest again as <see cref="Add"/> does.
+        /// </summary>
+        protected void RemoveAll(Func<INetflowFilter, bool> match)
+        {
+            List<INetflowFilter> kept = AllFilters().Where(f => !match(f)).ToList();
+            NetflowSource = null;
+            PeriodFilter = null;
+            _filters = new List<INetflowFilter>();
+            FlowDirection = FlowDirectionFilter.FlowDirectionType.Both;
+            FlowDirectionIsSetManually = false;
+            kept.ForEach(Add);
         }
 
         private IEnumerable<INetflowFilter> AllFilters()

@@ -6,6 +6,7 @@ namespace ValteMex.Netflow.Reporting.DAL
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Data.SqlClient;
 
     /// <summary>
     /// Finds endpoints (by address, host name, domain, country or IP address group) that sent or
@@ -17,7 +18,7 @@ namespace ValteMex.Netflow.Reporting.DAL
 
         public IEnumerable<IDataRecord> GetSearchEndpointsDetails(string field, string searchStr, int maxSearchResults, ITimePeriodFilter timePeriodFilter, bool useDnsNames)
         {
-            return SqlReportingHelper.GetData(BuildSearchEndpointsQuery(field, searchStr, maxSearchResults, timePeriodFilter, useDnsNames));
+            return SqlReportingHelper.GetData(BuildSearchEndpointsQuery(field, maxSearchResults, timePeriodFilter, useDnsNames), GetPatternParameter(searchStr));
         }
 
         public bool IsSearchQueryValid(string field, string searchStr, out string errorMessage)
@@ -30,33 +31,43 @@ namespace ValteMex.Netflow.Reporting.DAL
         #region Implementation details
 
         /// <summary>
-        /// The condition an endpoint column ({0}) of a flow must meet; "*" is the wildcard.
-        /// Host names and domains are searched only when DNS names may be searched.
+        /// The search text as the @Pattern of the query; "*" is the wildcard.
         /// </summary>
-        private static string GetEndpointCondition(string field, string pattern, bool useDnsNames)
+        internal static SqlParameter GetPatternParameter(string searchStr)
+        {
+            return new SqlParameter("@Pattern", SqlDbType.NVarChar, 4000) { Value = searchStr.Replace("*", "%") };
+        }
+
+        /// <summary>
+        /// The condition an endpoint column ({0}) of a flow must meet, against @Pattern. Host names
+        /// and domains are searched only when DNS names may be searched.
+        /// </summary>
+        private static string GetEndpointCondition(string field, bool useDnsNames)
         {
             switch (field)
             {
                 case "IPAddress":
-                    return "dbo.ConvertFromIPSort({0}) LIKE N''" + pattern + "''";
+                    return "dbo.ConvertFromIPSort({0}) LIKE @Pattern";
                 case "Hostname":
                 case "Domain":
                     return useDnsNames
-                        ? "{0} IN (SELECT IPAddressSort FROM FlowCorrelationPostDNS WHERE " + field + " LIKE N''" + pattern + "'')"
+                        ? "{0} IN (SELECT IPAddressSort FROM FlowCorrelationPostDNS WHERE " + field + " LIKE @Pattern)"
                         : "(1=0)";
                 case "Country":
-                    return "EXISTS (SELECT * FROM IP2Country c WHERE ({0} BETWEEN c.Low AND c.High) AND (c.Country LIKE N''" + pattern + "'' OR c.CountryCode LIKE N''" + pattern + "''))";
+                    return "EXISTS (SELECT * FROM IP2Country c WHERE ({0} BETWEEN c.Low AND c.High) AND (c.Country LIKE @Pattern OR c.CountryCode LIKE @Pattern))";
                 case "IPAddressGroupName":
-                    return "EXISTS (SELECT * FROM IPAddressGroups g WHERE (g.Enabled=1) AND ({0} BETWEEN g.IPRangeStart AND g.IPRangeEnd) AND g.IPAddressGroupName LIKE N''" + pattern + "'')";
+                    return "EXISTS (SELECT * FROM IPAddressGroups g WHERE (g.Enabled=1) AND ({0} BETWEEN g.IPRangeStart AND g.IPRangeEnd) AND g.IPAddressGroupName LIKE @Pattern)";
                 default:
                     throw new InvalidOperationException("Unknown searchBy condition " + field);
             }
         }
 
-        private string BuildSearchEndpointsQuery(string field, string searchStr, int maxSearchResults, ITimePeriodFilter timePeriodFilter, bool useDnsNames)
+        /// <summary>
+        /// Each view is read by dynamic SQL, which gets @Pattern through sp_executesql.
+        /// </summary>
+        internal string BuildSearchEndpointsQuery(string field, int maxSearchResults, ITimePeriodFilter timePeriodFilter, bool useDnsNames)
         {
-            string pattern = searchStr.Replace("*", "%").Replace("'", string.Empty);
-            string condition = GetEndpointCondition(field, pattern, useDnsNames);
+            string condition = GetEndpointCondition(field, useDnsNames);
             string periodWhere = FilterSqlBuilder.GetSqlWhere(timePeriodFilter).Replace("'", "''");
 
             string dataDumpingCommand = string.Format(@"
@@ -85,7 +96,7 @@ CREATE TABLE #SearchResults
 DECLARE @Tables CURSOR;
 DECLARE @TableName varchar(100)
 DECLARE @NodeID varchar(100)
-DECLARE @cmd varchar(max)
+DECLARE @cmd nvarchar(max)
 DECLARE @WithNoLock varchar(20)
 
 EXEC dbo.swsp_NetFlowGetParametersForDALs
@@ -105,7 +116,7 @@ BEGIN
 
     SET @cmd = 'INSERT INTO #SearchResults';
 " + dataDumpingCommand + @"
-    EXEC (@cmd)
+    EXEC sp_executesql @cmd, N'@Pattern nvarchar(4000)', @Pattern
 
     FETCH FROM @Tables INTO @TableName, @NodeID;
 END

@@ -15,6 +15,7 @@ using Xunit;
 
 namespace ValteMex.Tests.Reporting
 {
+    [Collection("GlobalSettings")]
     public class ReportingSqlTests
     {
         private const string Period = "TD:2020-01-01T10:00:00~2020-01-01T11:00:00,15,True,False";
@@ -198,7 +199,7 @@ namespace ValteMex.Tests.Reporting
             public DateTime NetflowSummary3LowerTimeBound(DateTime now) { return S3; }
         }
 
-        private static void SetSummaryBounds(DateTime s1, DateTime s2, DateTime s3)
+        internal static void SetSummaryBounds(DateTime s1, DateTime s2, DateTime s3)
         {
             typeof(SummaryTimeoutsDAL).GetField("summaryTimeoutsDAL", BindingFlags.NonPublic | BindingFlags.Static)
                 .SetValue(null, new Bounds { S1 = s1, S2 = s2, S3 = s3 });

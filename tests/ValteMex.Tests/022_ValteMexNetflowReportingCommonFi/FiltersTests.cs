@@ -168,14 +168,14 @@ namespace ValteMex.Tests.ReportingFilters
         }
 
         [Fact]
-        public void Collection_HoldsSourcePeriodAndDirectionApart()
+        public void Collection_HoldsSourceAndPeriodApart_ListsTheDirection()
         {
             var filters = new UniversalFilterCollection(
                 "A:80;I:42;TD:2020-01-01T10:00:00~2020-01-01T11:00:00,15,True,False;FD:Egress;P:6", NameProvider, new Parser());
 
             Assert.Equal(42, ((InterfaceFilter)filters.NetflowSource).InterfaceID);
             Assert.IsType<TimePeriodDbFilter>(filters.PeriodFilterDb());
-            Assert.Equal(new[] { "A:80", "P:6" }, filters.Select(f => f.FilterID));
+            Assert.Equal(new[] { "A:80", "FD:Egress", "P:6" }, filters.Select(f => f.FilterID));
             Assert.Equal("A:80", filters.ViewDefinitionFilter.FilterID);
             Assert.True(filters.Egress && !filters.Ingress && filters.FlowDirectionIsSetManually);
             Assert.True(filters.Contains(typeof(INetflowSourceFilter)));

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
+using ValteMex.Netflow.Reporting;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
 
@@ -68,6 +70,20 @@ namespace ValteMex.Netflow.Web.Reporting.Filters
                 throw new InvalidOperationException(string.Format("Time period filter '{0}' is not a TimePeriodUiFilter.", filters.PeriodFilter));
             }
             return period;
+        }
+
+        /// <summary>
+        /// A copy of the filters for the reporting library: the page's period becomes the database window from its
+        /// start to its end, sampled as the first interval of <paramref name="period"/>, end included, read from the
+        /// aggregated tables where they cover it.
+        /// </summary>
+        public static IFilterCollection WithDbPeriod(this IFilterCollection filters, TimePeriodUiDbInfo period)
+        {
+            TimePeriodUiFilter uiPeriod = filters.PeriodFilterUi();
+            var copy = (IFilterCollection)filters.Clone();
+            copy.PeriodFilter = new TimePeriodDbFilter(uiPeriod.StartTime, uiPeriod.EndTime, period.Intervals.First().SampleMinutes, true,
+                AggregationHelper.CanQueryPreaggregatedDataCommon(uiPeriod.StartTime, uiPeriod.EndTime));
+            return copy;
         }
     }
 }

@@ -56,10 +56,11 @@ namespace ValteMex.Netflow.Web.Reporting.ReportingDAL
         {
             var ds = new ReportingDS();
             var period = new TimePeriodUiDbInfo(filters.PeriodFilterUi());
+            IFilterCollection dbFilters = filters.WithDbPeriod(period);
             ReportingDS.ReportTable top = NewTopTable();
             top.TableName = "Top";
             top.Period = period;
-            ReportingDS.Fill(top, _dal.GetTopData(filters, count, tx, rx, CustomArguments, includeTotalTraffic, topKey));
+            ReportingDS.Fill(top, _dal.GetTopData(dbFilters, count, tx, rx, CustomArguments, includeTotalTraffic, topKey));
             var totalRow = top.Rows.Cast<ReportingDS.ReportRow>().FirstOrDefault(r => r.Key == DBNull.Value);
             if (totalRow != null)
             {
@@ -79,7 +80,7 @@ namespace ValteMex.Netflow.Web.Reporting.ReportingDAL
             if (includeChartArea)
             {
                 var ids = new ArrayList(top.Rows.Cast<ReportingDS.ReportRow>().Select(r => r.Key).ToList());
-                ReportingDS.Fill(detail, _dal.GetDetailData(filters, includeTotalTraffic, tx, rx, ids, CustomArguments));
+                ReportingDS.Fill(detail, _dal.GetDetailData(dbFilters, includeTotalTraffic, tx, rx, ids, CustomArguments));
             }
             ds.Tables.Add(detail);
             ds.Detail = detail;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ValteMex.Netflow.Reporting.Common.Filters;
+using ValteMex.Netflow.Web.Reporting.Filters;
 
 namespace ValteMex.Netflow.Web.Reporting.ReportingDAL
 {
@@ -29,8 +30,9 @@ namespace ValteMex.Netflow.Web.Reporting.ReportingDAL
                 { "TransferredDataType", _transferredDataType },
                 { "ReturnAsTransferred", returnAsTransferred.ToString() }
             };
+            IFilterCollection dbFilters = filters.WithDbPeriod(new TimePeriodUiDbInfo(filters.PeriodFilterUi()));
             ulong total = 0;
-            foreach (IDataRecord record in new ValteMex.Netflow.Reporting.ReportingDAL.TransferredDataDAL().GetTopData(filters, 0, tx, rx, arguments, false, null))
+            foreach (IDataRecord record in new ValteMex.Netflow.Reporting.ReportingDAL.TransferredDataDAL().GetTopData(dbFilters, 0, tx, rx, arguments, false, null))
             {
                 if (!(record["TotalBytes"] is DBNull))
                 {
