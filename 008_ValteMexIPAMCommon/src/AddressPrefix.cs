@@ -37,7 +37,7 @@ namespace ValteMex.IPAM.Common
 			if (length > MaxPrefixSize/2)
 				throw new ArgumentException("Prefix length is too long");
 			// The value must fit in length bits; e.g. length 16 allows values up to 0xFFFF.
-			if ((address >> length) != 0)
+			if (length < MaxPrefixSize/2 && (address >> length) != 0)
 				throw new ArgumentException("Value does not fit into length");
 			// Moves the value up to the top of the 64-bit half: value 0x745a with length 16 shifts
 			// by 48 and becomes the address 745a::.

@@ -145,7 +145,7 @@ namespace ValteMex.IPAM.Common
                     if(_lookUpColumnName != null)
                         name = _lookUpColumnName(name);
 
-                    WriteItem(table.Columns[i].Caption);
+                    WriteItem(name);
 
                     if (i < (table.Columns.Count-1))
                         _stream.Write(',');

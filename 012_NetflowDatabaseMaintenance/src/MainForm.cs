@@ -37,7 +37,8 @@ namespace NetflowDatabaseMaintenance
 			_cancelButton = new Button { Text = "Cancel", Width = 90, Top = 12, Left = 540 };
 			_backButton.Click += BackButtonClick;
 			_nextButton.Click += NextButtonClick;
-			_cancelButton.Click += delegate { Close(); };
+			// While the maintenance runs, Cancel asks it to stop instead of closing.
+			_cancelButton.Click += delegate { if (_scenesController.DoingSomething) _scenesController.SendMessageToAbort(); else Close(); };
 			var footer = new Panel { Dock = DockStyle.Bottom, Height = 48 };
 			footer.Controls.AddRange(new Control[] { _backButton, _nextButton, _cancelButton });
 
@@ -86,13 +87,14 @@ namespace NetflowDatabaseMaintenance
 		}
 
 		/// <summary>
-		/// While the maintenance runs, closing asks it to stop instead; the window stays until it has ended.
+		/// While the maintenance runs, closing asks it to stop instead; the window stays until it has ended. The
+		/// question comes after this event: Mono disposes a form that is closed again while the event is raised.
 		/// </summary>
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			if (_scenesController.DoingSomething)
 			{
-				_scenesController.SendMessageToAbort();
+				BeginInvoke(new Action(_scenesController.SendMessageToAbort));
 				e.Cancel = true;
 			}
 			base.OnFormClosing(e);

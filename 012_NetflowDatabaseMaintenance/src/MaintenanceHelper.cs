@@ -91,8 +91,7 @@ namespace NetflowDatabaseMaintenance
             {
               object[] attributes = mi.GetCustomAttributes(typeof (CustomMethodAttribute), false);
               // Only undecorated methods count as success, which shows an empty message. Decorated
-              // methods always pass the error or cancel text to UpdateProgress, even when they
-              // succeed.
+              // methods pass the success, cancel or error text (MM0_36, 37, 38) to UpdateProgress.
               if ((attributes == null) || attributes.Length == 0)
               {
                 success = true;

@@ -45,6 +45,13 @@ namespace ValteMex.Tests.IPAM.Common
         }
 
         [Fact]
+        public void ValueConstructor_TakesA64BitValueAtLength64()
+        {
+            Assert.Equal("2001:db8:0:1::/64", new AddressPrefix(0x20010db800000001UL, 64).ToString());
+            Assert.Throws<ArgumentException>(() => new AddressPrefix(0x10000UL, 16));
+        }
+
+        [Fact]
         public void AddInterfaceID_FillsHostBitsAndRejectsOverlap()
         {
             var prefix = AddressPrefix.Parse("2001:db8::/64");

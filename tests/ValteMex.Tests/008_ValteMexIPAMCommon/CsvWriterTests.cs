@@ -33,8 +33,10 @@ namespace ValteMex.Tests.IPAM.Common
             }
         }
 
-        [Fact]
-        public void WriteToStream_AppliesFieldLookupAndSkipsHeader()
+        [Theory]
+        [InlineData(false, "Id=7\n")]
+        [InlineData(true, "ID#\nId=7\n")]
+        public void WriteToStream_AppliesTheLookups(bool header, string expected)
         {
             var table = new DataTable();
             table.Columns.Add("Id", typeof(int));
@@ -43,11 +45,12 @@ namespace ValteMex.Tests.IPAM.Common
             string path = Path.GetTempFileName();
             try
             {
-                var writer = new CsvWriter(false, path) { QuoteAll = false };
+                var writer = new CsvWriter(header, path) { QuoteAll = false };
                 writer.LoockUpFieldValue = (value, field) => field + "=" + value;
+                writer.LoockUpColumnName = name => name.ToUpperInvariant() + "#";
                 writer.WriteToStream(table);
                 writer.Finish();
-                Assert.Equal("Id=7\n", File.ReadAllText(path));
+                Assert.Equal(expected, File.ReadAllText(path));
             }
             finally
             {

@@ -44,16 +44,16 @@ namespace ValteMex.Tests.DatabaseMaintenanceWizard
 
             Run(operations, output, false);
 
-            // tick 100/6; the database operations fail at connect (MM0_38), the service ones return
-            // (MM0_36: a decorated method never reports success), IndexDefrag got its argument and reported MM0_46.
+            // tick 100/6; the database operations fail at connect (MM0_38), the service ones return and report
+            // success (MM0_36), IndexDefrag got its argument and reported MM0_46.
             Assert.Equal(new[]
             {
                 "Init " + S(35), "DisableButtons",
                 "Append " + S(44), "Update 16 " + S(38),
                 "Append " + S(42), "Update 16 " + S(38),
-                "Append " + S(40), "Update 16 " + S(36),
+                "Append " + S(40), "Update 16 The operation completed successfully.",
                 "Append " + S(45), "Update 0 " + S(46), "Update 16 " + S(38),
-                "Append " + S(41), "Update 16 " + S(36),
+                "Append " + S(41), "Update 16 The operation completed successfully.",
                 "EnableButtons", "Append " + S(39)
             }, output.Calls);
         }
