@@ -13,7 +13,7 @@ namespace ValteMex.Netflow.Reporting
     /// Fills the [PLACEHOLDER] tokens of the reporting DALs' T-SQL. The flow tables are read by a
     /// cursor over the views that dbo.swsp_NetFlowGetParametersForDALs returns for the period and
     /// sources; each view is read by dynamic SQL (@cmd), so every text put into that string has its
-    /// quotes doubled. Top results are broken down by interface and node.
+    /// quotes doubled. Top results are broken down by interface and node when a top key is given.
     /// </summary>
     internal static class SqlTemplates
     {
@@ -119,8 +119,8 @@ namespace ValteMex.Netflow.Reporting
                 .Replace("[DTWITHROLLUP]", string.Empty)
                 .Replace("[DTABSOLUTEUNIONEND]", isAbsolute ? string.Empty : "*/")
                 .Replace("[DTABSOLUTEUNION]", isAbsolute ? string.Empty : "/*")
-                .Replace("[DTTOPXXINTERFACENODESELECT]", "InterfaceID, NodeID,")
-                .Replace("[DTTOPXXINTERFACENODEGROUP]", ", InterfaceID, NodeID")
+                .Replace("[DTTOPXXINTERFACENODESELECT]", string.IsNullOrEmpty(topKey) ? "NULL AS InterfaceID, NULL AS NodeID," : "InterfaceID, NodeID,")
+                .Replace("[DTTOPXXINTERFACENODEGROUP]", string.IsNullOrEmpty(topKey) ? string.Empty : ", InterfaceID, NodeID")
                 .Replace("[DTINTERFACENODESELECT]", "InterfaceID, NodeID,")
                 .Replace("[DTINTERFACENODEGROUP]", ", InterfaceID, NodeID");
             ReplaceFlowTokens(sql, filters, nativeFilterInfo);

@@ -36,6 +36,20 @@ namespace ValteMex.Tests.Reporting
             AssertParsesAndBinds(Build(dal, "BuildDetailQuery", filters, false, tx, rx, new ArrayList { id }, null));
         }
 
+        [Theory]
+        [InlineData(typeof(TransferredDataDAL), "N:12", "TransferredDataType=Bytes;ReturnAsTransferred=true", null)]
+        [InlineData(typeof(TransferredDataDAL), "N:12", "TransferredDataType=Packets;ReturnAsTransferred=false", "Received")]
+        [InlineData(typeof(ConversationTotalBytesDAL), "C:10.0.0.1-10.0.0.2", "ConversationType=1", null)]
+        [InlineData(typeof(ConversationTotalBytesDAL), "C:10.0.0.1-10.0.0.2", "ConversationType=1", "10000000001")]
+        public void TotalReports_ParseWithAndWithoutATopKey(Type dalType, string filter, string arguments, string topKey)
+        {
+            var dal = (ReportingDALBase)Activator.CreateInstance(dalType);
+            IFilterCollection filters = new UniversalFilterCollection(filter + ";" + Period, FiltersTests.NameProvider, FiltersParser.Instance);
+            var args = arguments.Split(';').ToDictionary(a => a.Split('=')[0], a => a.Split('=')[1]);
+
+            AssertParsesAndBinds(Build(dal, "BuildTopQuery", filters, 0, true, true, args, false, topKey));
+        }
+
         /// <summary>An account without limitations, in place of the service's security context.</summary>
         private class NoLimitations : ILimitationsFilterBuilder
         {
