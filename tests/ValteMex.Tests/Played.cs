@@ -33,12 +33,17 @@ namespace ValteMex.Tests
         /// <summary>Creates T in a new AppDomain whose configuration file holds the given system.serviceModel and appSettings.</summary>
         public static T InDomain<T>(string serviceModel, string appSettings = "")
         {
-            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests." + typeof(T).Name + ".config");
-            File.WriteAllText(file, "<configuration><appSettings>" + appSettings + "</appSettings><system.serviceModel><bindings><netTcpBinding>"
+            var domain = Domain(typeof(T).Name, "<configuration><appSettings>" + appSettings + "</appSettings><system.serviceModel><bindings><netTcpBinding>"
                 + "<binding name='securityOff'><security mode='None'/></binding></netTcpBinding></bindings>" + serviceModel + "</system.serviceModel></configuration>");
-            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file };
-            var domain = AppDomain.CreateDomain(typeof(T).Name, null, setup);
             return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+        }
+
+        /// <summary>A new AppDomain whose configuration file holds the given configuration.</summary>
+        public static AppDomain Domain(string name, string configuration)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests." + name + ".config");
+            File.WriteAllText(file, configuration);
+            return AppDomain.CreateDomain(name, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
         }
     }
 }

@@ -17,10 +17,7 @@ namespace ValteMex.Tests.NetFlowService
             var config = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ValteMex.Orion.NetFlow.Service.exe.config"));
             config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString",
                 "Data Source=127.0.0.1,1;Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2");
-            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests.NetFlowService.config");
-            config.Save(file);
-            var domain = AppDomain.CreateDomain("NetFlowService", null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+            var domain = Played.Domain("NetFlowService", config.ToString());
             try
             {
                 domain.DoCallBack(StartAndCall);

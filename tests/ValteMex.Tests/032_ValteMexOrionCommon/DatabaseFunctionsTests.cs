@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using System.IO;
 using ValteMex.Orion.Common;
 using Xunit;
 
@@ -12,11 +11,8 @@ namespace ValteMex.Tests.OrionCommon
         public void CreateConnection_OpensIt_SoAClosedPortFailsThere()
         {
             // Nothing listens on 127.0.0.1:1.
-            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests.ClosedPort.config");
-            File.WriteAllText(file, "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='Data Source=127.0.0.1,1;"
+            var domain = Played.Domain("ClosedPort", "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='Data Source=127.0.0.1,1;"
                 + "Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2'/></connectionStrings></configuration>");
-            var domain = AppDomain.CreateDomain("ClosedPort", null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
             try
             {
                 domain.DoCallBack(CreateConnection);
