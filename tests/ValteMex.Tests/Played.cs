@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -41,7 +42,7 @@ namespace ValteMex.Tests
         /// <summary>A new AppDomain whose configuration file holds the given configuration.</summary>
         public static AppDomain Domain(string name, string configuration)
         {
-            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests." + name + ".config");
+            string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests." + Process.GetCurrentProcess().Id + "." + name + ".config");
             File.WriteAllText(file, configuration);
             return AppDomain.CreateDomain(name, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
         }

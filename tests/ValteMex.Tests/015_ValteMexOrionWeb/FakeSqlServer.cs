@@ -1,50 +1,38 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 
 namespace ValteMex.Tests.OrionWeb
 {
     /// <summary>
-    /// Plays SQL Server (TDS 7.4, no encryption) on a free loopback port and is the "ValteMexOrion" connection
-    /// string while it lives. Each query's text goes to the callback: column names then rows (all nvarchar) for a
-    /// result, no rows for a statement that changes one row, null to drop the connection (the client fails).
+    /// Plays SQL Server (TDS 7.4, no encryption) on a free loopback port, reached by its ConnectionString. Each
+    /// query's text goes to the callback: column names then rows (all nvarchar) for a result, no rows for a
+    /// statement that changes one row, null to drop the connection (the client fails).
     /// </summary>
     internal sealed class FakeSqlServer : IDisposable
     {
-        private const string Name = "ValteMexOrion";
         private static readonly byte[] Collation = { 9, 4, 208, 0, 52 };
         private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly Func<string, string[][]> _answer;
+        public readonly string ConnectionString;
 
         public FakeSqlServer(Func<string, string[][]> answer)
         {
             _answer = answer;
             _listener.Start();
             new Thread(Accept) { IsBackground = true }.Start();
-            SetConnectionString("Data Source=127.0.0.1," + ((IPEndPoint)_listener.LocalEndpoint).Port
-                + ";User ID=test;Password=test;Pooling=false;Connect Timeout=5");
+            ConnectionString = "Data Source=127.0.0.1," + ((IPEndPoint)_listener.LocalEndpoint).Port
+                + ";User ID=test;Password=test;Pooling=false;Connect Timeout=5";
         }
 
         public void Dispose()
         {
-            SetConnectionString(null);
             _listener.Stop();
-        }
-
-        private static void SetConnectionString(string connectionString)
-        {
-            ConnectionStringSettingsCollection settings = ConfigurationManager.ConnectionStrings;
-            typeof(ConfigurationElement).GetField("readOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
-            settings.Remove(Name);
-            if (connectionString != null)
-                settings.Add(new ConnectionStringSettings(Name, connectionString));
         }
 
         private void Accept()

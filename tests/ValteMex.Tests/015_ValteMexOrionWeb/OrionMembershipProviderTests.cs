@@ -1,3 +1,4 @@
+using System;
 using ValteMex.Orion.Web;
 using Xunit;
 
@@ -9,14 +10,29 @@ namespace ValteMex.Tests.OrionWeb
         public void ValidateUser_RefusesAnAccountWhoseStoredPasswordCannotBeDecrypted()
         {
             string[] columns = { "AccountID", "AccountEnabled", "Expires", "LastLogin", "AccountType", "GroupInfo", "AccountSID" };
-            using (new FakeSqlServer(query =>
+            using (var server = new FakeSqlServer(query =>
                 query.Contains("SELECT AccountID") ? new[] { columns, new[] { "admin", "Y", null, null, "0", null, null } }
                 : query.Contains("SELECT Password") ? new[] { new[] { "Password" }, new[] { "bm90IGVuY3J5cHRlZA==" } }
                 : query.Contains("UPDATE Accounts SET Password") ? new string[0][]
                 : null))
             {
-                Assert.False(new OrionMembershipProvider().ValidateUser("admin", ""));
+                var domain = Played.Domain("Membership", "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='"
+                    + server.ConnectionString + "'/></connectionStrings></configuration>");
+                try
+                {
+                    domain.DoCallBack(ValidateUser);
+                    Assert.False((bool)domain.GetData("valid"));
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
             }
+        }
+
+        private static void ValidateUser()
+        {
+            AppDomain.CurrentDomain.SetData("valid", new OrionMembershipProvider().ValidateUser("admin", ""));
         }
     }
 }

@@ -45,6 +45,8 @@ namespace ValteMex.Tests.RemoveJobEngineJobs
         {
             public void RemoveAllPollJobs(Guid ours, Guid other)
             {
+                // Mono's WCF looks the configured contract up among the assemblies this domain has loaded by name.
+                Assembly.Load("ValteMex.JobEngine");
                 var engine = (EngineHelper)FormatterServices.GetUninitializedObject(typeof(EngineHelper));
                 typeof(EngineHelper).GetField("<CurrentEngineID>k__BackingField", Private).SetValue(engine, 1);
                 var container = new ServiceContainer();

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
+using System.Threading;
 using ValteMex.Net.SNMP;
 using Xunit;
 
@@ -61,7 +61,7 @@ namespace ValteMex.Tests.NetSNMP
                 var request = Request(2, SNMPQueryType.Get, "1.3.6.1.2.1.1.5.0");
                 request.TargetPort = ((IPEndPoint)agent.Client.LocalEndPoint).Port;
                 request.Timeout = TimeSpan.FromSeconds(5);
-                var reply = Task.Run(() =>
+                var reply = new Thread(() =>
                 {
                     var from = new IPEndPoint(IPAddress.Any, 0);
                     var data = agent.Receive(ref from);
@@ -80,10 +80,11 @@ namespace ValteMex.Tests.NetSNMP
                         agent.Send(new byte[] { 1, 2, 3 }, 3, from);
                         agent.Send(answer, answer.Length, from);
                     }
-                });
+                }) { IsBackground = true };
+                reply.Start();
 
                 var response = new SNMPManager().Query(request, false);
-                reply.Wait();
+                reply.Join();
                 Assert.Equal(0, response.ErrorNumber);
                 Assert.Equal("A", response.OIDs.Single().Value);
             }
