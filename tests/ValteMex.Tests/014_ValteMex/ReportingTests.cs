@@ -4,6 +4,7 @@ using ValteMex.Netflow.Reporting;
 using ValteMex.Netflow.Reporting.Common.Filters;
 using ValteMex.Netflow.Reporting.ReportingDAL;
 using ValteMex.Netflow.Web.Reporting.Filters;
+using ValteMex.Tests.OrionWeb;
 using ValteMex.Tests.Reporting;
 using Xunit;
 using FiltersNameProvider = ValteMex.Netflow.Reporting.Filters.FiltersNameProvider;
@@ -43,6 +44,41 @@ namespace ValteMex.Tests.NetflowWeb
             var report = new ValteMex.Netflow.Web.Reporting.ReportingDAL.ReportingDALBase(new Protocols(), "Protocol");
 
             Assert.Throws<OperationCanceledException>(() => report.GetReport(new FilterCollection("N:12;T:Last 24 Hours"), 5, true, true, false, false));
+        }
+
+        [Fact]
+        public void Report_WithItsChart_ReadsTheDetailOfTheTopRows()
+        {
+            AppDomain domain = Played.Domain("EndpointsChart", "<configuration/>");
+            try
+            {
+                domain.DoCallBack(ReadEndpointsWithChart);
+                Assert.Contains("IPSort IN (10000000001)", (string)domain.GetData("detail"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>In a domain of its own, since the played SQL Server is the domain's connection string.</summary>
+        private static void ReadEndpointsWithChart()
+        {
+            Settings.Seed("WebProgressiveChartTimeThreshold", "600", "WebMaxChartIntervals", "50", "RetainUncompressedDataIn15MinuteIncrements", "4");
+            ReportingSqlTests.SetSummaryBounds(DateTime.Now.AddHours(-1), DateTime.Now.AddDays(-1), DateTime.Now.AddDays(-30));
+            using (new FakeSqlServer(query =>
+                query.Contains("TOP Query") ? new[] { new[] { "IPSort", "TotalBytes" }, new[] { "10000000001", "100" } }
+                : query.Contains("DETAIL Query") ? Answer(query) : null))
+            {
+                new ValteMex.Netflow.Web.Reporting.ReportingDAL.ReportingDALBase(new HostsDAL(), "IPSort")
+                    .GetReport(new FilterCollection("N:12;T:Last 24 Hours"), 5, true, true, false, true);
+            }
+        }
+
+        private static string[][] Answer(string detail)
+        {
+            AppDomain.CurrentDomain.SetData("detail", detail);
+            return new string[0][];
         }
     }
 }

@@ -80,7 +80,8 @@ namespace ValteMex.Netflow.Web.Reporting.ReportingDAL
             if (includeChartArea)
             {
                 var ids = new ArrayList(top.Rows.Cast<ReportingDS.ReportRow>().Select(r => r.Key).ToList());
-                ReportingDS.Fill(detail, _dal.GetDetailData(dbFilters, includeTotalTraffic, tx, rx, ids, CustomArguments));
+                var arguments = new Dictionary<string, string>(CustomArguments) { { "TopCount", count.ToString() } };
+                ReportingDS.Fill(detail, _dal.GetDetailData(dbFilters, includeTotalTraffic, tx, rx, ids, arguments));
             }
             ds.Tables.Add(detail);
             ds.Detail = detail;
