@@ -49,36 +49,37 @@ namespace ValteMex.Tests.NetflowWeb
         [Fact]
         public void Report_WithItsChart_ReadsTheDetailOfTheTopRows()
         {
-            AppDomain domain = Played.Domain("EndpointsChart", "<configuration/>");
-            try
+            string detail = null;
+            using (var server = new FakeSqlServer(query =>
             {
-                domain.DoCallBack(ReadEndpointsWithChart);
-                Assert.Contains("IPSort IN (10000000001)", (string)domain.GetData("detail"));
-            }
-            finally
+                if (query.Contains("TOP Query"))
+                    return new[] { new[] { "IPSort", "TotalBytes" }, new[] { "10000000001", "100" } };
+                if (!query.Contains("DETAIL Query"))
+                    return null;
+                detail = query;
+                return new string[0][];
+            }))
             {
-                AppDomain.Unload(domain);
+                AppDomain domain = server.Domain("EndpointsChart");
+                try
+                {
+                    domain.DoCallBack(ReadEndpointsWithChart);
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
             }
+            Assert.Contains("IPSort IN (10000000001)", detail);
         }
 
-        /// <summary>In a domain of its own, since the played SQL Server is the domain's connection string.</summary>
+        /// <summary>In the domain whose connection string is the played SQL Server.</summary>
         private static void ReadEndpointsWithChart()
         {
             Settings.Seed("WebProgressiveChartTimeThreshold", "600", "WebMaxChartIntervals", "50", "RetainUncompressedDataIn15MinuteIncrements", "4");
             ReportingSqlTests.SetSummaryBounds(DateTime.Now.AddHours(-1), DateTime.Now.AddDays(-1), DateTime.Now.AddDays(-30));
-            using (new FakeSqlServer(query =>
-                query.Contains("TOP Query") ? new[] { new[] { "IPSort", "TotalBytes" }, new[] { "10000000001", "100" } }
-                : query.Contains("DETAIL Query") ? Answer(query) : null))
-            {
-                new ValteMex.Netflow.Web.Reporting.ReportingDAL.ReportingDALBase(new HostsDAL(), "IPSort")
-                    .GetReport(new FilterCollection("N:12;T:Last 24 Hours"), 5, true, true, false, true);
-            }
-        }
-
-        private static string[][] Answer(string detail)
-        {
-            AppDomain.CurrentDomain.SetData("detail", detail);
-            return new string[0][];
+            new ValteMex.Netflow.Web.Reporting.ReportingDAL.ReportingDALBase(new HostsDAL(), "IPSort")
+                .GetReport(new FilterCollection("N:12;T:Last 24 Hours"), 5, true, true, false, true);
         }
     }
 }

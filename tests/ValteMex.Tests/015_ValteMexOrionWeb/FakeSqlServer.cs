@@ -10,8 +10,8 @@ using System.Threading;
 namespace ValteMex.Tests.OrionWeb
 {
     /// <summary>
-    /// Plays SQL Server (TDS 7.4, no encryption) on a free loopback port, reached by its ConnectionString. Each
-    /// query's text goes to the callback: column names then rows (all nvarchar) for a result, no rows for a
+    /// Plays SQL Server (TDS 7.4, no encryption) on a free loopback port, the "ValteMexOrion" connection string of
+    /// the domains it makes. Each query's text goes to the callback: column names then rows (all nvarchar) for a result, no rows for a
     /// statement that changes one row, null to drop the connection (the client fails).
     /// </summary>
     internal sealed class FakeSqlServer : IDisposable
@@ -19,15 +19,22 @@ namespace ValteMex.Tests.OrionWeb
         private static readonly byte[] Collation = { 9, 4, 208, 0, 52 };
         private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly Func<string, string[][]> _answer;
-        public readonly string ConnectionString;
+        private readonly string _connectionString;
 
         public FakeSqlServer(Func<string, string[][]> answer)
         {
             _answer = answer;
             _listener.Start();
             new Thread(Accept) { IsBackground = true }.Start();
-            ConnectionString = "Data Source=127.0.0.1," + ((IPEndPoint)_listener.LocalEndpoint).Port
+            _connectionString = "Data Source=127.0.0.1," + ((IPEndPoint)_listener.LocalEndpoint).Port
                 + ";User ID=test;Password=test;Pooling=false;Connect Timeout=5";
+        }
+
+        /// <summary>A new AppDomain whose configuration names this server.</summary>
+        public AppDomain Domain(string name)
+        {
+            return Played.Domain(name, "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='"
+                + _connectionString + "'/></connectionStrings></configuration>");
         }
 
         public void Dispose()

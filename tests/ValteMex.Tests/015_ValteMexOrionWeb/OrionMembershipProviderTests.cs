@@ -16,8 +16,7 @@ namespace ValteMex.Tests.OrionWeb
                 : query.Contains("UPDATE Accounts SET Password") ? new string[0][]
                 : null))
             {
-                var domain = Played.Domain("Membership", "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='"
-                    + server.ConnectionString + "'/></connectionStrings></configuration>");
+                var domain = server.Domain("Membership");
                 try
                 {
                     domain.DoCallBack(ValidateUser);
