@@ -9,7 +9,9 @@ namespace ValteMex.IPAM.BusinessObjects
     [DataContract(Name="IPNodeRange", Namespace=ProtoNamespaces.ProtoNamespace)]
     public struct IPNodeRange
     {
+        [DataMember]
         public string IPAddress;
+        [DataMember]
         public ulong Size;
 
         public IPNodeRange(string ipAddress, ulong size)
