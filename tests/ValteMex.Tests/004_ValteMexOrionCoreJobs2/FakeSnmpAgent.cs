@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 using ValteMex.Net.SNMP;
 
 namespace ValteMex.Tests.OrionCoreJobs2
@@ -24,7 +24,7 @@ namespace ValteMex.Tests.OrionCoreJobs2
             _mib = mib.OrderBy(v => v.Key, Comparer<string>.Create(CompareOids)).ToList();
             _rejectBulk = rejectBulk;
             PduTypes = new List<byte>();
-            Task.Run(() => Serve());
+            new Thread(Serve) { IsBackground = true }.Start();
         }
 
         public int Port { get { return ((IPEndPoint)_udp.Client.LocalEndPoint).Port; } }
