@@ -27,7 +27,7 @@ namespace ValteMex.Orion.NetFlow
             _dalProvider = dalProvider;
         }
 
-        public ILicenseInfo GetLicenseInfo()
+        public LicenseInfo GetLicenseInfo()
         {
             // Without a valid license, a default LicenseInfo is returned.
             if (AppContext.LicenseManagerInstance.HasValidLicense)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.ServiceModel;
 using System.Xml.Linq;
+using System.Xml.XPath;
 using ValteMex.Netflow.Contracts;
 using ValteMex.Orion.NetFlow;
 using Xunit;
@@ -17,11 +18,14 @@ namespace ValteMex.Tests.NetFlowService
             var config = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ValteMex.Orion.NetFlow.Service.exe.config"));
             config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString",
                 "Data Source=127.0.0.1,1;Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2");
+            int port = Played.FreePort();
+            config.XPathSelectElement("//service[@name='ValteMex.Orion.NetFlow.NTABusinessLayerService']/endpoint")
+                .SetAttributeValue("address", "net.tcp://127.0.0.1:" + port + "/NTABusinessLayerService");
             var domain = Played.Domain("NetFlowService", config.ToString());
             try
             {
                 domain.DoCallBack(StartAndCall);
-                Assert.Equal("17778 System.Data.SqlClient.SqlException", domain.GetData("answer"));
+                Assert.Equal(port + " not valid System.Data.SqlClient.SqlException", domain.GetData("answer"));
             }
             finally
             {
@@ -33,15 +37,18 @@ namespace ValteMex.Tests.NetFlowService
         {
             var plugin = new NTABusinessLayerPlugin();
             plugin.Start();
+            // One proxy for both calls: under Mono a second connection to a freshly opened net.tcp host often hangs.
             var client = new NTABusinessLayerProxy("127.0.0.1", plugin.BusinessLayerPort);
+            string licence = "";
             try
             {
+                licence = client.GetLicenseInfo().IsValid ? " valid" : " not valid";
                 client.DeleteCollectorService("COLLECTOR");
             }
             catch (FaultException<ExceptionDetail> ex)
             {
                 // The call reached the service, whose DAL found no database; its fault came back.
-                AppDomain.CurrentDomain.SetData("answer", plugin.BusinessLayerPort + " " + ex.Detail.Type);
+                AppDomain.CurrentDomain.SetData("answer", plugin.BusinessLayerPort + licence + " " + ex.Detail.Type);
             }
             finally
             {

@@ -7,11 +7,10 @@ namespace ValteMex.Netflow.Contracts
     /// The NetFlow business layer that the collector hosts and the web pages call; a client is disposed after use.
     /// </summary>
     [ServiceContract]
-    [ServiceKnownType(typeof(LicenseInfo))]
     public interface INTABusinessLayerService : IDisposable
     {
         [OperationContract]
-        ILicenseInfo GetLicenseInfo();
+        LicenseInfo GetLicenseInfo();
 
         [OperationContract]
         void UpdatedCollectorService(string serverName, string port);

@@ -16,7 +16,7 @@ namespace ValteMex.Netflow.Contracts
         {
         }
 
-        public ILicenseInfo GetLicenseInfo()
+        public LicenseInfo GetLicenseInfo()
         {
             return Channel.GetLicenseInfo();
         }
