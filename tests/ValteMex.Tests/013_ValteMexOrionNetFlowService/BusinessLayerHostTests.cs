@@ -9,6 +9,17 @@ using Xunit;
 
 namespace ValteMex.Tests.NetFlowService
 {
+    /// <summary>
+    /// The business-layer host runs alone: Mono's net.tcp host queues its next accept and its next receive on the
+    /// thread pool, and when other tests keep the pool busy these run after the host has closed (an accept that
+    /// then waits ten minutes, a receive that throws on the closing session).
+    /// </summary>
+    [CollectionDefinition(nameof(BusinessLayerHostTests), DisableParallelization = true)]
+    public class BusinessLayerHostCollection
+    {
+    }
+
+    [Collection(nameof(BusinessLayerHostTests))]
     public class BusinessLayerHostTests
     {
         [Fact]
@@ -52,7 +63,15 @@ namespace ValteMex.Tests.NetFlowService
             }
             finally
             {
-                client.Abort();
+                // The session ends before the host: Close, or Abort where Close fails.
+                try
+                {
+                    client.Close();
+                }
+                catch (Exception)
+                {
+                    client.Abort();
+                }
                 plugin.Stop();
             }
         }
