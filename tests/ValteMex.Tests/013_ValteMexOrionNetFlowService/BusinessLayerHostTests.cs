@@ -3,6 +3,7 @@ using System.IO;
 using System.ServiceModel;
 using System.Xml.Linq;
 using System.Xml.XPath;
+using ValteMex.IPAM.Contract.ServiceModel;
 using ValteMex.Netflow.Contracts;
 using ValteMex.Orion.NetFlow;
 using Xunit;
@@ -63,15 +64,8 @@ namespace ValteMex.Tests.NetFlowService
             }
             finally
             {
-                // The session ends before the host: Close, or Abort where Close fails.
-                try
-                {
-                    client.Close();
-                }
-                catch (Exception)
-                {
-                    client.Abort();
-                }
+                // The session ends before the host (Close, or Abort where Close fails).
+                client.Shutdown();
                 plugin.Stop();
             }
         }
