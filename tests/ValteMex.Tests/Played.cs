@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.Threading;
 
 namespace ValteMex.Tests
 {
@@ -14,12 +15,21 @@ namespace ValteMex.Tests
     /// </summary>
     internal static class Played
     {
+        private static readonly object _lock = new object();
+
+        /// <summary>
+        /// Opens the hosts of all tests one at a time: the first host reads the system.serviceModel group of the test
+        /// domain's configuration, and Mono adds a group on its first read without a lock, so two first reads at once fail.
+        /// </summary>
         public static ServiceHost Host(object service, Type contract, string address)
         {
-            var host = new ServiceHost(service);
-            host.AddServiceEndpoint(contract, new NetTcpBinding(SecurityMode.None), address);
-            host.Open();
-            return host;
+            lock (_lock)
+            {
+                var host = new ServiceHost(service);
+                host.AddServiceEndpoint(contract, new NetTcpBinding(SecurityMode.None), address);
+                host.Open();
+                return host;
+            }
         }
 
         public static int FreePort()
@@ -44,7 +54,31 @@ namespace ValteMex.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), "ValteMex.Tests." + Process.GetCurrentProcess().Id + "." + name + ".config");
             File.WriteAllText(file, configuration);
-            return AppDomain.CreateDomain(name, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+            return CreateDomain(name, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+        }
+
+        /// <summary>
+        /// Creates the domains of all tests one at a time: in the runner's own domain Mono looks the default domain up
+        /// on the first creation, and two creations at once race on that look-up.
+        /// </summary>
+        public static AppDomain CreateDomain(string name, AppDomainSetup setup)
+        {
+            lock (_lock)
+            {
+                return AppDomain.CreateDomain(name, null, setup);
+            }
+        }
+
+        /// <summary>
+        /// Unloads a domain whose code tried SQL Server, once SqlClient's connect timers there have run. Mono's SqlClient
+        /// leaves, per connect attempt, a cancellation timer due at the login deadline, which falls within the connect
+        /// timeout after the connect failed; a cancellation that runs while its domain unloads is aborted, and the abort
+        /// escapes as an unhandled exception: the runner then exits, and its exit waits on the unload for good.
+        /// </summary>
+        public static void UnloadAfterSql(AppDomain domain, TimeSpan connectTimeout)
+        {
+            Thread.Sleep(connectTimeout);
+            AppDomain.Unload(domain);
         }
     }
 }

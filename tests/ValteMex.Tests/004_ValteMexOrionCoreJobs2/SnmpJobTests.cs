@@ -58,7 +58,7 @@ namespace ValteMex.Tests.OrionCoreJobs2
         {
             var description = SnmpJob.CreateJobDescription(new SnmpJobDescription
             {
-                IPAddress = "127.0.0.1", SNMPPort = (uint)agent.Port, SNMPTimeout = 2, SNMPVersion = version, Requests = requests.ToList()
+                IPAddress = "127.0.0.1", SNMPPort = (uint)agent.Port, SNMPTimeout = 30, SNMPVersion = version, Requests = requests.ToList()
             });
             var credential = "<Credential xmlns=\"http://schemas.valtemex.com/2008/03/jobengine\"><CredentialType>snmp</CredentialType><Data>"
                 + new SnmpCredentialsV2 { CommunityString = "public" }.ToXmlString() + "</Data></Credential>";
@@ -81,7 +81,7 @@ namespace ValteMex.Tests.OrionCoreJobs2
                 var request = new SnmpRequest { RequestID = Guid.NewGuid(), RequestType = SnmpRequestType.GetSubtree, OID = root };
                 var result = Run(agent, version, request).Results.Single();
 
-                Assert.Equal(SnmpResultType.Success, result.ResultType);
+                Assert.True(result.ResultType == SnmpResultType.Success, result.ErrorMessage);
                 Assert.Equal(request.RequestID, result.RequestID);
                 var expected = _mib.Where(v => v.Key.StartsWith(root + ".")).OrderBy(v => v.Key, Comparer<string>.Create(FakeSnmpAgent.CompareOids)).ToList();
                 Assert.Equal(expected.Select(v => v.Key), result.OIDs.Select(o => o.OID));

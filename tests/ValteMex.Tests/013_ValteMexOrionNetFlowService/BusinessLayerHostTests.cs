@@ -41,7 +41,7 @@ namespace ValteMex.Tests.NetFlowService
             }
             finally
             {
-                AppDomain.Unload(domain);
+                Played.UnloadAfterSql(domain, TimeSpan.FromSeconds(2));
             }
         }
 

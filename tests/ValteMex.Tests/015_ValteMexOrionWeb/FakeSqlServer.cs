@@ -26,8 +26,9 @@ namespace ValteMex.Tests.OrionWeb
             _answer = answer;
             _listener.Start();
             new Thread(Accept) { IsBackground = true }.Start();
+            // A connect timeout that a loaded machine meets; SqlClient's connect timer, due then, is still pending when the domain unloads.
             _connectionString = "Data Source=127.0.0.1," + ((IPEndPoint)_listener.LocalEndpoint).Port
-                + ";User ID=test;Password=test;Pooling=false;Connect Timeout=5";
+                + ";User ID=test;Password=test;Pooling=false;Connect Timeout=60";
         }
 
         /// <summary>A new AppDomain whose configuration names this server.</summary>

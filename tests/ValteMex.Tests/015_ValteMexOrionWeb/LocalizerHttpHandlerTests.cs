@@ -55,7 +55,7 @@ namespace ValteMex.Tests.OrionWeb
             File.WriteAllText(Path.Combine(site, "Orion/T.patch.css"), ".b");
             File.WriteAllText(Path.Combine(site, "Orion/T.patch.de.css"), ".de");
             File.WriteAllText(Path.Combine(site, "Orion/T.txt"), "text");
-            var domain = AppDomain.CreateDomain("i18n", null, AppDomain.CurrentDomain.SetupInformation);
+            var domain = Played.CreateDomain("i18n", AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 domain.SetData(".appPath", site + Path.DirectorySeparatorChar);

@@ -310,7 +310,7 @@ namespace ValteMex.Tests.OrionNetFlow.Caches
                 + "<add key='b_0' value='0'/><add key='b_yes' value='yes'/></netflowTest>"
                 + "<wrongtype><add key='int' value='5'/></wrongtype></configuration>");
             var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file };
-            var domain = AppDomain.CreateDomain("SettingsProbe", null, setup);
+            var domain = Played.CreateDomain("SettingsProbe", setup);
             return (ConfigProbe)domain.CreateInstanceAndUnwrap(typeof(ConfigProbe).Assembly.FullName, typeof(ConfigProbe).FullName);
         }
 

@@ -20,7 +20,7 @@ namespace ValteMex.Tests.OrionCommon
             }
             finally
             {
-                AppDomain.Unload(domain);
+                Played.UnloadAfterSql(domain, TimeSpan.FromSeconds(2));
             }
         }
 

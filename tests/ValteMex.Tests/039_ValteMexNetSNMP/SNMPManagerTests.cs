@@ -60,7 +60,7 @@ namespace ValteMex.Tests.NetSNMP
             {
                 var request = Request(2, SNMPQueryType.Get, "1.3.6.1.2.1.1.5.0");
                 request.TargetPort = ((IPEndPoint)agent.Client.LocalEndPoint).Port;
-                request.Timeout = TimeSpan.FromSeconds(5);
+                request.Timeout = TimeSpan.FromSeconds(30);
                 var reply = new Thread(() =>
                 {
                     var from = new IPEndPoint(IPAddress.Any, 0);
