@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -70,14 +71,14 @@ namespace ValteMex.Tests
         }
 
         /// <summary>
-        /// Unloads a domain whose code tried SQL Server, once SqlClient's connect timers there have run. Mono's SqlClient
-        /// leaves, per connect attempt, a cancellation timer due at the login deadline, which falls within the connect
-        /// timeout after the connect failed; a cancellation that runs while its domain unloads is aborted, and the abort
+        /// Unloads a domain whose code tried SQL Server over <paramref name="connectionString"/>, once SqlClient's connect
+        /// timers there have run. Mono's SqlClient leaves, per connect attempt, a cancellation timer due at the login
+        /// deadline, which falls within the connect timeout after the connect failed; a cancellation that runs while its domain unloads is aborted, and the abort
         /// escapes as an unhandled exception: the runner then exits, and its exit waits on the unload for good.
         /// </summary>
-        public static void UnloadAfterSql(AppDomain domain, TimeSpan connectTimeout)
+        public static void UnloadAfterSql(AppDomain domain, string connectionString)
         {
-            Thread.Sleep(connectTimeout);
+            Thread.Sleep(TimeSpan.FromSeconds(new SqlConnectionStringBuilder(connectionString).ConnectTimeout));
             AppDomain.Unload(domain);
         }
     }

@@ -28,8 +28,8 @@ namespace ValteMex.Tests.NetFlowService
         {
             // The collector's own App.config (copied beside the tests), its database at a closed local port so that SQL fails at once.
             var config = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ValteMex.Orion.NetFlow.Service.exe.config"));
-            config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString",
-                "Data Source=127.0.0.1,1;Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2");
+            const string database = "Data Source=127.0.0.1,1;Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2";
+            config.Root.Element("connectionStrings").Element("add").SetAttributeValue("connectionString", database);
             int port = Played.FreePort();
             config.XPathSelectElement("//service[@name='ValteMex.Orion.NetFlow.NTABusinessLayerService']/endpoint")
                 .SetAttributeValue("address", "net.tcp://127.0.0.1:" + port + "/NTABusinessLayerService");
@@ -41,7 +41,7 @@ namespace ValteMex.Tests.NetFlowService
             }
             finally
             {
-                Played.UnloadAfterSql(domain, TimeSpan.FromSeconds(2));
+                Played.UnloadAfterSql(domain, database);
             }
         }
 

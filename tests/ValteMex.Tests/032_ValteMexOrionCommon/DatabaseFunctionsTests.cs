@@ -11,8 +11,9 @@ namespace ValteMex.Tests.OrionCommon
         public void CreateConnection_OpensIt_SoAClosedPortFailsThere()
         {
             // Nothing listens on 127.0.0.1:1.
-            var domain = Played.Domain("ClosedPort", "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='Data Source=127.0.0.1,1;"
-                + "Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2'/></connectionStrings></configuration>");
+            const string database = "Data Source=127.0.0.1,1;Initial Catalog=NetFlow;Integrated Security=SSPI;Connect Timeout=2";
+            var domain = Played.Domain("ClosedPort", "<configuration><connectionStrings><add name='ValteMexOrion' connectionString='"
+                + database + "'/></connectionStrings></configuration>");
             try
             {
                 domain.DoCallBack(CreateConnection);
@@ -20,7 +21,7 @@ namespace ValteMex.Tests.OrionCommon
             }
             finally
             {
-                Played.UnloadAfterSql(domain, TimeSpan.FromSeconds(2));
+                Played.UnloadAfterSql(domain, database);
             }
         }
 
