@@ -243,7 +243,7 @@ namespace Infragistics.WebUI.CalcEngine
 					tupleIndex--;
 				}
 				
-				if ( fromRP[tupleIndex].IsNumericScopeLTE(toRP[tupleIndex]) ) 
+				if ( normFromRP[tupleIndex].IsNumericScopeLTE(normToRP[tupleIndex]) ) 
 				{
 					this.normalizedFrom = (RefBase)tempNormFromRef;
 					this.normalizedTo = (RefBase)tempNormToRef;
