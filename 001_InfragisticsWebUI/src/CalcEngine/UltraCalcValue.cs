@@ -265,8 +265,9 @@ namespace Infragistics.WebUI.CalcEngine
 			}
 			else if ( value is IUltraCalcReference )
 				return ((IUltraCalcReference)value).Value.ToInt( provider );
-			else
-				throw new System.InvalidCastException( this.IceMessageText + typeof(int).FullName );
+			else if ( value is UltraCalcErrorValue )
+				((UltraCalcErrorValue)value).RaiseException();
+			throw new System.InvalidCastException( this.IceMessageText + typeof(int).FullName );
 		}
 
 		private void ExceptionHandler( Exception e )
