@@ -22,13 +22,17 @@ namespace Infragistics.WebUI.Shared
 		private const int FlagRender = 2;
 
 		/// <summary>
-		/// This static array is shared by every request in the application domain, with no locking
-		/// around reads or writes.
+		/// This static array is shared by every request in the application domain; reads and writes
+		/// are made under pagesLock.
 		/// </summary>
 		private static PageContainer[] pages;
 
+		private static readonly object pagesLock = new object();
+
 		private static PageContainer GetPageContainer(Page page, bool create)
 		{
+			lock (pagesLock)
+			{
 			PageContainer pageContainer = null;
 
 			if (pages == null)
@@ -85,6 +89,7 @@ namespace Infragistics.WebUI.Shared
 			}
 
 			return pageContainer;
+			}
 		}
 
 		/// <summary>
