@@ -88,7 +88,8 @@ namespace ValteMex.JobEngine
             Credential other = obj as Credential;
 
             return this.CredentialType == other.CredentialType
-                && this.Data == other.Data;
+                && (this.credentials == null ? other.credentials == null
+                    : other.credentials != null && this.Data.OuterXml == other.Data.OuterXml);
         }
 
         public static bool operator ==(Credential lhs, Credential rhs)
@@ -109,7 +110,7 @@ namespace ValteMex.JobEngine
 
         public override int GetHashCode()
         {
-            return CredentialType.GetHashCode() ^ credentials.GetHashCode();
+            return CredentialType.GetHashCode() ^ (credentials == null ? 0 : Data.OuterXml.GetHashCode());
         }
         #endregion // Object Methods
 
