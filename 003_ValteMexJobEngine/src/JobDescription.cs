@@ -229,9 +229,10 @@ namespace ValteMex.JobEngine
                 throw new ArgumentNullException("description");
             }
             byte[] swap = description.compressedJobDetailConfiguration;
+            string configurationSwap = description.jobDetailConfiguration;
             description.Decompress();
             string result = SerializationHelper<JobDescription>.ToXmlString(description);
-            description.jobDetailConfiguration = string.Empty;
+            description.jobDetailConfiguration = configurationSwap;
             description.compressedJobDetailConfiguration = swap;
             return result;
         }
