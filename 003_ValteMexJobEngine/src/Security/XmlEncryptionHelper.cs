@@ -89,9 +89,11 @@ namespace ValteMex.JobEngine.Security
 
                 byte[] xmlData = eXml.DecryptData(encryptedData, aes);
 
+                XmlNode parent = protectedElement.ParentNode;
+                XmlNode previous = protectedElement.PreviousSibling;
                 eXml.ReplaceData(protectedElement, xmlData);
 
-                return (XmlElement)protectedElement.OwnerDocument.FirstChild;
+                return FindReplacedElement(parent, previous);
             }
 
         }
@@ -123,9 +125,19 @@ namespace ValteMex.JobEngine.Security
             EncryptedXml eXml = new EncryptedXml();
             byte[] xmlData = eXml.DecryptData(encryptedData, symmetricAlgorithm);
 
+            XmlNode parent = protectedElement.ParentNode;
+            XmlNode previous = protectedElement.PreviousSibling;
             eXml.ReplaceData(protectedElement, xmlData);
 
-            return (XmlElement)protectedElement.OwnerDocument.FirstChild;
+            return FindReplacedElement(parent, previous);
+        }
+
+        private static XmlElement FindReplacedElement(XmlNode parent, XmlNode previous)
+        {
+            XmlNode node = previous == null ? parent.FirstChild : previous.NextSibling;
+            while (node != null && !(node is XmlElement))
+                node = node.NextSibling;
+            return (XmlElement)node;
         }
     }
 }
