@@ -108,7 +108,7 @@ namespace ValteMex.Orion.Core.Jobs2
                     throw new InvalidOperationException("Unable to retrieve Job Description Service");
 
                 // Per-request failures are recorded inside the results, so only setup failures
-                // (description, credentials, cancellation outside a request) escape from here.
+                // (description, credentials, cancellation) escape from here.
                 SnmpJobResults jobResult = ExecuteInternal();
                 jobResult.RetrieveTime = DateTime.Now;
                 
@@ -245,6 +245,10 @@ namespace ValteMex.Orion.Core.Jobs2
                         }
 
                     }
+                    catch(JobCancelledException)
+                    {
+                        throw;
+                    }
                     catch(Exception ex)
                     {
                         result.ResultType = SnmpResultType.Error;
@@ -311,7 +315,7 @@ namespace ValteMex.Orion.Core.Jobs2
                     result.ResultType = SnmpResultType.Success;
                     // Stored under the requested OID, not the returned one, so a GetNext result is
                     // keyed like its request.
-                    result.OIDs.Add(new SnmpOID(request.OID, resp.OIDs[0].Value, resp.OIDs[0].HexValue));
+                    result.OIDs.Add(new SnmpOID(request.OID, resp.OIDs[0].Value == null ? null : resp.OIDs[0].Value.Replace("\0", string.Empty), resp.OIDs[0].HexValue));
                     return;
                 }
 
@@ -421,7 +425,7 @@ namespace ValteMex.Orion.Core.Jobs2
                     {
                         lastOID = oid.OID;
                         log.DebugFormat("{0} = {1}", oid.OID, oid.Value);
-                        result.Labels.Add(new SnmpOID(oid.OID, oid.Value, oid.HexValue));
+                        result.Labels.Add(new SnmpOID(oid.OID, oid.Value.Replace("\0", string.Empty), oid.HexValue));
                     }
                     else
                     {
