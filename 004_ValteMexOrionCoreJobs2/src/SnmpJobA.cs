@@ -243,6 +243,8 @@ namespace ValteMex.Orion.Core.Jobs2
 									throw new ArgumentOutOfRangeException("request.QueryType");
 							}
 						}
+					} catch (JobCancelledException) {
+						throw;
 					} catch (Exception ex) {
 						result.ResultType = SnmpResultType.Error;
 						result.ErrorMessage = ex.ToString();
@@ -305,7 +307,7 @@ namespace ValteMex.Orion.Core.Jobs2
 				// a GetNext that walked past into a sibling branch is reported as unsupported.
 				if (AreRelatedOids(request.OID, snmpResponse.OIDs[0].OID)) {
 					result.ResultType = SnmpResultType.Success;
-					result.OIDs.Add(new SnmpOID(request.OID, snmpResponse.OIDs[0].Value, snmpResponse.OIDs[0].HexValue));
+					result.OIDs.Add(new SnmpOID(request.OID, snmpResponse.OIDs[0].Value == null ? null : snmpResponse.OIDs[0].Value.Replace("\0", string.Empty), snmpResponse.OIDs[0].HexValue));
 				}
 				else {
 					result.ResultType = SnmpResultType.Error;
@@ -420,7 +422,7 @@ namespace ValteMex.Orion.Core.Jobs2
 					if (oid.OID.StartsWith(rootOID + ".") && (lastOID != oid.OID)) {
 						lastOID = oid.OID;
 						log.DebugFormat("{0} = {1}", oid.OID, oid.Value);
-						result.Labels.Add(new SnmpOID(oid.OID, oid.Value, oid.HexValue));
+						result.Labels.Add(new SnmpOID(oid.OID, oid.Value.Replace("\0", string.Empty), oid.HexValue));
 					}
 					else {
 						log.DebugFormat("{0} does not fall under {1} - label enumeration is complete.", oid.OID, rootOID);
