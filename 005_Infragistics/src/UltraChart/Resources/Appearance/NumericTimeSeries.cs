@@ -162,9 +162,9 @@ namespace Infragistics.UltraChart.Resources.Appearance
         {
             base.InitializeData();
 
-            // Only a DataTable source with a named value column is bound; TimeValueColumn is not
-            // part of this check but is read for every row.
-            if (this.Data != null && this.Data.DataSource != null && this.Data.ValueColumn != null && this.Data.DataSource is System.Data.DataTable)
+            // Only a DataTable source with a named value column and a named time column is bound;
+            // both are read for every row.
+            if (this.Data != null && this.Data.DataSource != null && this.Data.ValueColumn != null && this.Data.TimeValueColumn != null && this.Data.DataSource is System.Data.DataTable)
             {
                 DataTable dt = (DataTable)this.Data.DataSource;
                 // Checked once before the loop: a label column missing from the table is treated
@@ -190,10 +190,18 @@ namespace Infragistics.UltraChart.Resources.Appearance
 					double.TryParse( valueColumnValue.ToString( ), NumberStyles.Any, null, out val );
 					point.NumericValue = val;
 					
-					// DateTime.Parse throws when the text cannot be parsed, which includes the ""
-					// produced by DBNull, so every row needs a valid time string.
-					DateTime timeValue = DateTime.Parse( dt.Rows[i][this.Data.TimeValueColumn].ToString() );
-					point.TimeValue = timeValue;
+					// A DBNull, null or SqlTypes null time marks the point Empty; DateTime.Parse
+					// throws for any other text that cannot be parsed.
+					object timeColumnValue = dt.Rows[i][this.Data.TimeValueColumn];
+					if ( timeColumnValue is DBNull || timeColumnValue == null || ( timeColumnValue is INullable && ((INullable)timeColumnValue).IsNull ) )
+					{
+						point.Empty = true;
+					}
+					else
+					{
+						DateTime timeValue = DateTime.Parse( timeColumnValue.ToString() );
+						point.TimeValue = timeValue;
+					}
 					
 					point.DataBound = true;
                     this.Points.Add( point );
