@@ -14,7 +14,7 @@ namespace Infragistics.UltraChart.Resources.Appearance
     public class TreeMapChartAppearance : ChartTypeAppearance
     {
         #region Private Variables
-        private const int DEFAULT_MARGIN = 2;
+        private const int DEFAULT_MARGIN = 6;
         /// <summary>
         /// This is the template compared by ShouldSerializeLabelStyle. Instances work on clones of
         /// it, so it should not be changed through an instance.
@@ -818,7 +818,8 @@ namespace Infragistics.UltraChart.Resources.Appearance
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected virtual bool ShouldSerializeColorValueLabel()
         {
-            return this.ColorValueIndex != TreeMapChartAppearance.DEFAULT_COLORVALUEINDEX;
+            return this.ColorValueIndex != TreeMapChartAppearance.DEFAULT_COLORVALUEINDEX ||
+                this.ColorValueLabel != TreeMapChartAppearance.DEFAULT_COLORVALUELABEL;
         }
         /// <summary>
         /// Should the LabelIndex property be persisted? Normally called by a PropertyGrid control.
@@ -906,7 +907,8 @@ namespace Infragistics.UltraChart.Resources.Appearance
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected virtual bool ShouldSerializeSizeValueLabel()
         {
-            return this.SizeValueIndex != TreeMapChartAppearance.DEFAULT_SIZEVALUEINDEX;
+            return this.SizeValueIndex != TreeMapChartAppearance.DEFAULT_SIZEVALUEINDEX ||
+                this.SizeValueLabel != TreeMapChartAppearance.DEFAULT_SIZEVALUELABEL;
         }
         /// <summary>
         /// Should the type property be persisted? Normally called by a PropertyGrid control.
@@ -967,11 +969,11 @@ namespace Infragistics.UltraChart.Resources.Appearance
             // the old list keeps the old intervals.
             this._colorIntervals = new ArrayList();
             this.ColorValueIndex = TreeMapChartAppearance.DEFAULT_COLORVALUEINDEX;
-            // This assigns the shared template itself rather than a clone.
-            this.LabelStyle = TreeMapChartAppearance.DEFAULT_LABELSTYLE;
+            // This assigns a clone of the shared template.
+            this.LabelStyle = TreeMapChartAppearance.DEFAULT_LABELSTYLE.Clone();
             this.IndexOrder = TreeMapChartAppearance.DEFAULT_INDEXORDER;
-            // This assigns the shared template itself rather than a clone.
-            this.StaticLeafPE = TreeMapChartAppearance.DEFAULT_LEAFPE;
+            // This assigns a clone of the shared template.
+            this.StaticLeafPE = TreeMapChartAppearance.DEFAULT_LEAFPE.Clone();
             this.Margin = TreeMapChartAppearance.DEFAULT_MARGIN;
             // The collection is cleared in place, so its binding to the component is kept.
             this.PEs.Clear();
