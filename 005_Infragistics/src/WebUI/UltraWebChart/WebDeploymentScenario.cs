@@ -213,7 +213,8 @@ namespace Infragistics.WebUI.UltraWebChart
 			return this.ShouldSerializeFilePath()
 				|| this.ShouldSerializeImageType()
 				|| this.ShouldSerializeImageURL()
-				|| this.ShouldSerializeScenario();
+				|| this.ShouldSerializeScenario()
+				|| this.RenderingType != RenderingType.Image;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -223,6 +224,7 @@ namespace Infragistics.WebUI.UltraWebChart
 			this.ResetImageType();
 			this.ResetImageURL();
 			this.ResetScenario();
+			this.RenderingType = RenderingType.Image;
 		}
 
 
