@@ -168,8 +168,8 @@ namespace Infragistics.WebUI.UltraWebChart
 		}
 
 		/// <summary>
-		/// The hide-crosshair hook is not part of this check, so a value set only there does not
-		/// make this return true.
+		/// Every client-side hook is part of this check, so a value set in any of them
+		/// makes this return true.
 		/// </summary>
 		public bool ShouldSerialize()
 		{
@@ -179,6 +179,7 @@ namespace Infragistics.WebUI.UltraWebChart
 				ShouldSerializeClientOnChartScroll() ||
 				ShouldSerializeClientOnCrosshairMove() ||
 				ShouldSerializeClientOnDrilledDown() ||
+				ShouldSerializeClientOnHideCrosshair() ||
 				ShouldSerializeClientOnHideTooltip() ||
 				ShouldSerializeClientOnShowCrosshair() ||
 				ShouldSerializeClientOnShowTooltip();
