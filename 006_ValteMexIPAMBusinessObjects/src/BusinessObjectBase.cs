@@ -138,7 +138,7 @@ namespace ValteMex.IPAM.BusinessObjects
                 object originalVal;
                 // Null and empty strings count as equal, so original null with current "" is not
                 // different. The original value must be a string or the cast throws.
-                if (PropertyChanges.TryGetValue(name, out originalVal) && (!((string.IsNullOrEmpty((string)originalVal) && string.IsNullOrEmpty(currentValue)))))
+                if (PropertyChanges.TryGetValue(name, out originalVal) && (!((string.IsNullOrEmpty((string)originalVal) && string.IsNullOrEmpty(currentValue)) || string.Equals((string)originalVal, currentValue))))
                 {
                     propertyIsDifferentThanCurrentValue = true;
                 }
