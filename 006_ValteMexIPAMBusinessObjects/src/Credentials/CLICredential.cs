@@ -61,10 +61,10 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
         internal int enableLevel;
 
         /// <summary>
-        /// Unlike Password this field has no [NonDisplayAudit], so its value goes into audit rows
-        /// as it stands.
+        /// Like Password this field is marked [NonDisplayAudit], so audit rows hold this value's hash
+        /// instead of the password.
         /// </summary>
-        [DataMember(Name ="EnablePassword")][Auditable]
+        [DataMember(Name ="EnablePassword")][Auditable][NonDisplayAudit]
         public string EnablePassword
         {
             get {return enablePassword;}
