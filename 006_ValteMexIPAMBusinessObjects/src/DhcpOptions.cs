@@ -408,7 +408,7 @@ namespace ValteMex.IPAM.BusinessObjects
 			clone._values = new Dictionary<int, IDhcpOptionsValue>();
 
 			foreach (KeyValuePair<int, IDhcpOptionsValue> value in _values)
-				clone._values[value.Key] = value.Value.Clone();
+				clone._values[value.Key] = value.Value == null ? null : value.Value.Clone();
 
 			return clone;
 		}
@@ -430,6 +430,8 @@ namespace ValteMex.IPAM.BusinessObjects
 			foreach (KeyValuePair<int, IDhcpOptionsValue> kvp in this.Values)
 			{
 				IDhcpOptionsValue optionsValue = kvp.Value;
+				if (optionsValue == null)
+					continue;
 				xmlWriter.WriteStartElement(EIM_VALUES_XMLVALUE);
 				// Each Value element repeats the parent's OptionId next to its Code.
 				xmlWriter.WriteAttributeString(EIM_OPTIONID, System.Xml.XmlConvert.ToString(this.OptionId));
