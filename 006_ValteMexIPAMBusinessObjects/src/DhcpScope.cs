@@ -177,11 +177,13 @@ namespace ValteMex.IPAM.BusinessObjects
             get { return _foundIpAddress; }
             set
             {
-                // A null value leaves both the text address and FoundAddressN unchanged; it only
+                // A null value clears both the text address and FoundAddressN; it only
                 // flags the scope dirty when an address was held.
                 if (value == null)
                 {
                     IsDirty |= _foundIpAddress != null;
+                    _foundIpAddress = null;
+                    _foundAddressN = null;
                     return;
                 }
                 IsDirty |= value != _foundIpAddress;
