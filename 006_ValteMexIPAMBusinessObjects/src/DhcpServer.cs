@@ -179,7 +179,7 @@ namespace ValteMex.IPAM.BusinessObjects
 		public Guid JobId
 		{
 			get { return this._jobId; }
-			set { this.IsDirty = this._jobId != value; this._jobId = value; }
+			set { this.IsDirty |= this._jobId != value; this._jobId = value; }
 		}
 
 		public bool AddNewScopes
