@@ -591,7 +591,7 @@ namespace ValteMex.IPAM.BusinessObjects
 		/// <summary>
 		/// Returns true when object has no database identifier
 		/// </summary>
-		public bool IsNew { get { return this.SubnetId < 0; } }
+		public bool IsNew { get { return !this.IpNodeId.HasValue; } }
 		/// <summary>
 		/// This throws when IPAddress is null or unparsable; it is only usable after an address has
 		/// been set.
@@ -875,8 +875,8 @@ namespace ValteMex.IPAM.BusinessObjects
 			// return -1.
 			int subnetidorp = reader.GetOrdinal(EIM_SUBNETID);
 			if (subnetidorp < 0) throw new InvalidOperationException("SubnetId is not present within dataset");
-			// SubnetId is the one column that must be present and non-NULL, because IsNew and
-			// SubnetId both treat a missing parent as -1.
+			// SubnetId is the one column that must be present and non-NULL, because SubnetId
+			// treats a missing parent as -1.
 			if (reader.IsDBNull(subnetidorp)) throw new InvalidOperationException("SubnetId is not allowed to be NULL");
 
 			IPNode node = new IPNode(false);
