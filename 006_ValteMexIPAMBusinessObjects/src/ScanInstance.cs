@@ -52,7 +52,7 @@ namespace ValteMex.IPAM.BusinessObjects
             get { return _subnetId; }
             set
             {
-                _isDirty = _subnetId != value;
+                _isDirty |= _subnetId != value;
                 _subnetId = value;
             }
         }
@@ -61,7 +61,7 @@ namespace ValteMex.IPAM.BusinessObjects
             get { return _jobId; }
             set
             {
-                _isDirty = _jobId != value;
+                _isDirty |= _jobId != value;
                 _jobId = value;
             }
         }        
