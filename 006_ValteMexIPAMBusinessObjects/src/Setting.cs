@@ -45,9 +45,9 @@ namespace ValteMex.IPAM.BusinessObjects
             get { return _assignedTo; }
             set
             {
-                // Unlike Category this overwrites the dirty flag, so assigning an unchanged
-                // AssignedTo clears a pending change made earlier.
-                _isDirty = _assignedTo != value;
+                // Like Category this keeps the object dirty if an earlier property already
+                // changed it.
+                _isDirty |= _assignedTo != value;
                 _assignedTo = value;
             }
         }
@@ -225,7 +225,7 @@ namespace ValteMex.IPAM.BusinessObjects
             if (_valueType != SettingValueType.Double && _valueType != SettingValueType.String) return false;
             if (_value == null) return true;
             double data;
-            if (!double.TryParse(_value, NumberStyles.Number, CultureInfo.InvariantCulture.NumberFormat, out data)) return false;
+            if (!double.TryParse(_value, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture.NumberFormat, out data)) return false;
             value = data;
             return true;
         }
@@ -239,9 +239,9 @@ namespace ValteMex.IPAM.BusinessObjects
             Type enumType = e.GetType();
             string name = enumType.Name + "." + Enum.GetName(enumType, e);
 
-            // Assignment, not OR: calling SetName resets the dirty flag from any earlier change to
-            // match only whether the name differs.
-            _isDirty = name != _name;
+            // OR keeps the object dirty if an earlier change was made; otherwise it becomes dirty
+            // only when the name differs.
+            _isDirty |= name != _name;
 
             _name = name;
         }
@@ -253,7 +253,7 @@ namespace ValteMex.IPAM.BusinessObjects
 
             // Dirty if either the type or the stored text changes, e.g. setting int 5 over string
             // "5" still counts as a change because the type differs.
-            _isDirty = valueType != _valueType || _value != data;
+            _isDirty |= valueType != _valueType || _value != data;
 
             _valueType = valueType;
             _value = data;
@@ -265,7 +265,7 @@ namespace ValteMex.IPAM.BusinessObjects
             string data = null;
             if (value != null) data = value.Value.ToString(CultureInfo.InvariantCulture.NumberFormat);
 
-            _isDirty = valueType != _valueType || _value != data;
+            _isDirty |= valueType != _valueType || _value != data;
 
             _valueType = valueType;
             _value = data;
@@ -279,7 +279,7 @@ namespace ValteMex.IPAM.BusinessObjects
             // casing.
             if (value != null) data = value.Value.ToString().ToLowerInvariant(); // bool casing is important, don't depend on ToString being clever
 
-            _isDirty = valueType != _valueType || _value != data;
+            _isDirty |= valueType != _valueType || _value != data;
 
             _valueType = valueType;
             _value = data;
@@ -293,7 +293,7 @@ namespace ValteMex.IPAM.BusinessObjects
             // TryGetValue regardless of server locale.
             if (value != null) data = value.Value.ToString(CultureInfo.InvariantCulture.DateTimeFormat);
 
-            _isDirty = valueType != _valueType || _value != data;
+            _isDirty |= valueType != _valueType || _value != data;
 
             _valueType = valueType;
             _value = data;
@@ -307,7 +307,7 @@ namespace ValteMex.IPAM.BusinessObjects
             // TimeSpan?) reads it back with long.TryParse.
             if (value != null) data = value.Value.Ticks.ToString(CultureInfo.InvariantCulture.NumberFormat);
 
-            _isDirty = valueType != _valueType || _value != data;
+            _isDirty |= valueType != _valueType || _value != data;
 
             _valueType = valueType;
             _value = data;
@@ -319,7 +319,7 @@ namespace ValteMex.IPAM.BusinessObjects
             string data = null;
             if (value != null) data = value.Value.ToString(CultureInfo.InvariantCulture.NumberFormat);
 
-            _isDirty = valueType != _valueType || _value != data;
+            _isDirty |= valueType != _valueType || _value != data;
 
             _valueType = valueType;
             _value = data;
