@@ -332,7 +332,10 @@ namespace ValteMex.IPAM.BusinessObjects
                 {
                     // For "T:;abc", IndexOf gives 2, so the substring starts at 3 and yields
                     // "abc". With no ';', -1 + 1 gives 0 and the whole string is taken.
-                    clearText = _encryptedPassword.Substring(_encryptedPassword.IndexOf(";") + ";".Length);
+                    // A value with no prefix is taken whole, as Password does.
+                    clearText = _encryptedPassword.StartsWith("T:")
+                        ? _encryptedPassword.Substring(_encryptedPassword.IndexOf(";") + ";".Length)
+                        : _encryptedPassword;
                     // The value is rewritten in place to the encrypted form. IsDirty is left
                     // unchanged.
                     _encryptedPassword = "E:;" + CryptoHelper.Encrypt(clearText);
