@@ -163,7 +163,7 @@ namespace ValteMex.IPAM.Client.BusinessLayerProxy
         }
 
         /// <summary>
-        /// Only the channel is shut down here; the channel factory is not touched. After Dispose,
+        /// The channel is shut down first, then the channel factory. After Dispose,
         /// any call through this proxy works on a closed channel and fails.
         /// </summary>
         public void Dispose()
@@ -172,6 +172,8 @@ namespace ValteMex.IPAM.Client.BusinessLayerProxy
             // what lets this cast succeed.
             var proxy = (ICommunicationObject)this.channel;
             proxy.Shutdown();
+            var factory = (ICommunicationObject)this.channelFactory;
+            factory.Shutdown();
         }
 
         void IIpamBusinessLayerService.TestConnection()
