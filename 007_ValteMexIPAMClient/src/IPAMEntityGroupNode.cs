@@ -301,7 +301,7 @@ namespace ValteMex.IPAM.Client
 
             // The Distance = '0' filter limits results to rows whose Distance is zero. WhereClause
             // is inserted into the query verbatim and is combined with that filter using AND.
-            string sql = string.Format("{0} WHERE ({1}.{2} = '0') AND {3}",
+            string sql = string.Format("{0} WHERE ({1}.{2} = '0') AND ({3})",
                 GetSelectSWQL(top, identifierPrefix, null),
                 identifierPrefix, GroupNode.FD_Distance,
                 WhereClause);
@@ -546,6 +546,9 @@ namespace ValteMex.IPAM.Client
         /// </returns>
         public List<GroupNode> GetByIds(int[] groupIds)
         {
+            if (groupIds.Length < 1)
+                return new List<GroupNode>();
+
             var strGroupId = new StringBuilder();
             strGroupId.Append(GetSelectSWQL(0, "A", null));
 
