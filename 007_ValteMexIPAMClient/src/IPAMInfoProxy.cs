@@ -73,7 +73,7 @@ namespace ValteMex.IPAM.Client
         {
             // MinSecFormat stops at seconds; every other format adds milliseconds, for example
             // 2020/01/02 03:04:05.678.
-            return value.ToString(format == DateTimeEncodeFormat.MinSecFormat ? "yyyy/MM/dd HH:mm:ss" : "yyyy/MM/dd HH:mm:ss.fff");
+            return value.ToString(format == DateTimeEncodeFormat.MinSecFormat ? "yyyy/MM/dd HH:mm:ss" : "yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
         }
 
 
