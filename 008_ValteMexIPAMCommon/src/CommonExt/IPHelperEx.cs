@@ -121,7 +121,9 @@ namespace Valtemex.IPAM.Common.CommonExt
 
             // The result is a subnet only when every bit above the trailing zeros is set, meaning
             // the mask is contiguous. With cidr 0, Pow gives 2^32 - 1, which still fits in a long.
-            var isMask = cidr >= 0 && cidr <= 32 && ((maskValue | (long)(Math.Pow(2, (32 - cidr)) - 1)) == 0xFFFFFFFF);
+            // The range must also start at the network address and end at the broadcast address.
+            var isMask = cidr >= 0 && cidr <= 32 && ((maskValue | (long)(Math.Pow(2, (32 - cidr)) - 1)) == 0xFFFFFFFF)
+                && (subnet1 & ~maskValue & 0xFFFFFFFF) == 0 && (subnet2 | maskValue) == 0xFFFFFFFF;
             
             if (isMask)
             {
