@@ -108,9 +108,8 @@ namespace ValteMex.IPAM.Common.Security
                     roleResult.Add(AccountRole.Guest);
                     goto case AccountRole.ReadOnly;
                 case AccountRole.NoAccess:
-                    roleResult.Add(AccountRole.Guest);
                     roleResult.Add(AccountRole.NoAccess);
-                    goto case AccountRole.ReadOnly;
+                    break;
                 case AccountRole.ReadOnly:
                     roleResult.Add(AccountRole.ReadOnly);
                     roleResult.Add(AccountRole.Any);

@@ -35,7 +35,7 @@ namespace ValteMex.Tests.IPAM.Common
         [Theory]
         [InlineData(AccountRole.SiteAdmin, "SiteAdmin,PowerUser,Operator,ReadOnly,Any")]
         [InlineData(AccountRole.Guest, "Guest,ReadOnly,Any")]
-        [InlineData(AccountRole.NoAccess, "Guest,NoAccess,ReadOnly,Any")]
+        [InlineData(AccountRole.NoAccess, "NoAccess")]
         [InlineData(AccountRole.Any, "")]
         public void ExpandPrincipalRoles_FollowsTheHierarchy(AccountRole role, string expected)
         {
