@@ -111,7 +111,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                             typeof(MSDhcpAPI.DHCPDS_SERVER));
 
                         // Move to next structure (jump by size of the structure)
-                        intPtrCurrent = (IntPtr)((Int32)intPtrCurrent +
+                        intPtrCurrent = (IntPtr)((Int64)intPtrCurrent +
                             Marshal.SizeOf(dhcpServer));
 
                         // add server info to the list
@@ -215,7 +215,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                                 Marshal.PtrToStructure(intPtrCurrent, IpAddress);
 
                                 // Move to next structure (jump by size of the structure)
-                                intPtrCurrent = (IntPtr)((Int32)intPtrCurrent +
+                                intPtrCurrent = (IntPtr)((Int64)intPtrCurrent +
                                     Marshal.SizeOf(IpAddress));
 
                                 // Get IP in format of .NET
@@ -326,7 +326,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                             // the address of one DHCP_CLIENT_INFO, so the slot is read as a
                             // pointer first and then followed. Slot i sits at i times the pointer
                             // size.
-                            IntPtr ptrCurrent = Marshal.ReadIntPtr((IntPtr)((Int32)clientInfoArray.Clients + i * Marshal.SizeOf(typeof(IntPtr))));
+                            IntPtr ptrCurrent = Marshal.ReadIntPtr((IntPtr)((Int64)clientInfoArray.Clients + i * Marshal.SizeOf(typeof(IntPtr))));
 
                             MSDhcpAPI.DHCP_CLIENT_INFO detailInfo = (MSDhcpAPI.DHCP_CLIENT_INFO)Marshal.PtrToStructure(ptrCurrent,
                                 typeof(MSDhcpAPI.DHCP_CLIENT_INFO));
@@ -484,7 +484,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                         _log.InfoFormat("GetReservedIps({0},{1},...) => {2} items", _serverIpAddress.ToString(), subnetAddress.ToString(), arrInfoReservations.NumElements);
                         for (int i = 0; i < (int)arrInfoReservations.NumElements; i++)
                         {
-                            IntPtr intPtrCurrent = (IntPtr)((Int32)arrInfoReservations.Elements +
+                            IntPtr intPtrCurrent = (IntPtr)((Int64)arrInfoReservations.Elements +
                             i * Marshal.SizeOf(typeof(MSDhcpAPI.DHCP_SUBNET_ELEMENT_DATA_V5)));
 
                             MSDhcpAPI.DHCP_SUBNET_ELEMENT_DATA_V5 data =
@@ -622,7 +622,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                         _log.InfoFormat("GetIpRanges({0},{1},{2},...) = {3} items", _serverIpAddress.ToString(), subnetAddress.ToString(), type.ToString(), arrInfoRanges.NumElements);
                         for (int i = 0; i < (int)arrInfoRanges.NumElements; i++)
                         {
-                            IntPtr intPtrCurrent = (IntPtr)((Int32)arrInfoRanges.Elements +
+                            IntPtr intPtrCurrent = (IntPtr)((Int64)arrInfoRanges.Elements +
                             i * Marshal.SizeOf(typeof(MSDhcpAPI.DHCP_SUBNET_ELEMENT_DATA_V5)));
 
                             MSDhcpAPI.DHCP_SUBNET_ELEMENT_DATA_V5 data =
@@ -735,7 +735,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                             stats.ScopeInfos.Add(scopStats);
 
                             //Move to the next scope
-                            scopeInfoPointer = (IntPtr)((Int32)scopeInfoPointer + Marshal.SizeOf(scopeMibInfo));
+                            scopeInfoPointer = (IntPtr)((Int64)scopeInfoPointer + Marshal.SizeOf(scopeMibInfo));
                         }
 
                         return stats;
@@ -851,7 +851,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
 
                             // Moves to the next DHCP_OPTION_VALUE in the packed array. This runs
                             // for ignored options too, so reading stays aligned.
-                            values = (IntPtr)((Int32)values + Marshal.SizeOf(typeof(MSDhcpAPI.DHCP_OPTION_VALUE)));
+                            values = (IntPtr)((Int64)values + Marshal.SizeOf(typeof(MSDhcpAPI.DHCP_OPTION_VALUE)));
                         }
                     }
                     finally
@@ -925,7 +925,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                 
                 // The pointer is moved forward before the type check, so the continue in the
                 // default case still lands on the next element.
-                current = (IntPtr)((Int32)current + Marshal.SizeOf(dataElement));
+                current = (IntPtr)((Int64)current + Marshal.SizeOf(dataElement));
 
                 ulong value;
                 // Byte, word and dword values are widened to ulong. Elements of any other type are
@@ -977,7 +977,7 @@ namespace ValteMex.IPAM.DHCP.Microsoft
                 
                 // The pointer is moved forward before the type check, so skipped elements keep
                 // later reads aligned.
-                current = (IntPtr)((Int32)current + Marshal.SizeOf(dataElement));
+                current = (IntPtr)((Int64)current + Marshal.SizeOf(dataElement));
 
                 ulong value;
                 switch (dataElement.OptionType)
