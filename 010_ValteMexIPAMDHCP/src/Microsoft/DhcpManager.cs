@@ -507,14 +507,14 @@ namespace ValteMex.IPAM.DHCP.Microsoft
 
         /// <summary>
         /// Sends a one-element option value of DWORD type, with no class or vendor name, scoped to
-        /// the given subnet. value is a ulong and is stored as given in DWordOption.
+        /// the given subnet. value is a ulong and is stored in the 32-bit DWordOption.
         /// </summary>
         private uint SetSubnetDhcpOption(IPAddress subnetAddress, PInvoke.MSDhcpAPI.DHCP_OPTION_DATA_TYPE optionType, uint optionId, ulong value)
         {
             var optionDataPointer = IntPtr.Zero;
             try
             {
-                var optionData = new PInvoke.MSDhcpAPI.DHCP_OPTION_DATA_ELEMENT { OptionType = optionType, DWordOption = value };
+                var optionData = new PInvoke.MSDhcpAPI.DHCP_OPTION_DATA_ELEMENT { OptionType = optionType, DWordOption = (uint)value };
                 optionDataPointer = Marshal.AllocHGlobal(Marshal.SizeOf(optionData));
                 Marshal.StructureToPtr(optionData, optionDataPointer, true);
                 // NumElements must stay 1 because Elements points at a single structure.

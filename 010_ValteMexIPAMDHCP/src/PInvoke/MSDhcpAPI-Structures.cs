@@ -216,13 +216,13 @@ namespace ValteMex.IPAM.DHCP.PInvoke
 
             [FieldOffset(0x4)] public byte ByteOption;
 
-            [FieldOffset(0x4)] public UInt32 WordOption;
+            [FieldOffset(0x4)] public UInt16 WordOption;
 
-            [FieldOffset(0x4)] public UInt64 DWordOption;
+            [FieldOffset(0x4)] public UInt32 DWordOption;
 
             [FieldOffset(0x4)] public DWORD_DWORD DWordDWordOption;
 
-            [FieldOffset(0x4)] public UInt64 IpAddressOption;
+            [FieldOffset(0x4)] public UInt32 IpAddressOption;
 
             [FieldOffset(0x4)] public IntPtr StringOption;
 
@@ -317,9 +317,9 @@ namespace ValteMex.IPAM.DHCP.PInvoke
             /// <summary>
             /// Total number of Bootp clients served till now.
             /// </summary>
-            public UInt64 BootpAllocated;
+            public UInt32 BootpAllocated;
 
-            public UInt64 MaxBootpAllocated;
+            public UInt32 MaxBootpAllocated;
 
             #endregion
         }
