@@ -163,7 +163,7 @@ namespace ValteMex.Netflow.Config
 
                                     // The table is rebuilt from scratch on each reload, so entries
                                     // removed from the file disappear.
-                                    _loadingDelays = new SortedList<int, int>();
+                                    var loadingDelays = new SortedList<int, int>();
 
                                     foreach (var delayObj in doc.SelectNodes("/configuration/asyncResources/loadingDelay"))
                                     {
@@ -176,10 +176,8 @@ namespace ValteMex.Netflow.Config
                                             if (int.TryParse(delay.GetAttribute("threshold"), out threshold) &&
                                                 int.TryParse(delay.GetAttribute("delay"), out ms))
                                             {
-                                                // Add throws on a duplicate threshold, and that
-                                                // exception is not an ApplicationException, so it
-                                                // propagates out of the property getter.
-                                                _loadingDelays.Add(threshold, ms);
+                                                // A duplicate threshold replaces the earlier entry.
+                                                loadingDelays[threshold] = ms;
                                                 _log.DebugFormat("Adding threshold: {0}ms->delay {1}ms", threshold, ms);
                                             }
                                             else
@@ -191,11 +189,12 @@ namespace ValteMex.Netflow.Config
                                     // Key 0 must always exist. Because of it, Last() in
                                     // GetLoadingDelayForThreshold always finds a key <= threshold
                                     // for any non-negative threshold and cannot throw.
-                                    if (!_loadingDelays.ContainsKey(0))
+                                    if (!loadingDelays.ContainsKey(0))
                                     {
                                         _log.Warn("loadingDelay config section doesn't contain default value!");
-                                        _loadingDelays.Add(0, 750);
+                                        loadingDelays.Add(0, 750);
                                     }
+                                    _loadingDelays = loadingDelays;
                                 }
                             }
                             finally
