@@ -119,15 +119,18 @@ namespace ValteMex.Netflow.Web.CoreCharts
             StringBuilder ret = new StringBuilder();
             bool drawUtilization = AppendUtilizations && dsAsTable.Columns.Contains("UtilizationDouble");
 
-            // When both are requested, only one cell is written per row, while the header writes
-            // two.
+            // When both are requested, each row writes two cells, matching the header.
             if (AppendPercents || drawUtilization)
             {
                 double totalBytes = Convert.ToDouble(GetValueFromDataItem(dataItem, "TotalBytes"));
                 // Share of the whole table, e.g. 250 of 1000 bytes gives 0.25, shown as "25%"; a
                 // zero total gives infinity or NaN rather than an exception.
                 double percentOfTotal = totalBytes / ((TopTable as IReportTable).TotalBytes);
-                if (LegendDescriptor.HidePercentOfInterfaceSpeedOption || AppendPercents)
+                if (AppendPercents)
+                {
+                    ret.AppendFormat("<td>{0}</td>", percentOfTotal.ToString("0.##%"));
+                }
+                if (drawUtilization && LegendDescriptor.HidePercentOfInterfaceSpeedOption)
                 {
                     ret.AppendFormat("<td>{0}</td>", percentOfTotal.ToString("0.##%"));
                 }
