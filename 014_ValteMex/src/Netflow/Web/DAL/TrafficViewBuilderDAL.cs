@@ -129,7 +129,7 @@ WHERE AccountID=@account AND MenuBarID != 'none'";
 
       // MAX(Position)+1 puts the new item last in the menu.
       const string maxPositionSql = @"
-SELECT MAX(Position)+1 FROM MenuBars WHERE MenuName=@menu";
+SELECT ISNULL(MAX(Position),0)+1 FROM MenuBars WHERE MenuName=@menu";
 
       const string updateMenuItemsSql = @"
 INSERT INTO MenuItems(Title, Link, System, NewWindow, Description) VALUES (@title, @link, 'N', 'N', '');
@@ -143,7 +143,7 @@ INSERT INTO MenuBars (MenuName, MenuItemID, Position) VALUES (@name, @id, @pos)"
       using (SqlCommand cmdGetPOS = SqlHelper.GetTextCommand(maxPositionSql))
       {
         cmdGetPOS.Parameters.AddWithValue("@menu", menuBar);
-        // The direct int cast fails when the menu has no items, because MAX then returns null.
+        // A menu with no items yields position 1, as ISNULL replaces the null MAX with 0.
         position = (int)SqlHelper.ExecuteScalar(cmdGetPOS);
       } // using cmdGetPOS
 
