@@ -170,6 +170,8 @@ namespace ValteMex.Netflow.Web.UI
                 "Message: {1};{0}Stack trace: {2};{0}Resource: {3}",
                 Environment.NewLine, ex.Message, ex.StackTrace, res, ex);
             SetFinished(controlID);
+            if (res == null)
+                return;
             res.HasError = true;
             try
             {
