@@ -195,8 +195,8 @@ namespace ValteMex.Netflow.Web.UI
             mb.LocalizedText = CommonButtonType.Apply;
             mb.Text = Strings.Resources.NTALIBCODE_TM1_1;
 
-            mb.OnClientClick = "OpenModalDialog(\"" + appIDStr + "\",\"" + appname +
-                                "\",\"" + ports + "\",\"" + protocols +
+            mb.OnClientClick = "OpenModalDialog(\"" + appIDStr + "\",\"" + System.Web.HttpUtility.JavaScriptStringEncode(appname) +
+                                "\",\"" + ports + "\",\"" + System.Web.HttpUtility.JavaScriptStringEncode(protocols) +
                                 "\",\"" + sourceGroupID + "\",\"" + destinationGroupID + "\"); return false;";
 
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -264,8 +264,8 @@ namespace ValteMex.Netflow.Web.UI
                 ports = appIDint.ToString();
             }
 
-            string openClientDialogStr = "OpenModalDialog(\"" + appIDStr + "\",\"" + appname +
-                                "\",\"" + ports + "\",\"" + protocols +
+            string openClientDialogStr = "OpenModalDialog(\"" + appIDStr + "\",\"" + System.Web.HttpUtility.JavaScriptStringEncode(appname) +
+                                "\",\"" + ports + "\",\"" + System.Web.HttpUtility.JavaScriptStringEncode(protocols) +
                                 "\",\"" + sourceGroupID + "\",\"" + destinationGroupID + "\")";
 
             if (ownerID == null)
@@ -287,7 +287,10 @@ namespace ValteMex.Netflow.Web.UI
             }
             else
             {
-                mb.OnClientClick = string.Format("this.click='void(0)'; this.href='{0}?pAppID={1}&pAppName={2}&pProtocolName={3}'; this.click()", newPageUrl, pAppID, pAppName, pProtocolName);
+                mb.OnClientClick = string.Format("this.click='void(0)'; this.href='{0}?pAppID={1}&pAppName={2}&pProtocolName={3}'; this.click()", newPageUrl,
+                    System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.UrlEncode(appIDStr)),
+                    System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.UrlEncode(appname)),
+                    System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.UrlEncode(protocols)));
             }
 
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
