@@ -39,11 +39,11 @@ namespace ValteMex.Netflow.Web.UI
             // This code sets the net object to the new filterID.
             // Also retains any other current query parameters.
             string strQueryString = "";
-            // Copies every query parameter except NetObject and passes the values through
-            // unencoded.
+            // Copies every query parameter except NetObject and passes the names and values
+            // through URL-encoded.
             foreach (string strKey in Request.QueryString)
                 if (!strKey.Equals("NetObject", System.StringComparison.OrdinalIgnoreCase))
-                    strQueryString += string.Format("&{0}={1}", strKey, Request[strKey]);
+                    strQueryString += string.Format("&{0}={1}", HttpUtility.UrlEncode(strKey), HttpUtility.UrlEncode(Request[strKey]));
             // Puts NetObject last so it replaces the old value; the leading "&" is then trimmed,
             // e.g. "a=1&NetObject=NSF:5".
             strQueryString = strQueryString + "&NetObject=NSF:" + filterID;
