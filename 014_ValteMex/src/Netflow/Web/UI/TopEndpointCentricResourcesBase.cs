@@ -61,7 +61,7 @@ namespace ValteMex.Netflow.Web.UI
                     {
                         log.DebugFormat("IPv6 detected for {0}", netObject.Node.IPAddress);
                         ipv6 = true;
-                        _netObject = base.NetObject;
+                        _netObject = netObject;
                     }
                     else
                     {
