@@ -126,8 +126,15 @@ namespace ValteMex.Netflow.Web.Utility
             // Key columns are renamed to display names; repeated names get a counter, e.g. "web",
             // "web (2)", "web (3)", to keep column names distinct.
             var dictionary = new Dictionary<string, int>(StringComparer.InvariantCultureIgnoreCase);
+            var renamedKeys = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
             foreach (IReportRow row in topTable.Rows)
             {
+                // Duplicate keys share one column, which is renamed only once.
+                if (!renamedKeys.Add(row.Key.ToString()))
+                {
+                    continue;
+                }
+
                 if (dictionary.ContainsKey(row.Name))
                 {
                     dictionary[row.Name]++;
