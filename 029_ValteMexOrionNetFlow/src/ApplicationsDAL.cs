@@ -407,11 +407,10 @@ SELECT IPGroupID, Direction FROM NetFlowAppIPGroups WHERE AppID=@AppID;"))
         {
             collisions = new ApplicationCollisionsCollection();
 
-            // The ## prefix makes these global temp tables. They are visible to other connections
-            // by name, so two verifications or updates running at once would try to create the
-            // same tables.
-            string portTable = "##Ports";
-            string ipGroupTable = "##IPGroups";
+            // The # prefix makes these local temp tables. They are visible only to this session,
+            // so verifications or updates running at once each get their own tables.
+            string portTable = "#Ports";
+            string ipGroupTable = "#IPGroups";
 
             string cmdString = @"
 CREATE TABLE {0}
@@ -518,17 +517,17 @@ DROP TABLE {1}
             ApplicationCollisionException collisionEx = null;
 
             string cmdText = @"
-CREATE TABLE ##Ports
+CREATE TABLE #Ports
 (
 Port int NOT NULL PRIMARY KEY CLUSTERED,
 Direction int
 );
-CREATE TABLE ##IPGroups
+CREATE TABLE #IPGroups
 (
 IPGroupID int NOT NULL,
 Direction int NOT NULL
 );";
-            // The ## tables, the bulk copies and the procedure all use this one connection, so the
+            // The # tables, the bulk copies and the procedure all use this one connection, so the
             // tables exist for every step until they are dropped below.
             using (SqlConnection conn = DatabaseFunctions.OpenNewDatabaseConnection())
             {
@@ -541,7 +540,7 @@ Direction int NOT NULL
                 {
                     // A timeout of 0 means the bulk copy never times out.
                     portCopy.BulkCopyTimeout = 0;
-                    portCopy.DestinationTableName = "##Ports";
+                    portCopy.DestinationTableName = "#Ports";
 
                     using (EnumerableDataReader<ApplicationPort> reader =
                         new EnumerableDataReader<ApplicationPort>(
@@ -556,7 +555,7 @@ Direction int NOT NULL
 
                     // The same SqlBulkCopy is reused for the second table by switching its
                     // destination. This works because the column names match in both readers.
-                    portCopy.DestinationTableName = "##IPGroups";
+                    portCopy.DestinationTableName = "#IPGroups";
 
                     using (EnumerableDataReader<ApplicationGroup> reader =
                         new EnumerableDataReader<ApplicationGroup>(
@@ -579,8 +578,8 @@ Direction int NOT NULL
                     cmd.Parameters.AddWithValue("@Enabled", app.Enabled);
                     cmd.Parameters.AddWithValue("@TCP", ((app.Protocols) & ApplicationProtocol.TCP) > 0);
                     cmd.Parameters.AddWithValue("@UDP", ((app.Protocols) & ApplicationProtocol.UDP) > 0);
-                    cmd.Parameters.AddWithValue("@PortTableName", "##Ports");
-                    cmd.Parameters.AddWithValue("@IPGroupTableName", "##IPGroups");
+                    cmd.Parameters.AddWithValue("@PortTableName", "#Ports");
+                    cmd.Parameters.AddWithValue("@IPGroupTableName", "#IPGroups");
                     cmd.Parameters.Add(new SqlParameter("@AppID", SqlDbType.Int)
                         { Direction = ParameterDirection.Output });
 
@@ -619,8 +618,8 @@ Direction int NOT NULL
                 // The temp tables are dropped before any collision is thrown. If an earlier step
                 // throws, the drop is skipped and the tables stay until the connection is closed.
                 cmdText = @"
-DROP TABLE ##Ports;
-DROP TABLE ##IPGroups;
+DROP TABLE #Ports;
+DROP TABLE #IPGroups;
 ";
                 {
                     SqlCommand cmd = new SqlCommand(cmdText, conn);
@@ -655,7 +654,7 @@ DROP TABLE ##IPGroups;
 
             // The collision table is never dropped explicitly. It lasts until this connection
             // closes at the end of the using block.
-            string tableName = "##TempCollision";
+            string tableName = "#TempCollision";
             string createCmdText = @"
 CREATE TABLE {0}
 (
@@ -818,7 +817,7 @@ UDP bit
                     default:
                         throw new NotImplementedException(string.Format("AppSortColumn {0} not implemented", crits.SortColumn));
                 }
-                sortSb.AppendFormat("{0} {1}", column, crits.SortType == SortStyle.Ascending ? "ASC" : "DESC");
+                sortSb.AppendFormat(", {0} {1}", column, crits.SortType == SortStyle.Ascending ? "ASC" : "DESC");
 
             }
 
@@ -837,7 +836,7 @@ UDP bit
 
 
             // Rows are ordered multi-port first, then by the chosen sort. If SortType is None,
-            // sortSb stays empty and the ORDER BY ends in a trailing comma.
+            // sortSb stays empty and only MultiPort orders the rows.
             string sql = string.Format(@"SELECT DISTINCT a.AppID, a.AppName, a.MapTo, a.TCP, a.UDP, a.Enabled, (CASE WHEN a.MultiPort = 0 THEN convert(varchar(20),ap.Port) ELSE N'{4}' END) as Port, (CASE WHEN a.MultiPort = 0 THEN ap.Port ELSE -100 END) AS PortSort,
         gsrc.IPGroupID as SrcIPGroupID,
         COALESCE( gsrc.Name, N'{5}') AS SrcIPGroupName,
@@ -855,7 +854,7 @@ FROM NetFlowApps a
     LEFT JOIN NetFlowAppIPGroups ipdst ON a.AppID=ipdst.AppID AND (ipdst.Direction&2) > 0
     LEFT JOIN NetFlowIPGroups gdst ON ipdst.IPGroupID = gdst.IPGroupID
 WHERE {0}
-ORDER BY a.MultiPort DESC, {1}
+ORDER BY a.MultiPort DESC{1}
 ",
                         sb.ToString(), sortSb.ToString(), crits.IncludeAppKey ? ", dbo.BuildAppID(a.MapTo, a.TCP, a.UDP) as AppKey" : string.Empty
                         , crits.IncludeFullAppName ? ", CASE WHEN a.MultiPort=0 THEN convert(varchar(20),ap.Port) +' - '+a.AppName ELSE a.AppName END AS FullName" : string.Empty,
