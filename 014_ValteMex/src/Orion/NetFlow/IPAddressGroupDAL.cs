@@ -42,6 +42,7 @@ namespace ValteMex.Orion.NetFlow
 
       
       bool commit = false;
+      List<Range> newRanges = includeRanges ? group.Ranges.FindAll(r => r.IsNew) : new List<Range>();
       string sql;
       if (group.IsNew)
       {
@@ -151,7 +152,12 @@ namespace ValteMex.Orion.NetFlow
             DataUpdated();
           }
           else
+          {
+            // Ranges inserted by the rolled-back transaction become new again.
+            foreach (Range range in newRanges)
+              group.Ranges[group.Ranges.IndexOf(range)] = new Range(range.Start, range.End);
             tran.Rollback();
+          }
         }
       }
     }
