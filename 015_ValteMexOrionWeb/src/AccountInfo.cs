@@ -63,8 +63,8 @@ namespace ValteMex.Orion.Web
 	    {
             // The first objectSid value of the entry must exist and be a byte array.
             _sid = ConvertByteToStringSid((Byte[])(directoryEntry.Properties["objectSid"][0]));
-            // Username is used when set, else the entry name.
-            _fullName = directoryEntry.Username ?? directoryEntry.Name;
+            // The entry name is used.
+            _fullName = directoryEntry.Name;
             _userName = _fullName;
             _domain = machineName;
             _netBIOSdomain = netBIOSdomain;
