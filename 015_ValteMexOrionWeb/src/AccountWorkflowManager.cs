@@ -92,13 +92,13 @@ namespace ValteMex.Orion.Web
         public static void Init()
         {
             System.Web.HttpRequest req = System.Web.HttpContext.Current.Request;
-            // An existing manager is only reset to SelectType, so its return URL, accounts and
-            // history are kept.
+            // An existing manager is discarded, so its return URL, accounts and history are not
+            // carried into the new workflow.
             AccountWorkflowManager mgr = GetManager(false);
             if (mgr != null)
             {
                 mgr._step = AddAccountStep.SelectType;
-                return;
+                System.Web.HttpContext.Current.Session.Remove(ThisClassID);
             }
             // Group mode comes from either AccountType=Group in the query string or a session
             // value of "group", compared without regard to case. Group mode returns to the account
@@ -275,8 +275,7 @@ namespace ValteMex.Orion.Web
 
                         // Tell it what its initial state should be
                         mgr = GetManager(true);
-                        // Init may have reused an existing manager, so the step is forced here
-                        // either way.
+                        // Init always starts at SelectType, so the step is forced here.
                         mgr._step = value;
                         return;
                     default:
