@@ -40,7 +40,7 @@ namespace ValteMex.Orion.Web.Admin.Engines
 		/// </summary>
 		protected virtual string BuildDefaultPollerThrottlingHtmlBlock(DataRow data)
         {
-            decimal pollerUsagePercent = data[PropertyValueColumn] != null ? Convert.ToDecimal(data[PropertyValueColumn]) : 0;
+            decimal pollerUsagePercent = data[PropertyValueColumn] != null && data[PropertyValueColumn] != DBNull.Value ? Convert.ToDecimal(data[PropertyValueColumn]) : 0;
             string throttlingBlockDecoration = "<span>";
             
             if (pollerUsagePercent > PollerLimitWarningScaleFactor)
