@@ -238,7 +238,7 @@ namespace ValteMex.Orion.Web.Charting
 						NumericTimeSeries ts = new NumericTimeSeries();
 						ts.Data.LabelColumn = _dateTimeColumnName;
 						ts.Data.TimeValueColumn = _dateTimeColumnName;
-						ts.Data.ValueColumn = newName;
+						ts.Data.ValueColumn = string.Format("[{0}]", origName.Replace("]", @"\]"));
 						ts.Label = series.Field;
 
 						// Taking the index modulo the palette length reuses colors once there are
