@@ -403,7 +403,8 @@ namespace ValteMex.Orion.Web.Charting.MultipleSourceCharts
 
                     DateTime compareTo = StartTime.AddMinutes(SampleSizeInMinutes * i);
                     newRow["DateTime"] = compareTo.AddMinutes(-1 * SampleSizeInMinutes);
-                    newRow["Label"] = (Resources.LIBCODE_VB1_32);
+                    if (UDPChart)
+                        newRow["Label"] = (Resources.LIBCODE_VB1_32);
                     compareTo = compareTo.AddSeconds(-1);
                 
                 foreach (Subset subset in Subsets)
@@ -413,9 +414,9 @@ namespace ValteMex.Orion.Web.Charting.MultipleSourceCharts
                     foreach (DataTable dataTable in originalDataSet.Tables)
                     {
                         double rValue;
-                        if (!double.TryParse(dataTable.Rows[i - 1][subset.Field].ToString(), out rValue))
+                        if (i > dataTable.Rows.Count || !double.TryParse(dataTable.Rows[i - 1][subset.Field].ToString(), out rValue))
                         {
-                            break;
+                            continue;
                         }
                         isNull = false;
                         avgTable.Rows[i-1][subset.Field] = Convert.ToDouble(avgTable.Rows[i - 1][subset.Field]) + rValue;
@@ -474,7 +475,7 @@ namespace ValteMex.Orion.Web.Charting.MultipleSourceCharts
 						foreach (DataRow row in originalDataSet.Tables["Sum"].Rows)
 						{
 							if (double.TryParse(row[subset.Field].ToString(), out parsedValue))
-								row[subset.Field] = parsedValue / originalDataSet.Tables.Count;
+								row[subset.Field] = parsedValue / tablesavg.Count;
 						}
 					}
 					break;
@@ -485,7 +486,7 @@ namespace ValteMex.Orion.Web.Charting.MultipleSourceCharts
                         foreach (DataRow row in originalDataSet.Tables["Sum"].Rows)
                         {
                             if (double.TryParse(row[subset.Field].ToString(), out parseD))
-                                row[subset.Field] = parseD / originalDataSet.Tables.Count;
+                                row[subset.Field] = parseD / (originalDataSet.Tables.Count - 1);
                         }
                     }
                     break;
