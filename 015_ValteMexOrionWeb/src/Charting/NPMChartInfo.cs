@@ -34,6 +34,7 @@ namespace ValteMex.Orion.Web.Charting
             DataSet result = new DataSet();
             string sql = string.Empty;
             bool parameterize = false;
+            _samples = 0;
 
             if (!string.IsNullOrEmpty(this.SQL))
             {
@@ -58,10 +59,11 @@ namespace ValteMex.Orion.Web.Charting
                 {
                     result = customPollerAdapter.LoadCustomPollerData(this);
                 }
+                DataSet formatted = this.ReformatDataSet(result, true, chartDataPage);
                 // For poller data the sample count is the raw row count before bucketing.
                 if (result.Tables.Count != 0)
                     _samples = result.Tables[0].Rows.Count;
-                return this.ReformatDataSet(result, true, chartDataPage);
+                return formatted;
             }
             else
             {
