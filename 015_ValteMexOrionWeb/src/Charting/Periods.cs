@@ -320,7 +320,7 @@ namespace ValteMex.Orion.Web.Charting
                 case "THIS MONTH":
                     periodBegin = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
                     periodEnd = now;
-                    sampleSize = 60 * 60;
+                    sampleSize = 60 * 24;
                     sampleName = "1D";
                     break;
                 case "LAST MONTH":
@@ -336,7 +336,7 @@ namespace ValteMex.Orion.Web.Charting
                     }
                     // Ends one millisecond before the first day of the current month.
                     periodEnd = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMilliseconds(-1);
-                    sampleSize = 60 * 60;
+                    sampleSize = 60 * 24;
                     sampleName = "1D";
                     break;
                 case "LAST 30 DAYS":
@@ -344,25 +344,25 @@ namespace ValteMex.Orion.Web.Charting
                     // approximate three and twelve months.
                     periodBegin = DateTime.Today - TimeSpan.FromDays(30);
                     periodEnd = now;
-                    sampleSize = 60 * 60;
+                    sampleSize = 60 * 24;
                     sampleName = "1D";
                     break;
                 case "LAST 3 MONTHS":
                     periodBegin = DateTime.Today - TimeSpan.FromDays(90);
                     periodEnd = now;
-                    sampleSize = 60 * 60;
+                    sampleSize = 60 * 24;
                     sampleName = "1D";
                     break;
                 case "THIS YEAR":
                     periodBegin = new DateTime(DateTime.Today.Year, 1, 1);
                     periodEnd = now;
-                    sampleSize = 60 * 60;
+                    sampleSize = 60 * 24;
                     sampleName = "1D";
                     break;
                 case "LAST 12 MONTHS":
                     periodBegin = DateTime.Today - TimeSpan.FromDays(365);
                     periodEnd = now;
-                    sampleSize = 60 * 60;
+                    sampleSize = 60 * 24;
                     sampleName = "1D";
                     break;
                 default:
@@ -475,7 +475,7 @@ namespace ValteMex.Orion.Web.Charting
         {
             // Invariant formatting lets Period2DateTime read the dates back regardless of the
             // user's culture.
-            return string.Format("{0}~{1}", periodStart.ToString(CultureInfo.InvariantCulture), periodEnd.ToString(CultureInfo.InvariantCulture));
+            return string.Format("{0}~{1}", periodStart.ToString("s", CultureInfo.InvariantCulture), periodEnd.ToString("s", CultureInfo.InvariantCulture));
         }
 
         public static string GetLocalizedPeriod(string period)
