@@ -173,7 +173,10 @@ namespace ValteMex.Orion.Web.Charting
                 // a valid picture.
                 if (imageSent == false)
                 {
-                    StreamTheImage(ErrorImage);
+                    lock (ErrorImage)
+                    {
+                        StreamTheImage(ErrorImage);
+                    }
                 }
 
                 // to signify end of binary data load from which Image URL is sending
