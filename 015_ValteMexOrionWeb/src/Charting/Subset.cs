@@ -354,7 +354,7 @@ namespace ValteMex.Orion.Web.Charting
                     return;
 
                 case "V8AVG":
-                    if (row[mField] != null)
+                    if (row[mField] != null && !(row[mField] is DBNull))
                     {
                         if (mCount >= mValues.GetUpperBound(0))
                         {
@@ -715,7 +715,7 @@ namespace ValteMex.Orion.Web.Charting
             // Got to the end getting next sets of data
             //  - OR - 
             // No need to check the status rank if the new row has achieved the lowest it could
-            if (rowStatus == newRowStatus || rowStatus == 2)
+            if (rowStatus == newRowStatus || newRowStatus == 2)
             {
                 return;
             }
