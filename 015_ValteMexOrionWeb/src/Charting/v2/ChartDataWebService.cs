@@ -162,11 +162,18 @@ namespace ValteMex.Orion.Web.Charting.v2
 
         protected Dictionary<string, string> LoadDisplayNameLookup(string[] netObjectIds, string labelNamesSwql)
         {
-            var netObjectIdsForInFilter = string.Join(",", netObjectIds);
+            var queryParameters = new Dictionary<string, object>();
+            var parameterNames = new List<string>();
+            for (int i = 0; i < netObjectIds.Length; i++)
+            {
+                parameterNames.Add("@id" + i);
+                queryParameters["id" + i] = netObjectIds[i];
+            }
+            var netObjectIdsForInFilter = string.Join(",", parameterNames.ToArray());
             var sql = string.Format(labelNamesSwql, netObjectIdsForInFilter);
             using (var infoService = InformationServiceProxy.CreateV3())
             {
-                var tableResults = infoService.Query(sql);
+                var tableResults = infoService.Query(sql, queryParameters);
                 var labelsByNetObjectId = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                 foreach (DataRow row in tableResults.Rows)
                 {
