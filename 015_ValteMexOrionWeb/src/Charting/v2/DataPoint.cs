@@ -98,12 +98,14 @@ namespace ValteMex.Orion.Web.Charting.v2
 
 	    internal static long ToUnixTime(DateTime dt)
         {
-            return (long)((dt.ToUniversalTime() - _epoch).TotalMilliseconds + _localOffset);
+            return (long)((dt.ToUniversalTime() - _epoch).TotalMilliseconds + TimeZoneInfo.Local.GetUtcOffset(dt).TotalMilliseconds);
         }
 
         internal static DateTime FromUnixTime(double unixTime)
         {
-            return _epoch.AddMilliseconds(unixTime - _localOffset);
+            var wall = _epoch.AddMilliseconds(unixTime);
+            var guess = wall.AddTicks(-TimeZoneInfo.Local.GetUtcOffset(wall).Ticks);
+            return wall.AddTicks(-TimeZoneInfo.Local.GetUtcOffset(guess).Ticks);
         }
 
         /// <summary>
