@@ -165,9 +165,8 @@ namespace ValteMex.Orion.Web.Charting.v2
                 }
             }
 
-            // Points come out in the order dates were first added to the dictionary, which
-            // Dictionary does not guarantee to be sorted.
-            foreach (var item in results)
+            // Points come out sorted by date, since Dictionary does not guarantee any order.
+            foreach (var item in results.OrderBy(x => x.Key))
             {
                 result.AddPoint(DataPoint.CreatePoint(item.Key, item.Value));
             }
