@@ -111,12 +111,9 @@ namespace ValteMex.Orion.Web.Charting.v2
 
             this._renderingEventHandler.OnLoad(this);
 
-            // The chart is built only on the first request. A postback keeps what was set up
-            // earlier.
-            if (!this.Page.IsPostBack)
-            {
-                CreateStandardChartResource();
-            }
+            // The chart is built on every request, since dynamically added controls are not
+            // kept across postbacks.
+            CreateStandardChartResource();
         }
 
         protected void CreateStandardChartResource()
@@ -211,9 +208,8 @@ namespace ValteMex.Orion.Web.Charting.v2
             typedBag["sampleSizeInMinutes"] = ChartResourceSettings.SampleSize;
             typedBag["timespanInDays"] = ChartResourceSettings.ChartDateSpan.TotalDays;
             typedBag["renderTo"] = this.ChartPlaceHolder.ClientID;
-            // This assumes CreateLegendControl loaded a legend, since ChartLegendControl is
-            // dereferenced here.
-            typedBag["legendInitializer"] = this.ChartLegendControl.LegendInitializer;
+            // ChartLegendControl is unset when no legend control path is configured.
+            typedBag["legendInitializer"] = this.ChartLegendControl != null ? (object)this.ChartLegendControl.LegendInitializer : null;
             typedBag["CalculateTrendLine"] = ChartResourceSettings.CalculateTrendLine;
             typedBag["CalculateSum"] = ChartResourceSettings.CalculateSum;
             typedBag["Calculate95thPercentile"] = ChartResourceSettings.Calculate95thPercentile;
