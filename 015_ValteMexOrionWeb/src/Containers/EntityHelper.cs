@@ -144,10 +144,14 @@ namespace ValteMex.Orion.Web.Containers
 
 		private static void LoadData(string entity)
 		{
-		    var proxy = InformationServiceProxy.CreateV3();
-            DataTable data = proxy.Query(string.Format(@"SELECT DisplayName, DisplayNamePlural
+            DataTable data;
+
+            using (InformationServiceProxy proxy = InformationServiceProxy.CreateV3())
+            {
+                data = proxy.Query(string.Format(@"SELECT DisplayName, DisplayNamePlural
                                         FROM Metadata.Entity
                                         WHERE FullName = '{0}'", entity.Replace("'", "''")));
+            }
 
 			if (data != null && data.Rows.Count > 0)
 			{
