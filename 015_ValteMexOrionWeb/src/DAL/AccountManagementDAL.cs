@@ -63,9 +63,8 @@ namespace ValteMex.Orion.Web.DAL
 				{
 					while (reader.Read())
 					{
-						int priority = Convert.ToInt32(reader["GroupPriorityMax"]);
-						// Convert.ToInt32 turns a DBNull maximum (no accounts) into 0, so an empty
-						// table also gives 0.
+						// A DBNull maximum (no accounts) is taken as 0, so an empty table also gives 0.
+						int priority = reader["GroupPriorityMax"] is DBNull ? 0 : Convert.ToInt32(reader["GroupPriorityMax"]);
 						return priority <= 0 ? 0 : priority;
 					}
 				}
@@ -574,10 +573,12 @@ namespace ValteMex.Orion.Web.DAL
 					{
 						List<string> affectedGroups = new List<string>();
 
-						int counter = -1;
-						foreach (string accountID in accountIDs)
+						// Groups lowest in the list move first, so each swap still sees the priority it was given.
+						List<string> ids = accountIDs.ToList();
+						int[] order = Enumerable.Range(0, ids.Count).OrderByDescending(i => int.Parse(accountPriorities[i])).ToArray();
+						foreach (int counter in order)
 						{
-							counter++;
+							string accountID = ids[counter];
 
 							int currPriority = int.Parse(accountPriorities[counter]);
 							int swapPriority = currPriority + 1;
