@@ -355,9 +355,9 @@ namespace ValteMex.Orion.Web.DAL
 			Dictionary<string, int> result = new Dictionary<string, int>(statusesPerName.Count);
 			foreach (var pair in statusesPerName)
 			{
-				// With skipRollUp, the first value in each group is used as-is. In the count
+				// With skipRollUp, the values in each group are summed. In the count
 				// query, column 1 is Cnt, so each key maps to its row count and not to a status.
-				result[pair.Key] = skipRollUp && (pair.Value.Count > 0) ? pair.Value[0] : StatusInfo.GroupRollupStatus(pair.Value, EvaluationMethod.Worst);
+				result[pair.Key] = skipRollUp && (pair.Value.Count > 0) ? pair.Value.Sum() : StatusInfo.GroupRollupStatus(pair.Value, EvaluationMethod.Worst);
 			}
 			// The entries are re-inserted in key order so that callers enumerate the groups
 			// alphabetically.
