@@ -343,8 +343,9 @@ ORDER BY MenuItemPosition";
         cmd.CommandText = "SELECT MAX(Position) FROM MenuBars WHERE MenuName LIKE @MenuName";
         cmd.Parameters.AddWithValue("@MenuName", menuName);
         // The current highest position stands in for the item count. For an unknown menu MAX is
-        // NULL and Convert gives 0, so only index 0 is accepted.
-        int rows = Convert.ToInt32(SqlHelper.ExecuteScalar(cmd));
+        // NULL and is treated as 0, so only index 0 is accepted.
+        object maxPosition = SqlHelper.ExecuteScalar(cmd);
+        int rows = Convert.IsDBNull(maxPosition) ? 0 : Convert.ToInt32(maxPosition);
         if (index > rows)
         {
           throw new ArgumentException("Index must be less than or equal to the number of items.", "index");
