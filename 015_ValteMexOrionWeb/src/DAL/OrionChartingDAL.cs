@@ -67,7 +67,7 @@ namespace ValteMex.Orion.Web.DAL
                     //after the IS update DateTime is no longer tz aware. It is safer to sort client-side, it is faster then converting string to datetime in IS query
                     foreach (DataRow drObject in dtChartData.Select(objectFilter, "DateTime ASC"))
                     {
-                        if (drObject["DateTime"] == null || drObject["DateTime"].Equals(DateTime.MinValue))
+                        if (drObject["DateTime"] == null || drObject["DateTime"] is DBNull || drObject["DateTime"].Equals(DateTime.MinValue))
                         {
                             drObject["DateTime"] = start;
                             nullTimeValues++;
@@ -106,7 +106,7 @@ namespace ValteMex.Orion.Web.DAL
             using (var proxy = InformationServiceProxy.CreateV3())
                 resultTable = proxy.Query(sql);
 
-            if (resultTable != null && resultTable.Rows.Count > 0)
+            if (resultTable != null && resultTable.Rows.Count > 0 && !(resultTable.Rows[0][0] is DBNull))
             {
                 return (int)resultTable.Rows[0][0];
             }
