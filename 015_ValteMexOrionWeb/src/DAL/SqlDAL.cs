@@ -764,7 +764,7 @@ WHERE ContainerMembers.MemberUri IN ({0})
 	ORDER BY Traps.TrapID DESC)
  ORDER BY Traps.DateTime Desc
 ",
-maxRecords ?? 0,
+maxRecords.HasValue ? maxRecords.Value.ToString() : "100 PERCENT",
 filterSqlClause);
             }
             else
