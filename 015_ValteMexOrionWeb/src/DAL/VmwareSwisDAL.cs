@@ -40,7 +40,7 @@ WHERE VM.NodeID = {0}",
                         nodeID)
                        );
 
-            if (dt == null || dt.Rows.Count == 0)
+            if (dt == null || dt.Rows.Count == 0 || dt.Rows[0][0] is DBNull)
                 return null;
 
             return Convert.ToInt32(dt.Rows[0][0]);
