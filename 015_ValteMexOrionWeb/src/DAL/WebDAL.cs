@@ -305,7 +305,7 @@ WHERE Nodes.NodeID = {0}", nodeId);
                     strTempWhereUnknown = " OR (I1.InterfaceName is NULL OR I2.InterfaceName is NULL)";
                 }
 
-                searchStr = string.Format(" (N1.Caption Like '%{0}%' OR  N2.Caption Like '%{0}%' OR I1.InterfaceName Like '%{0}%' OR I2.InterfaceName Like '%{0}%')%", searchStr.FormatFilter()) + strTempWhereUnknown;
+                searchStr = string.Format(" (N1.Caption Like '%{0}%' OR  N2.Caption Like '%{0}%' OR I1.InterfaceName Like '%{0}%' OR I2.InterfaceName Like '%{0}%')", searchStr.FormatFilter()) + strTempWhereUnknown;
                 strCompleteFilter = string.IsNullOrEmpty(strCompleteFilter) ? " where" + searchStr : strCompleteFilter + " AND (" + searchStr + ")";
             }
 
@@ -424,7 +424,7 @@ FROM Orion.TopologyData as TopologyData
                     strTempWhereUnknown = " OR (I1.InterfaceName is NULL OR I2.InterfaceName is NULL)";
                 }
 
-                searchStr = string.Format(" (N1.Caption Like '%{0}%' OR  N2.Caption Like '%{0}%' OR I1.InterfaceName Like '%{0}%' OR I2.InterfaceName Like '%{0}%')%", searchStr.FormatFilter()) + strTempWhereUnknown;
+                searchStr = string.Format(" (N1.Caption Like '%{0}%' OR  N2.Caption Like '%{0}%' OR I1.InterfaceName Like '%{0}%' OR I2.InterfaceName Like '%{0}%')", searchStr.FormatFilter()) + strTempWhereUnknown;
                 strCompleteFilter = string.IsNullOrEmpty(strCompleteFilter) ? " where" + searchStr : strCompleteFilter + " AND (" + searchStr + ")";
             }
 
