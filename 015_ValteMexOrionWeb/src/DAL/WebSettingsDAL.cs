@@ -128,7 +128,7 @@ namespace ValteMex.Orion.Web.DAL
             {
                 int refresh;
                 // The setting is stored in minutes and returned in seconds: a stored 2 gives 120.
-                // The setter stores its argument unchanged, so a round trip multiplies by 60. A
+                // The setter converts its argument from seconds back to minutes. A
                 // missing setting throws.
                 string value = Get("Auto Refresh");
                 if (Int32.TryParse(value, out refresh))
@@ -139,7 +139,7 @@ namespace ValteMex.Orion.Web.DAL
             }
             set
             {
-                Set("Auto Refresh", value.ToString());
+                Set("Auto Refresh", (value / 60).ToString());
             }
         }
 
