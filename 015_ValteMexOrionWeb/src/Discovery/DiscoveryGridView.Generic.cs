@@ -179,11 +179,11 @@ namespace ValteMex.Orion.Web.Discovery
                 if (property == null)
                     throw new ApplicationException(string.Format("Property {0} doesn't exist in {1} type", Expression, type.Name));
 
-                // A null property value on the left makes CompareTo throw NullReferenceException.
+                // A null property value sorts before any non-null value.
                 IComparable x = (IComparable)property.GetValue(g1, null);
                 IComparable y = (IComparable)property.GetValue(g2, null);
 
-                int result = x.CompareTo(y);
+                int result = Comparer.Default.Compare(x, y);
                 if (Direction == SortDirection.Descending)
                     result = -result;
 
