@@ -313,8 +313,10 @@ namespace ValteMex.Orion.Web.Discovery
 
             try
             {
-                WebDAL dal = new WebDAL();
-                retVal = dal.GetProfileName(profileId);
+                using (WebDAL dal = new WebDAL())
+                {
+                    retVal = dal.GetProfileName(profileId);
+                }
             }
             catch (Exception ex)
             {
