@@ -50,12 +50,6 @@ namespace ValteMex.Orion.Web.Discovery
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
-            string href = "http://www.seznam.cz";
-            writer.AddAttribute(HtmlTextWriterAttribute.Href, href);
-            writer.RenderBeginTag(HtmlTextWriterTag.A);
-            writer.Write("Body of link");
-            writer.RenderEndTag();
-
             base.AddAttributesToRender(writer);
         }
     }
