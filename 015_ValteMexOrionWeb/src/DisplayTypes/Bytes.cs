@@ -256,10 +256,9 @@ namespace ValteMex.Orion.Web.DisplayTypes
 
         public string ToString(IFormatProvider provider)
         {
-            // Here "{0:Normal}" goes in as the format of ToString(format, provider), which calls
-            // String.Format with the truncated Value. The result then depends on the provider
-            // passed, not on Bytes1000.
-            return this.ToString("{0:Normal}", provider);
+            // Gives the same text as ToString(), formatted through Bytes1000 whatever provider is
+            // passed.
+            return this.ToString();
         }
 
         public object ToType(Type conversionType, IFormatProvider provider)
@@ -287,11 +286,21 @@ namespace ValteMex.Orion.Web.DisplayTypes
         #region IFormattable Members
 
         /// <summary>
-        /// The format argument is used as a full composite format string such as "{0:Short}", not
-        /// as a bare specifier like "N2".
+        /// A format argument containing a brace is used as a full composite format string such as
+        /// "{0:Short}"; a bare specifier like "N2" formats the numeric value, and null gives ToString().
         /// </summary>
         public string ToString(string format, IFormatProvider formatProvider)
         {
+            if (format == null)
+            {
+                return this.ToString();
+            }
+
+            if (format.IndexOf('{') < 0)
+            {
+                return Value.ToString(format, formatProvider);
+            }
+
             return String.Format(formatProvider, format, Value);
         }
 
