@@ -12,6 +12,8 @@ namespace ValteMex.Orion.Web.Helpers
 
 		private static Dictionary<string, bool> imageCache;
 
+		private static readonly object imageCacheLock = new object();
+
 		public static string GetInterfaceTypeIcon(string interfaceTypeIcon)
 		{
 			string iconUrl = IfTypeIconBasePath + interfaceTypeIcon;
@@ -22,13 +24,16 @@ namespace ValteMex.Orion.Web.Helpers
 
 		public static bool IconExists(string iconUrl)
 		{
-			if (imageCache == null)
-				imageCache = new Dictionary<string, bool>();
-			
-			if (!imageCache.ContainsKey(iconUrl))
-				imageCache[iconUrl] = File.Exists(HttpContext.Current.Server.MapPath(iconUrl));
+			lock (imageCacheLock)
+			{
+				if (imageCache == null)
+					imageCache = new Dictionary<string, bool>();
+				
+				if (!imageCache.ContainsKey(iconUrl))
+					imageCache[iconUrl] = File.Exists(HttpContext.Current.Server.MapPath(iconUrl));
 
-			return imageCache[iconUrl];
+				return imageCache[iconUrl];
+			}
 		}
 
 	}
