@@ -137,7 +137,7 @@ namespace ValteMex.Orion.Web.Helpers
                                                                        };
 
 		/// <summary>
-		/// Cache filled lazily by GetIdColumn. Reads are not locked, but every write is.
+		/// Cache filled lazily by GetIdColumn. Every read and every write is locked.
 		/// </summary>
 		private static Dictionary<string, string> _swisEntityToIdColumnMapper = new Dictionary<string, string>();
 
@@ -184,9 +184,12 @@ namespace ValteMex.Orion.Web.Helpers
         public static string GetIdColumn(string entity, bool throwExceptionOnError)
         {
 			// first attempt to locate it in the cache
-			if (_swisEntityToIdColumnMapper.ContainsKey(entity))
+			lock (_lock)
 			{
-				return _swisEntityToIdColumnMapper[entity];
+				if (_swisEntityToIdColumnMapper.ContainsKey(entity))
+				{
+					return _swisEntityToIdColumnMapper[entity];
+				}
 			}
 
 			// second attempt to pull it using the metadata service
