@@ -299,8 +299,13 @@ namespace ValteMex.Orion.Web.Helpers
             if (!string.IsNullOrEmpty(selectedEntities))
             {
                 // Ids go through SanitizeIdList before being put into the query text. If none of
-                // them parse, the clause becomes "IN ()".
-                filterClauses.Add(string.Format("(e.{0} IN ({1}))", NetObjectTypeToSWISEntityMapper.GetIdColumn(entityType), SanitizeIdList(selectedEntities)));
+                // them parse, nothing matches.
+                string sanitizedIds = SanitizeIdList(selectedEntities);
+                if (string.IsNullOrEmpty(sanitizedIds))
+                {
+                    return string.Empty;
+                }
+                filterClauses.Add(string.Format("(e.{0} IN ({1}))", NetObjectTypeToSWISEntityMapper.GetIdColumn(entityType), sanitizedIds));
             }
 
             string chartNodesWhereClause = filterClauses.Count > 0 ? string.Format(" WHERE {0} ", string.Join(" AND ", filterClauses.ToArray())) : string.Empty;
@@ -432,9 +437,14 @@ FROM {1} e
 
             // Keeps only the nodes with SNMP enabled from the given list. Returns empty when none
             // match.
+            string sanitizedIds = SanitizeIdList(nodeIds);
+            if (string.IsNullOrEmpty(sanitizedIds))
+            {
+                return string.Empty;
+            }
             var query = string.Format(@"SELECT e.NodeID
 FROM Orion.Nodes e
-WHERE e.SNMPVersion>0 AND e.NodeID in ({0})", SanitizeIdList(nodeIds));
+WHERE e.SNMPVersion>0 AND e.NodeID in ({0})", sanitizedIds);
 
             using (var proxy = InformationServiceProxy.CreateV3())
             {
