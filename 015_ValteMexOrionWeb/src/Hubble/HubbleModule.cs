@@ -168,8 +168,8 @@ namespace ValteMex.Orion.Web.Hubble
             hubbleData.Stop();
 
             // Inserts line breaks after each "&" and "?" so long URLs wrap in the HTML display;
-            // the URL is not HTML-escaped here.
-            string escapedRequestUrl = context.Request.RawUrl.Replace("&", "&<br/>&nbsp;&nbsp;&nbsp;&nbsp;")
+            // the URL is HTML-escaped first.
+            string escapedRequestUrl = HttpUtility.HtmlEncode(context.Request.RawUrl).Replace("&amp;", "&amp;<br/>&nbsp;&nbsp;&nbsp;&nbsp;")
                 .Replace("?", "?<br/>&nbsp;&nbsp;&nbsp;&nbsp;");
             HubbleCachedItem cachedItem = new HubbleCachedItem
             {
