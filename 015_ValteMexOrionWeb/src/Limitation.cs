@@ -46,8 +46,10 @@ namespace ValteMex.Orion.Web
             lim2 = null;
             lim3 = null;
 
-            // Any failure, such as a null profile or a non-int property, is logged and leaves the
-            // remaining outputs null, so the account counts as unlimited from that point.
+            if (HttpContext.Current == null)
+                return; // just for unit testing
+
+            // Any failure, such as a null profile or a non-int property, is logged and rethrown.
             try
             {
                 int limID1 = (int)CurrentProfile.GetPropertyValue("LimitationID1");
@@ -71,6 +73,7 @@ namespace ValteMex.Orion.Web
             catch (Exception ex)
             {
                 myLog.WarnFormat("Failure instantiating Limitation objects for account {0}.\n{1}", CurrentProfile == null ? "none" : CurrentProfile.UserName, ex);
+                throw;
             }
         }
 
