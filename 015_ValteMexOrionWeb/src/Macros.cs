@@ -192,7 +192,7 @@ namespace ValteMex.Orion.Web
 				}
                 else
                 {
-                    result.Append(str);
+                    result.Append("${");
                     break;
                 }
             }
@@ -361,7 +361,7 @@ namespace ValteMex.Orion.Web
 
                         case "D":
                         case "DAY":
-                            output.Append(DateTime.Now.ToString("d"));
+                            output.Append(DateTime.Now.ToString("%d"));
                             break;
 
                         case "DD":
@@ -382,7 +382,7 @@ namespace ValteMex.Orion.Web
 
                         case "MONTH":
                         case "M":
-                            output.Append(DateTime.Now.ToString("M"));
+                            output.Append(DateTime.Now.ToString("%M"));
                             break;
 
                         case "MM":
@@ -405,7 +405,7 @@ namespace ValteMex.Orion.Web
 
                         case "DAYOFYEAR":
                         case "DAY OF YEAR":
-                            output.Append(DateTime.Now.ToString("y"));
+                            output.Append(DateTime.Now.DayOfYear.ToString());
                             break;
 
                         case "YEAR2":
@@ -421,7 +421,7 @@ namespace ValteMex.Orion.Web
 
                         case "H":
                         case "HOUR":
-                            output.Append(DateTime.Now.ToString("H"));
+                            output.Append(DateTime.Now.ToString("%H"));
                             break;
 
                         case "HH":
@@ -429,7 +429,7 @@ namespace ValteMex.Orion.Web
                             break;
 
                         case "N":
-                            output.Append(DateTime.Now.ToString("m"));
+                            output.Append(DateTime.Now.ToString("%m"));
                             break;
 
                         case "NN":
@@ -438,7 +438,7 @@ namespace ValteMex.Orion.Web
                             break;
 
                         case "S":
-                            output.Append(DateTime.Now.ToString("s"));
+                            output.Append(DateTime.Now.ToString("%s"));
                             break;
 
                         case "SS":
@@ -504,7 +504,7 @@ namespace ValteMex.Orion.Web
                 }
                 else
                 {
-                    output.Append(text);
+                    output.Append("${");
                     break;
                 }
             }
@@ -589,7 +589,7 @@ namespace ValteMex.Orion.Web
 						var dtNow = DateTime.Now;
 						tsValue = dtNow.Subtract(dateTimeValue);
 
-						int intSeconds = tsValue.Seconds;
+						int intSeconds = (int)tsValue.TotalSeconds;
 						result = intSeconds.ToString();
 					}
 					break;
@@ -600,7 +600,7 @@ namespace ValteMex.Orion.Web
 						var dtNow = DateTime.Now;
 						tsValue = dtNow.Subtract(dateTimeValue);
 
-						int intMinutes = tsValue.Minutes;
+						int intMinutes = (int)tsValue.TotalMinutes;
 						result = intMinutes.ToString();
 					}
 					break;
@@ -611,7 +611,7 @@ namespace ValteMex.Orion.Web
 						var dtNow = DateTime.Now;
 						tsValue = dtNow.Subtract(dateTimeValue);
 
-						int intHours = tsValue.Hours;
+						int intHours = (int)tsValue.TotalHours;
 						result = intHours.ToString();
 					}
 					break;
@@ -700,7 +700,7 @@ namespace ValteMex.Orion.Web
 
 					if (double.TryParse(value, NumberStyles.Any, CultureInfo.CurrentUICulture, out dblValue))
 					{
-						if (dblValue >= 0)
+						if (dblValue >= 0 && dblValue != STAT_NORESPONSE)
 						{
 							result = new ResponseTime(TimeSpan.FromMilliseconds(dblValue)).ToString();
 							if (html)
@@ -1597,7 +1597,7 @@ namespace ValteMex.Orion.Web
 				case "PERCENTUSED":
 					if (double.TryParse(value, NumberStyles.Any, CultureInfo.CurrentUICulture, out dblValue) && dblValue >= 0)
 					{
-						if (!html)
+						if (html)
 						{
 							if (dblValue > SettingsDAL.GetSetting("NetPerfMon-DiskSpace-Error").SettingValue)
 							{
@@ -1642,7 +1642,7 @@ namespace ValteMex.Orion.Web
 				case "PERCENTAVAILABLE":
 					if (double.TryParse(value, NumberStyles.Any, CultureInfo.CurrentUICulture, out dblValue) && dblValue >= 0)
 					{
-						if (!html)
+						if (html)
 						{
 							if (dblValue < 100 - SettingsDAL.GetSetting("NetPerfMon-DiskSpace-Error").SettingValue)
 							{
@@ -2068,7 +2068,7 @@ namespace ValteMex.Orion.Web
 					{
 						var dtNow = DateTime.Now;
 						tsValue = dtNow.Subtract(dateTimeValue);
-						int intKeepAlive = tsValue.Seconds;
+						int intKeepAlive = (int)tsValue.TotalSeconds;
 
 						if (intKeepAlive < 0)
 						{
@@ -2285,7 +2285,7 @@ namespace ValteMex.Orion.Web
 				case "ENDPOINTICON":
 					if (double.TryParse(value, NumberStyles.Any, CultureInfo.CurrentUICulture, out dblValue))
 					{
-						value = Double2IP(dblValue);
+						result = Double2IP(dblValue);
 					}
 					break;
 
@@ -2533,7 +2533,7 @@ namespace ValteMex.Orion.Web
 		public static string Double2IP(double ip)
 		{
 			string strIp = string.Empty;
-			for (int i = 0; i < 2; i++)
+			for (int i = 0; i < 3; i++)
 			{
 				strIp = "." + Convert.ToString(ip - (Convert.ToInt32(ip / 1000) * 1000)) + strIp;
 				ip = Convert.ToInt32(ip / 1000);
