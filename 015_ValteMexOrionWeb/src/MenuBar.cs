@@ -121,6 +121,7 @@ namespace ValteMex.Orion.Web
             }
 
             MenuDAL.SetMenuBar(Name, menuItems);
+            _items = new List<MenuItem>(MenuDAL.GetItemsByMenuName(Name));
         }
 
         #region IEnumerator<MenuItem> Members
