@@ -155,9 +155,8 @@ namespace ValteMex.Orion.Web
 		/// </returns>
 		public override int GetHashCode()
 		{
-			// Hashes case-sensitively while Equals ignores case, so "c:5" and "C:5" compare equal
-			// but can hash differently.
-			return NetObjectID.GetHashCode();
+			// Hashes case-insensitively to match Equals, so "c:5" and "C:5" hash the same.
+			return StringComparer.InvariantCultureIgnoreCase.GetHashCode(NetObjectID);
 		}
 
 		#endregion
