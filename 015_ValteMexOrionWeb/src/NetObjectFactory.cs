@@ -50,12 +50,12 @@ namespace ValteMex.Orion.Web
         }
 
         /// <summary>
-        /// Results are cached per request under the full id, so the first call's ignoreLimitation
-        /// value decides what later calls in that request get.
+        /// Results are cached per request under the full id, kept apart by the ignoreLimitation
+        /// value so each kind of call gets its own entry.
         /// </summary>
         public static NetObject Create(string netObjectId, bool ignoreLimitation)
         {
-            return RequestCache.Get("NetObject:" + netObjectId, () => CreateInternal(netObjectId, ignoreLimitation));
+            return RequestCache.Get("NetObject:" + (ignoreLimitation ? "NoLimit:" : string.Empty) + netObjectId, () => CreateInternal(netObjectId, ignoreLimitation));
         }
 
         private static NetObject CreateInternal(string netObjectId)
