@@ -786,7 +786,7 @@ namespace ValteMex.Orion.Web
         {
             var currentStepIndex = Steps.IndexOf(GetCurrentWizardStep());
 
-            if (GetCurrentWizardStep().IsPluginStep &&
+            if (GetCurrentWizardStep() != null && GetCurrentWizardStep().IsPluginStep &&
                 afterPlugin)
             {
                 for (var i = currentStepIndex; i < Steps.Count; i++)
