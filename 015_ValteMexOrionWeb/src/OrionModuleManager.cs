@@ -157,8 +157,13 @@ namespace ValteMex.Orion.Web
             }
             // This removal is permanent for the AppDomain. Later GetModule calls return null for
             // these names, and GetTitle throws for them.
-            foreach (string modulename in notInstalledModules)
-                _modules.Remove(modulename);
+            if (notInstalledModules.Count > 0)
+            {
+                var remainingModules = new Dictionary<string, OrionModule>(_modules, StringComparer.OrdinalIgnoreCase);
+                foreach (string modulename in notInstalledModules)
+                    remainingModules.Remove(modulename);
+                _modules = remainingModules;
+            }
                          
             return installedModules;
         }
