@@ -232,7 +232,7 @@ namespace ValteMex.Orion.Web
 			OrionMembershipUser m = MembershipAccountDAL.GetUser(aUName, "OrionMembershipProvider");
 			// For group accounts the plugins are asked using the group name, so modules read
 			// group-level settings; the core properties above still use the account name.
-			if (m != null && m.AccountType == OrionUserType.IsGroup && !string.IsNullOrEmpty(m.GroupInfo.Trim()))
+			if (m != null && m.AccountType == OrionUserType.IsGroup && !string.IsNullOrEmpty((m.GroupInfo ?? string.Empty).Trim()))
 			{
 				aUName = m.GroupInfo;
 			}
