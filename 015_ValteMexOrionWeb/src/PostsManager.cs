@@ -11,6 +11,7 @@ namespace ValteMex.Orion.Web
     {
         #region Private members and constructor
         private static Dictionary<string, PostItemList> _cachedPosts;
+        private static readonly object cacheLock = new object();
         private static bool proxyAvailable = false;
         private static WebProxy proxyInfo;
 
@@ -18,10 +19,13 @@ namespace ValteMex.Orion.Web
         {
             get
             {
-                if (_cachedPosts == null)
-                    _cachedPosts = new Dictionary<string, PostItemList>();
+                lock (cacheLock)
+                {
+                    if (_cachedPosts == null)
+                        _cachedPosts = new Dictionary<string, PostItemList>();
 
-                return _cachedPosts;
+                    return _cachedPosts;
+                }
             }
         }
         #endregion
@@ -39,13 +43,18 @@ namespace ValteMex.Orion.Web
             if (ProxyAvailable && proxyInfo != null)
                 req.Proxy = proxyInfo;
 
+            PostItemList result;
             using (HttpWebResponse resp = (HttpWebResponse) req.GetResponse())
             {
-                if (!CachedPosts.ContainsKey(url) || CachedPosts[url].LastModified < resp.LastModified)
-                    CachedPosts[url] = LoadPostItems(resp);
+                lock (cacheLock)
+                {
+                    if (!CachedPosts.ContainsKey(url) || CachedPosts[url].LastModified < resp.LastModified)
+                        CachedPosts[url] = LoadPostItems(resp);
+                    result = CachedPosts[url];
+                }
             }
 
-            return CachedPosts[url];
+            return result;
         }
 
         private static PostItemList LoadPostItems(HttpWebResponse response)
