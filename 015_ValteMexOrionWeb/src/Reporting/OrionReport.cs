@@ -99,7 +99,7 @@ ORDER BY V1.ROUTINE_NAME
                     }
                 }
 
-                return historicalFunctionsByDays;
+                return historicalFunctionsByDays ?? new Dictionary<string, string>();
             }
         }
 
