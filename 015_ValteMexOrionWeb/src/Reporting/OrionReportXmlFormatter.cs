@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace ValteMex.Orion.Web.Reporting
@@ -31,10 +32,11 @@ namespace ValteMex.Orion.Web.Reporting
             foreach(DataColumn dataColumn in dt.Columns)
             {
                 fields.Add(this.Report.GetField(dataColumn));
-                // Characters that are illegal or awkward in XML names become "_". Two column names
+                // Some characters that are illegal or awkward in XML names become "_"; any other
+                // invalid characters are encoded. Two column names
                 // that differ only in those characters then collide, and the second XAttribute
                 // throws.
-                headers.Add(Regex.Replace(dataColumn.ColumnName, "[ <>\\\\/\"':;]", "_"));
+                headers.Add(XmlConvert.EncodeLocalName(Regex.Replace(dataColumn.ColumnName, "[ <>\\\\/\"':;]", "_")));
             }
 
             XElement recordElement;
