@@ -116,7 +116,7 @@ namespace ValteMex.Orion.Web.Reporting
                     // Wait returns false only on timeout; clearing reportThread while still
                     // holding the queue lock means Execute never queues work for a thread that has
                     // stopped.
-                    if (queue.Count == 0 && !Monitor.Wait(queue, timeout))
+                    if (queue.Count == 0 && !Monitor.Wait(queue, timeout) && queue.Count == 0)
                     {
                         reportThread = null;
                         break;
@@ -154,12 +154,13 @@ namespace ValteMex.Orion.Web.Reporting
                             if (reader != null)
                             {
                                 IDataReader sortedReader = reader;
+                                DataTable dataTable = null;
                                 try
                                 {
                                     // because IDataReader does not offer any sorting,
                                     // we move the reader into DataTable
                                     // and sort DataView
-                                    DataTable dataTable = GetTableFromReader(sortedReader);
+                                    dataTable = GetTableFromReader(sortedReader);
                                     // When grouping, rows are sorted by every group field in
                                     // order, for example fields A then B give the sort string "A
                                     // ASC, B ASC".
@@ -183,10 +184,14 @@ namespace ValteMex.Orion.Web.Reporting
                                 catch (Exception ex)
                                 {
                                     new Log(typeof(ReportRunner)).Warn("Report group by sorting failed.", ex);
-                                    // If sorting fails, the unsorted reader is used, but it may
-                                    // already have been read partly or fully by
-                                    // GetTableFromReader.
-                                    sortedReader = reader;
+                                    // If sorting fails after the rows were copied, the copied table
+                                    // is used unsorted; if the copy itself failed, the reader may
+                                    // already have been read partly, so the report fails.
+                                    if (dataTable == null)
+                                    {
+                                        throw;
+                                    }
+                                    sortedReader = dataTable.CreateDataReader();
                                 }
                                 reader = sortedReader;
                             }
@@ -222,17 +227,17 @@ namespace ValteMex.Orion.Web.Reporting
             for (int i = 0; i < schemaTable.Rows.Count; i++)
             {
                 DataColumn dataColumn = new DataColumn();
-                // A column name that repeats is added only once, so the positional copy below can
-                // fall out of line with the table's columns or run past them.
+                // A column name that repeats gets a generated name, so the table keeps one column
+                // per reader field and the positional copy below stays in line.
                 if (!resultTable.Columns.Contains(schemaTable.Rows[i]["ColumnName"].ToString()))
                 {
                     dataColumn.ColumnName = schemaTable.Rows[i]["ColumnName"].ToString();
-                    dataColumn.Unique = Convert.ToBoolean(schemaTable.Rows[i]["IsUnique"]);
-                    dataColumn.AllowDBNull = Convert.ToBoolean(schemaTable.Rows[i]["AllowDBNull"]);
-                    dataColumn.ReadOnly = Convert.ToBoolean(schemaTable.Rows[i]["IsReadOnly"]);
-                    dataColumn.DataType = (Type)schemaTable.Rows[i]["DataType"];
-                    resultTable.Columns.Add(dataColumn);
                 }
+                dataColumn.Unique = Convert.ToBoolean(schemaTable.Rows[i]["IsUnique"]);
+                dataColumn.AllowDBNull = Convert.ToBoolean(schemaTable.Rows[i]["AllowDBNull"]);
+                dataColumn.ReadOnly = Convert.ToBoolean(schemaTable.Rows[i]["IsReadOnly"]);
+                dataColumn.DataType = (Type)schemaTable.Rows[i]["DataType"];
+                resultTable.Columns.Add(dataColumn);
             }
 
             while (reader.Read())
