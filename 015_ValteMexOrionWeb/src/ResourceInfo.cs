@@ -84,7 +84,7 @@ namespace ValteMex.Orion.Web
             Column = rInfo.Column;
             Position = rInfo.Position;
             Name = rInfo.Name;
-            SubTitle = rInfo.SubTitle;
+            _subTitle = rInfo._subTitle;
             File = rInfo.File;
             View = rInfo.View;
             _title = rInfo._title;
