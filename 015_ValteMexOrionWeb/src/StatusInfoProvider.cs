@@ -24,7 +24,7 @@ namespace ValteMex.Orion.Web
             // No locking: concurrent first calls on one instance may each run the query.
             if (statuses == null)
             {
-                statuses = new List<StatusInfo>();
+                List<StatusInfo> loaded = new List<StatusInfo>();
                 string selectQuery =
                     "SELECT [StatusId]\r\n" +
                     "                              ,[StatusName]\r\n" +
@@ -42,7 +42,7 @@ namespace ValteMex.Orion.Web
 
                     foreach (DataRow row in dtStatus.Rows)
                     {
-                        statuses.Add(new StatusInfo
+                        loaded.Add(new StatusInfo
                                          {
                                              Color = row["Color"].ToString(),
                                              DefaultIconName = row["DefaultIconName"].ToString(),
@@ -56,6 +56,7 @@ namespace ValteMex.Orion.Web
                                          });
                     }
                 }
+                statuses = loaded;
             }
 
             return statuses;
