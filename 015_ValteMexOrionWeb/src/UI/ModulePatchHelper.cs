@@ -16,7 +16,7 @@ namespace ValteMex.Orion.Web.UI
 
 		static object initLocker = new object();
 		private static Log log = new Log();
-		private static Dictionary<string, ModuleCapabilities> modulesCapabilities;
+		private static volatile Dictionary<string, ModuleCapabilities> modulesCapabilities;
 		private static List<string> moduleNames;
 
 		/// <summary>
@@ -45,7 +45,7 @@ namespace ValteMex.Orion.Web.UI
 				// several requests start together.
 				if (modulesCapabilities == null)
 				{
-					modulesCapabilities = new Dictionary<string, ModuleCapabilities>(StringComparer.OrdinalIgnoreCase);
+					var capabilitiesTable = new Dictionary<string, ModuleCapabilities>(StringComparer.OrdinalIgnoreCase);
 					string menu_directory = HttpContext.Current.Server.MapPath("/Orion");
 
 					var doc = new XmlDocument();
@@ -87,8 +87,10 @@ namespace ValteMex.Orion.Web.UI
 							log.InfoFormat("Unable to load module capabilities for module {0}. Using default values.", moduleName);
 						}
 
-						modulesCapabilities[moduleName] = new ModuleCapabilities() { JQuery = jquery, IE = ie };
+						capabilitiesTable[moduleName] = new ModuleCapabilities() { JQuery = jquery, IE = ie };
 					}
+
+					modulesCapabilities = capabilitiesTable;
 				}
 			}
 		}
