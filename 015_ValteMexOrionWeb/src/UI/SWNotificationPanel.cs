@@ -56,6 +56,10 @@ namespace ValteMex.Orion.Web.UI
         /// </summary>
         public override void RenderControl(HtmlTextWriter writer)
         {
+            if (!Visible)
+            {
+                return;
+            }
             writer.Write(AsHtml());
         }
 
