@@ -42,7 +42,7 @@ namespace ValteMex.Orion.Web.UI
                                                 $(sourceElement).attr('status', 'collapsed');
                                            }
                                                  
-                                           $('ul#{2}' + rootCount).slideToggle(150);
+                                           $('ul#' + rootCount).slideToggle(150);
                                      }";
             // Plain string Replace is used instead of string.Format because the script body holds
             // literal braces that Format would reject. The image URLs are already
@@ -120,17 +120,17 @@ namespace ValteMex.Orion.Web.UI
                         writer.WriteAttribute("style", "cursor: pointer");
                         if (!node.IsGroup)
                         {
-                            writer.WriteAttribute("src", ExpandedImgUrl);
+                            writer.WriteAttribute("src", Page.ClientScript.GetWebResourceUrl(GetType(), "ValteMex.Orion.Web.UI.AExpanded.png"), true);
                             writer.WriteAttribute("status", "expanded");
                         }
                         else
                         {
-                            writer.WriteAttribute("src", CollapseImgUrl);
+                            writer.WriteAttribute("src", Page.ClientScript.GetWebResourceUrl(GetType(), "ValteMex.Orion.Web.UI.ACollapsed.png"), true);
                             writer.WriteAttribute("status", "collapsed");
                         }
-                        // Passes node ID + child depth, which is the same suffix that the nested
-                        // call at line 134 writes into its ul id.
-                        writer.WriteAttribute("onclick", "ExpandOrCollapsItem(this, '" + node.ID + (rootCount + 1) + "')");
+                        // Passes prefix + node ID + child depth, which is the same id that the nested
+                        // call at line 134 writes into its ul.
+                        writer.WriteAttribute("onclick", "ExpandOrCollapsItem(this, '" + GetSaveUniqueID() + node.ID + (rootCount + 1) + "')");
                         writer.Write(" /");
                         writer.Write('>');
                         
@@ -192,7 +192,7 @@ namespace ValteMex.Orion.Web.UI
             RenderTree(TreeNode, writer);
 
             // Registered under one fixed key, so several tree lists on a page share a single copy
-            // of the script. That copy embeds the ids from whichever control registers first.
+            // of the script. Each control's id prefix is passed in its onclick argument.
             Page.ClientScript.RegisterStartupScript(GetType(), "SWTreeList", this.GetJavaScript(), true);
         }
     }
