@@ -173,24 +173,14 @@ namespace ValteMex.Orion.Web.UI.StatusIcons
             if (entityName == null)
                 throw new ArgumentException("entityName", "Parameter can't be null.");
 
-            // The hint is always part of the key, so this overload cannot share entries with the
-            // overload without a hint.
+            // Results for this overload are not cached, because the hint can vary per request.
             if (hint == null)
                 throw new ArgumentNullException("hint", "Parameter can't be null.");
 
             if (!providersMapping.ContainsKey(entityName))
                 return null;
 
-            string key = GetCacheKey(entityName, entityStatus, imageSize, hint);
-
-            lock (syncRoot)
-            {
-                // Unlike the overload without a hint, a null result is kept in the cache and
-                // returned from then on.
-                if (!cache.ContainsKey(key))
-                    cache[key] = providersMapping[entityName].GetImagePath(entityName, entityStatus, imageSize, hint);
-                return cache[key];
-            }            
+            return providersMapping[entityName].GetImagePath(entityName, entityStatus, imageSize, hint);
         }
 
         #endregion
