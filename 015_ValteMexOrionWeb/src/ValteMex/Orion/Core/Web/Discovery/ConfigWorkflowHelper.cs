@@ -33,6 +33,7 @@ namespace ValteMex.Orion.Core.Web.Discovery
         private const string ExecuteDiscoveryImmediatelyKey = "ExecuteDiscoveryImmediately";
         private const string steps = "Csteps";
         private const string pluginStepControls = "CpluginStepControls";
+        private const string TemporaryProfileSessionKey = "CDiscoveryTemporaryProfile";
         private static Log log = new Log();
 
         /// <summary>
@@ -186,8 +187,7 @@ namespace ValteMex.Orion.Core.Web.Discovery
             Session[pluginStepControls] = null;
             Session[ExecuteDiscoveryImmediatelyKey] = null;
 
-            // TemporaryProfile is static, not per session, so this reset affects every user of the
-            // application.
+            // TemporaryProfile is kept per session, so this reset affects only the current user.
             TemporaryProfile = false;
         }
 
@@ -259,7 +259,11 @@ namespace ValteMex.Orion.Core.Web.Discovery
         /// <summary>
         /// Is current configuration temporary profile.
         /// </summary>
-        public static bool TemporaryProfile { get; set; }
+        public static bool TemporaryProfile
+        {
+            get { return Session[TemporaryProfileSessionKey] != null && (bool)Session[TemporaryProfileSessionKey]; }
+            set { Session[TemporaryProfileSessionKey] = value; }
+        }
 
         private static HttpSessionState Session
         {
