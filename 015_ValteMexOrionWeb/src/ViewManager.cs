@@ -88,7 +88,7 @@ namespace ValteMex.Orion.Web
             foreach (XmlNode supportedNode in viewTypeNode.SelectNodes("provides"))
             {
                 string typeName = supportedNode.Attributes["interface"].Value;
-                orionViewType.SupportedInterfaces.Add(Type.GetType(typeName));
+                orionViewType.SupportedInterfaces.Add(Type.GetType(typeName, true));
                 myLog.InfoFormat("View type '{0}' supports interface '{1}'", orionViewType.ViewType, typeName);
             }
         }
