@@ -31,7 +31,14 @@ namespace RemoveJobEngineJobs
 
 			// The plugin file is removed on every server, before any service is started; only the
 			// V1 job cleanup is limited to the main engine.
-			RemoveJobEngineV1Plugin();
+			try
+			{
+				RemoveJobEngineV1Plugin();
+			}
+			catch (Exception exc)
+			{
+				log.ErrorFormat("Error while removing NTA jobs plugin file. {0}", exc.Message);
+			}
 
 			if (engineHelper.IsThisMainEngine)
 			{
@@ -263,7 +270,7 @@ namespace RemoveJobEngineJobs
 		/// <summary>
 		/// Looks under CommonProgramFiles first and then CommonProgramFiles(x86), and accepts a
 		/// folder only if SWJobEngineSvc.exe exists there. Throws when neither location has it; in
-		/// RemoveJobs that exception reaches Main's catch before any job cleanup runs.
+		/// RemoveJobs that exception is logged and the job cleanup still runs.
 		/// </summary>
 		private string GetJobEnginePath()
 		{
