@@ -104,9 +104,9 @@ namespace ValteMex.Net.WMI
 			}
 			else
 			{
-				// The existing condition is parenthesised so earlier ORs stay grouped, e.g. "(A OR
-				// B) AND C".
-				query.Condition = String.Format("({0}) {1} {2}", query.Condition, conjuction, condition);
+				// Both conditions are parenthesised so their ORs stay grouped, e.g. "(A OR
+				// B) AND (C)".
+				query.Condition = String.Format("({0}) {1} ({2})", query.Condition, conjuction, condition);
 			}
 		}
 	}
