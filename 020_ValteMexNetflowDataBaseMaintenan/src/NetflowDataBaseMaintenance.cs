@@ -356,6 +356,7 @@ namespace ValteMex.Netflow.DataBaseMaintenance
             _log.Info("Ensure endpoint IPs are resolved started.");
             SqlHelper.ExecuteNonQuery("swsp_NetFlowEnsureEndpointsResolved");
             _log.Info("Ensure endpoint IPs are resolved finished.");
+            DatabaseMaintenanceHelper.UpdateDatabaseMaintenanceStats(_ensureEndpointsResolvedOp);
         }
     }
 }
