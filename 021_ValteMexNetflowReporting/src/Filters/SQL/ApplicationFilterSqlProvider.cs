@@ -28,11 +28,13 @@ namespace ValteMex.Netflow.Reporting.Filters.SQL
                 if (applicationID.Port == -1)
                 {
                     // port == -1 denotes port range ("Other" application) - port doesn't equal any of NetFlowApps ports
+                    applicationWhereClause.Append(filter.IsExclusive ? "NOT (" : "(");
                     applicationWhereClause.Append(
                         "(SourcePort<>0 AND NOT EXISTS(SELECT TOP 1 MapTo FROM NetFlowApps WHERE Enabled=1 AND MapTo=SourcePort AND ((TCP * 6=Protocol) OR (UDP*17=Protocol)) )) ");
                     applicationWhereClause.Append(" OR ");
                     applicationWhereClause.AppendFormat(
                         "(DestPort<>0 AND NOT EXISTS(SELECT TOP 1 MapTo FROM NetFlowApps WHERE Enabled=1 AND MapTo=DestPort AND ((TCP * 6=Protocol) OR (UDP*17=Protocol)) )) ");
+                    applicationWhereClause.Append(")");
                 }
                 else
                 {
