@@ -18,6 +18,7 @@ namespace ValteMex.Netflow.Reporting.Filters.SQL
         {
             var joinOperator = filter.IsExclusive ? " AND " : " OR ";
             var comparisonOperator = filter.IsExclusive ? " <> " : " = ";
+            var pairOperator = filter.IsExclusive ? "OR" : "AND";
             var joinOperatorNotRequired = String.Empty;
 
             var sqlWhere = new StringBuilder();
@@ -25,10 +26,10 @@ namespace ValteMex.Netflow.Reporting.Filters.SQL
             foreach (var conversation in filter.Conversations)
             {
                 sqlWhere.AppendFormat("{0}(", joinOperatorNotRequired);
-                sqlWhere.AppendFormat("(SourceAS {0} {1} AND DestAS {0} {2})", comparisonOperator, conversation.Key, conversation.Value);
-                // In exclusive mode the two directions are joined by AND with "<>"; the inner AND
-                // stays regardless of mode.
-                sqlWhere.AppendFormat("{0} (DestAS {1} {2} AND SourceAS {1} {3})", joinOperator, comparisonOperator, conversation.Key, conversation.Value);
+                sqlWhere.AppendFormat("(SourceAS {0} {1} {3} DestAS {0} {2})", comparisonOperator, conversation.Key, conversation.Value, pairOperator);
+                // In exclusive mode the two directions are joined by AND with "<>"; the inner
+                // pair is joined by OR in exclusive mode and by AND otherwise.
+                sqlWhere.AppendFormat("{0} (DestAS {1} {2} {4} SourceAS {1} {3})", joinOperator, comparisonOperator, conversation.Key, conversation.Value, pairOperator);
                 sqlWhere.Append(")");
                 joinOperatorNotRequired = joinOperator;
             }
