@@ -12,21 +12,22 @@ namespace ValteMex.Netflow.Reporting.Filters.SQL
         {
             string unionOperator = filter.IsExclusive ? " AND " : " OR ";
             string operatorType = filter.IsExclusive ? " <> " : " = ";
+            string pairOperator = filter.IsExclusive ? "OR" : "AND";
 
             string prefix = string.Empty;
             StringBuilder conversationFilterWhere = new StringBuilder();
             // Each pair is matched in both directions. Inclusive filters OR the two orders, while
-            // exclusive filters AND the <> tests.
+            // exclusive filters AND the two orders, each an OR of the <> tests.
             foreach (KeyValuePair<string, string> ip in filter.Conversations)
             {
                 string ipKey = FormatIpSort(ip.Key);
                 string ipValue = FormatIpSort(ip.Value);
                 conversationFilterWhere.AppendFormat("{0}(", prefix);
                 conversationFilterWhere.AppendFormat(
-                    @"(SourceIPSort {0} {1} AND DestIPSort {0} {2})", operatorType, ipKey, ipValue);
+                    @"(SourceIPSort {0} {1} {3} DestIPSort {0} {2})", operatorType, ipKey, ipValue, pairOperator);
                 conversationFilterWhere.AppendFormat(
-                    @"{0} (DestIPSort {1} {2} AND SourceIPSort {1} {3})", unionOperator, operatorType,
-                    ipKey, ipValue);
+                    @"{0} (DestIPSort {1} {2} {4} SourceIPSort {1} {3})", unionOperator, operatorType,
+                    ipKey, ipValue, pairOperator);
                 conversationFilterWhere.Append(")");
                 prefix = unionOperator; 
             }
