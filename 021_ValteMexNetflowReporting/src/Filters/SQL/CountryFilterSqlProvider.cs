@@ -41,7 +41,7 @@ namespace ValteMex.Netflow.Reporting.Filters.SQL
                 countryWhereClause.AppendFormat("{0} ", prefix);
                 // A country matches when either end of the flow is in it. Exclusive filters
                 // require both ends to differ from every listed country.
-                countryWhereClause.AppendFormat(@"({2} {0} '{1}' OR {3} {0} '{1}')", operatorType, escapedCountry, sourceColumnName, destColumnName);
+                countryWhereClause.AppendFormat(@"({2} {0} '{1}' {4} {3} {0} '{1}')", operatorType, escapedCountry, sourceColumnName, destColumnName, filter.IsExclusive ? "AND" : "OR");
                 prefix = unionOperator;                
             }
             countryWhereClause.Insert(0, " ( ");
