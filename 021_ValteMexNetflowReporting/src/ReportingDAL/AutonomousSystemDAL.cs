@@ -24,7 +24,7 @@ namespace ValteMex.Netflow.Reporting.ReportingDAL
         {
             string asName;
             try {
-                asName = (string)GetSingleParameter(string.Format("SELECT Name FROM NetFlowAutonomousSystem WHERE ID={0}", asID));
+                asName = (string)GetSingleParameter(string.Format("SELECT Name FROM NetFlowAutonomousSystems WHERE ID={0}", asID));
             }
             catch (Exception ex) {
                 // Any lookup failure is logged and the numeric ID is shown in place of a name, so
