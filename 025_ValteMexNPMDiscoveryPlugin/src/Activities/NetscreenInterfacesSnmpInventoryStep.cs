@@ -100,7 +100,7 @@ namespace ValteMex.NPM.DiscoveryPlugin.Activities
 
             DiscoveredSnmpNodeDetails nodeWithOid = endpoint.GetFirstFeatureOfType<DiscoveredSnmpNodeDetails>();
 
-			if (nodeWithOid != null)
+			if (nodeWithOid != null && nodeWithOid.Node.SysObjectId != null)
 			{
 				ret = ShouldExecute(nodeWithOid.Node.SysObjectId);
 			}
