@@ -498,7 +498,7 @@ namespace ValteMex.NPM.DiscoveryPlugin
                             dalInterface.UpdateInterface(dbInterface);
                         }
                         // process pollers for this interface
-                        if (i.Pollers.Count > 0)
+                        if (i.Pollers.Count > 0 || importedPollersForNode.ContainsKey(dbInterface.InterfaceID))
                         {
                             bool trafficPollerRemoved = false;
                             if (importedPollersForNode.ContainsKey(dbInterface.InterfaceID))
