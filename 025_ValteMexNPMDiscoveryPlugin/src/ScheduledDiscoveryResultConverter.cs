@@ -38,8 +38,9 @@ namespace ValteMex.NPM.DiscoveryPlugin
             {
                 if (node.Interfaces != null && node.Interfaces.Any())
                 {
-                    // Throws KeyNotFoundException when a node lists interfaces but none are stored
+                    // Skips the node when it lists interfaces but none are stored
                     // for it under this profile.
+                    if (!alliifaces.ContainsKey(node.NodeID)) continue;
                     var iifaces = alliifaces[node.NodeID];
 
                     foreach (var di in node.Interfaces)
