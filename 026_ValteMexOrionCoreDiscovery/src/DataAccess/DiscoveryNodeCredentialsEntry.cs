@@ -28,8 +28,8 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
 
         #region Private Members
         /// <summary>
-        /// Set only from a database row. Delete uses this value, while Update uses
-        /// SNMPCredentials.CredentialsID instead.
+        /// Set from a database row, on insert, and after a successful update. Delete uses this
+        /// value, while Update uses SNMPCredentials.CredentialsID instead.
         /// </summary>
         private int credentialsID;
         #endregion Private Members
@@ -89,7 +89,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
             // If no row was affected, the method returns null instead of throwing.
             if (rows == 0) return null;
 
-            return new DiscoveryNodeCredentialsEntry { NodeID = nodeID, ProfileID = profileID, SNMPCredentials = snmpCredentials };
+            return new DiscoveryNodeCredentialsEntry { NodeID = nodeID, ProfileID = profileID, SNMPCredentials = snmpCredentials, credentialsID = snmpCredentials.CredentialsID };
         }
         #endregion
     
@@ -103,6 +103,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                 new SqlParameter("@NodeID", this.NodeID),
                 new SqlParameter("@ProfileID", this.ProfileID),
                 new SqlParameter("@CredentialsID", this.SNMPCredentials.CredentialsID));
+            if (rows > 0) this.credentialsID = this.SNMPCredentials.CredentialsID;
             return (rows > 0);
         }
 
