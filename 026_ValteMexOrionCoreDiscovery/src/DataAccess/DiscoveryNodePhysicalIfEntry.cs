@@ -88,9 +88,9 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
         {
             var oraInterfaces = GetBaseSqlSelect(managedNodeId, loadIgnored);
 
-            // Unlike GetIfsByNode, this filters on DI.NodeID rather than DI.DiscoveredNodeID,
+            // Like GetIfsByNode, this filters on DI.DiscoveredNodeID,
             // which is the column the base select exposes as NodeID.
-            var command = oraInterfaces + " AND DI.NodeID = @NodeID AND DI.ProfileID = @ProfileID";
+            var command = oraInterfaces + " AND DI.DiscoveredNodeID = @NodeID AND DI.ProfileID = @ProfileID";
 
             var parameters = new[] {
 								new SqlParameter("@NodeID", nodeID),
