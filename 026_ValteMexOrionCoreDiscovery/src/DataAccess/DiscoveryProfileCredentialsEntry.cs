@@ -75,7 +75,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
             // If no row was affected, the method returns null instead of throwing.
             if (rows == 0) return null;
 
-            return new DiscoveryProfileCredentialsEntry { ProfileID = profileID, SNMPCredentials = snmpCredentials };
+            return new DiscoveryProfileCredentialsEntry { ProfileID = profileID, SNMPCredentials = snmpCredentials, CredentialsID = snmpCredentials.CredentialsID, Selected = selected, OrderID = orderID };
         }
 
         [Obsolete("This method belongs to old discovery process.", true)]
@@ -93,11 +93,13 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
         /// </summary>
         public bool Update()
         {
-            var rows = ExecuteNonQuery("UPDATE DiscoveryProfileCredentials SET CredentialsID = @CredentialsID, Selected = @Selected, OrderID = @OrderID WHERE ProfileID = @ProfileID",
+            var rows = ExecuteNonQuery("UPDATE DiscoveryProfileCredentials SET CredentialsID = @CredentialsID, Selected = @Selected, OrderID = @OrderID WHERE ProfileID = @ProfileID AND CredentialsID = @OldCredentialsID",
+                new SqlParameter("@OldCredentialsID", this.CredentialsID),
                 new SqlParameter("@OrderID", this.OrderID),
                 new SqlParameter("@ProfileID", this.ProfileID),
                 new SqlParameter("@CredentialsID", this.SNMPCredentials.CredentialsID),
                 new SqlParameter("@Selected", this.Selected));
+            if (rows > 0) this.CredentialsID = this.SNMPCredentials.CredentialsID;
             return (rows > 0);
         }
 
