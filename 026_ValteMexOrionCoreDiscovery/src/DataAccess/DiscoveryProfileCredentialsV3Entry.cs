@@ -74,7 +74,7 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
             // If no row was affected, the method returns null instead of throwing.
             if (rows == 0) return null;
 
-            return new DiscoveryProfileCredentialsV3Entry { ProfileID = profileID, SNMPv3Credentials = snmpCredentials };
+            return new DiscoveryProfileCredentialsV3Entry { ProfileID = profileID, SNMPv3Credentials = snmpCredentials, CredentialsID = snmpCredentials.CredentialsID, Selected = selected, OrderID = orderID };
         }
 
         public static DiscoveryProfileCredentialsV3Entry Insert(int profileID, DiscoverySNMPCredentialsV3Entry snmpCredentials, int orderID)
@@ -91,11 +91,13 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
         /// </summary>
         public bool Update()
         {
-            var rows = ExecuteNonQuery("UPDATE DiscoveryProfileCredentialsV3 SET CredentialsID = @CredentialsID, Selected = @Selected, OrderID = @OrderID WHERE ProfileID = @ProfileID",
+            var rows = ExecuteNonQuery("UPDATE DiscoveryProfileCredentialsV3 SET CredentialsID = @CredentialsID, Selected = @Selected, OrderID = @OrderID WHERE ProfileID = @ProfileID AND CredentialsID = @OldCredentialsID",
                 new SqlParameter("@OrderID", this.OrderID),
                 new SqlParameter("@ProfileID", this.ProfileID),
                 new SqlParameter("@Selected", this.Selected),
-                new SqlParameter("@CredentialsID", this.SNMPv3Credentials.CredentialsID));
+                new SqlParameter("@CredentialsID", this.SNMPv3Credentials.CredentialsID),
+                new SqlParameter("@OldCredentialsID", this.CredentialsID));
+            if (rows > 0) this.CredentialsID = this.SNMPv3Credentials.CredentialsID;
             return (rows > 0);
         }
 
