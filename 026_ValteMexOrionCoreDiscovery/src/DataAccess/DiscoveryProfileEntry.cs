@@ -357,6 +357,8 @@ namespace ValteMex.Orion.Core.Discovery.DataAccess
                 name = string.Empty;
             if (description == null)
                 description = string.Empty;
+            if (pluginConfigurations == null)
+                pluginConfigurations = string.Empty;
             if (engineID < 0)
                 throw new ArgumentException("EngineID can't be negative");
             // A profile is either run at a fixed time of day or every N units of
