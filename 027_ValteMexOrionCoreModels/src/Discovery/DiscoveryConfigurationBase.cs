@@ -67,8 +67,8 @@ namespace ValteMex.Orion.Core.Models.Discovery
     }
     public DiscoveryConfigurationBase()
     {
-      // Starts at 0, not null, so a new configuration does not read as unsaved.
-      ProfileId = 0;
+      // Starts at null, so a new configuration reads as unsaved.
+      ProfileId = null;
       EngineId = 0;
       PluginConfigurations = new DiscoveryPluginItems<DiscoveryPluginConfigurationBase>();
     }
