@@ -114,9 +114,9 @@ namespace ValteMex.Orion.Core.Models.Discovery
             var newString = new StringBuilder();
             foreach (char currentChar in inString)
             {
-                // Keeps only characters from 0x20 up to 0xFC plus tab, newline and carriage
-                // return; everything else, including all characters from 0xFD upward, is dropped.
-                if ((currentChar < (char)0xFD && currentChar > 0x1F)
+                // Keeps only characters from 0x20 up to 0xFFFD plus tab, newline and carriage
+                // return; everything else, including 0xFFFE and 0xFFFF, is dropped.
+                if ((currentChar <= (char)0xFFFD && currentChar > 0x1F)
                     || currentChar == '\t'
                     || currentChar == '\n'
                     || currentChar == '\r')
