@@ -59,9 +59,9 @@ namespace ValteMex.Orion.Core.Models.Discovery
                         primary = Convert.ToInt32(this.ProcessedElementCount * this.processingLength + this.TotalElementCount * (this.detectionLength + this.inventoryLength));
                         break;
                 }
-                // Adds only one unit per element for each completed hop, while TotalPrimary
-                // reserves ten, so Primary stays below TotalPrimary across hops.
-                return primary + this.HopNumber * this.TotalElementCount;
+                // Adds ten units per element for each completed hop, matching the share
+                // that TotalPrimary reserves for each hop.
+                return primary + this.HopNumber * this.TotalElementCount * 10;
             }
         }
 
