@@ -57,8 +57,8 @@ namespace ValteMex.Orion.Core.Models.Discovery
     public string SubnetIP
     {
       get { return subnetIP; }
-      // Does not reset the cached ID or class, so those keep values from the previous address.
-      set { subnetIP = value; }
+      // Clears the cached ID and class so they are rebuilt from the new address.
+      set { subnetIP = value; subnetClass = null; subnetClassID = 0; subnetID = 0; }
     }
 
     public string SubnetMask
