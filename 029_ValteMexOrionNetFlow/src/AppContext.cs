@@ -128,7 +128,7 @@ namespace ValteMex.Orion.NetFlow
 
             EventsDAL.InsertEventWithZeroNodeID(NetFlowEventType.ServiceStopped, string.Format(resources.GetString("NTALIBCODE_MM0_26"), Environment.MachineName.ToUpperInvariant()));
 
-            _businessLayerPlugin.Stop();
+            _businessLayerPlugin?.Stop();
         }
 
         /// <summary>
