@@ -30,8 +30,8 @@ namespace ValteMex.Orion.NetFlow
         /// <summary>
         /// Keyed by the XOR of two colliding map IDs, so each unordered pair is logged and raised
         /// as an event only once per instance. Different pairs with the same XOR share a key, so
-        /// one of them is never reported. This is a plain dictionary, and it is written while only
-        /// the reader lock is held.
+        /// one of them is never reported. This is a plain dictionary, so it is locked on itself
+        /// whenever it is read or written, since only the reader lock is held there.
         /// </summary>
         private readonly Dictionary<int, bool> _reportedCollisions;
 
@@ -233,9 +233,15 @@ namespace ValteMex.Orion.NetFlow
                         //We have a collision on a single port application.  We will use whichever wins the lotto, but we will log that there's a collision
 
                         int ID = id.Value ^ mapID; //xor the two together to use as the dictionary key so we only log 1 message per pair.  Any pair with the same id's will have that ID as the Key					
-                        if (!_reportedCollisions.ContainsKey(ID))
+                        bool firstReport;
+                        lock (_reportedCollisions)
                         {
-                            _reportedCollisions.Add(ID, true);
+                            firstReport = !_reportedCollisions.ContainsKey(ID);
+                            if (firstReport)
+                                _reportedCollisions.Add(ID, true);
+                        }
+                        if (firstReport)
+                        {
                             _log.ErrorFormat("Single port application collision {0} x {1}", id.Value, mapID);
 
                             EventsDAL.InsertApplicationCollisionEvent(id.Value, mapID, port);
