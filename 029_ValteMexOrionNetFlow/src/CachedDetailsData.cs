@@ -92,15 +92,18 @@ namespace ValteMex.Orion.NetFlow
 				return;
 			}
 
-			// State is checked and changed outside the lock, so two concurrent releases of one
-			// item can both decrement.
-			if (item._objectState == 1)
-			{
-				item._objectState = 0;
-			}
-
 			lock (_objectStates)
 			{
+				// State is checked and changed under the lock, so one item is decremented only once.
+				if (item._objectState == 1)
+				{
+					item._objectState = 0;
+				}
+				else
+				{
+					return;
+				}
+
 				Dictionary<Int32, int> intervals;
 				//has living object for this node
 				if (_objectStates.TryGetValue(item.NodeID, out intervals) && intervals.ContainsKey(item.Interval))
