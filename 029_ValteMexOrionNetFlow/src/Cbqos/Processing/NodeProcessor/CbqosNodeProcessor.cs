@@ -715,14 +715,14 @@ namespace ValteMex.Orion.NetFlow.CBQoS.Processing.NodeProcessor
 
                             removedLastStats.Add(lastStat);
 
-                            // The unsigned subtraction assumes the counter grew. If the counter
-                            // went down it wraps to a very large value.
-                            var newStat = new ClassMapValue(lastStat.Policy, lastStat.StatsId, updatedStatsCounter.Key.Value - updatedStatsCounter.Value.Item2, lastStat.EndDate, endDate);
+                            // A current value below the previous one is taken as a counter
+                            // reset, so the whole current value counts as the delta.
+                            var newStat = new ClassMapValue(lastStat.Policy, lastStat.StatsId, updatedStatsCounter.Key.Value >= updatedStatsCounter.Value.Item2 ? updatedStatsCounter.Key.Value - updatedStatsCounter.Value.Item2 : updatedStatsCounter.Key.Value, lastStat.EndDate, endDate);
                             newStats.Add(newStat);
                             continue;
                         }
 
-                        lastStat.Value = updatedStatsCounter.Key.Value - updatedStatsCounter.Value.Item2;
+                        lastStat.Value = updatedStatsCounter.Key.Value >= updatedStatsCounter.Value.Item2 ? updatedStatsCounter.Key.Value - updatedStatsCounter.Value.Item2 : updatedStatsCounter.Key.Value;
                     }
                     else
                     {
