@@ -119,6 +119,8 @@ namespace ValteMex.Orion.NetFlow.Cbqos
             // A second call to Start while the thread is running does nothing.
             if (thread == null)
             {
+                stopFlag = false;
+                stopEvent.Reset();
                 thread = new Thread(Run);
                 LocaleHelper.UseUICultureFromConfiguration(thread);
                 thread.Name = "QueryChangeNotifier";
@@ -175,38 +177,47 @@ namespace ValteMex.Orion.NetFlow.Cbqos
                     deletedKeys.Add(item.Key);
                 }
 
-                using (IDataReader reader = dataProvider.GetDataReader(this.sqlQuery))
+                try
                 {
-                    while (reader.Read())
+                    using (IDataReader reader = dataProvider.GetDataReader(this.sqlQuery))
                     {
-                        // Stop is checked per row so that a long result set does not hold up Stop
-                        // until the read ends.
-                        if (stopFlag && stopEvent.WaitOne(0, false))
+                        while (reader.Read())
                         {
-                            Log.Info("Got Stop Event during processing. Exiting.");
-                            return;
-                        }
+                            // Stop is checked per row so that a long result set does not hold up Stop
+                            // until the read ends.
+                            if (stopFlag && stopEvent.WaitOne(0, false))
+                            {
+                                Log.Info("Got Stop Event during processing. Exiting.");
+                                return;
+                            }
 
-                        // Keys are compared as strings, so a duplicate key in one result is
-                        // counted once and the row read last sets its hash.
-                        String key = reader.GetValue(KeyColumnIndex).ToString();
-                        int rowHash = GenerateRowHash(reader);
-                        deletedKeys.Remove(key);
-                        if (!cache.ContainsKey(key) )
-                        {
-                            changedKeys.Add(key);
-                            cache[key] = rowHash;
-                        }
-                        else
-                        {
-                            if (cache[key] != rowHash)
+                            // Keys are compared as strings, so a duplicate key in one result is
+                            // counted once and the row read last sets its hash.
+                            String key = reader.GetValue(KeyColumnIndex).ToString();
+                            int rowHash = GenerateRowHash(reader);
+                            deletedKeys.Remove(key);
+                            if (!cache.ContainsKey(key) )
                             {
                                 changedKeys.Add(key);
                                 cache[key] = rowHash;
                             }
+                            else
+                            {
+                                if (cache[key] != rowHash)
+                                {
+                                    changedKeys.Add(key);
+                                    cache[key] = rowHash;
+                                }
+                            }
                         }
-                    }
-                } // using
+                    } // using
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("Checking database for query changes failed", ex);
+                    // Rows not read in this poll are not known to be gone.
+                    deletedKeys.Clear();
+                }
 
                 foreach (String deletedKey in deletedKeys)
                 {
@@ -232,6 +243,11 @@ namespace ValteMex.Orion.NetFlow.Cbqos
                     // This is a manual-reset event, so without the reset every later wait would
                     // return at once and the loop would spin.
                     stopEvent.Reset();
+                    if (stopFlag)
+                    {
+                        Log.Info("Got Stop Event. Exiting.");
+                        return;
+                    }
                     Log.Debug("Got stop waiting event. Querying now.");
                 }
             }
