@@ -77,11 +77,11 @@ namespace ValteMex.Orion.NetFlow
                             break;
                        
                         // trim it out
-                        hostname = hostName.Substring(0, index);
+                        hostname = hostname.Substring(0, index);
                         multiIndex = index;
                     }
 
-                    return hostName.Substring(multiIndex + 1);
+                    return hostName.TrimEnd('.', ' ').Substring(multiIndex + 1);
                     
                 default:
                 {
