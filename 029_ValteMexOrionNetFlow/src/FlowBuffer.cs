@@ -66,7 +66,7 @@ namespace ValteMex.Orion.NetFlow
 		public UInt16 GetUInt16(int offset)
 		{
 			if (_length < 2) throw new InvalidOperationException("Buffer is too small to convert to UInt32.");
-			if (offset < 0 || offset+1 > _length) throw new ArgumentOutOfRangeException("offset");
+			if (offset < 0 || offset+2 > _length) throw new ArgumentOutOfRangeException("offset");
 
 			offset += _flowOffset;
 
