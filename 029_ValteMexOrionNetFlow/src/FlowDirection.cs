@@ -180,7 +180,17 @@ namespace ValteMex.Orion.NetFlow
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            if (IsNew)
+                return base.GetHashCode();
+
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + _id.Value.GetHashCode();
+                hash = hash * 31 + (_name != null ? _name.GetHashCode() : 0);
+                hash = hash * 31 + Enabled.GetHashCode();
+                return hash;
+            }
         }
 
         #endregion
