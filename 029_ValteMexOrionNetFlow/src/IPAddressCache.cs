@@ -237,9 +237,8 @@ namespace ValteMex.Orion.NetFlow
         /// </summary>
         public bool Update(int ip)
         {
-            // Reads the setting again rather than using _slots, so a setting changed after
-            // construction is seen here.
-            if (SlotCount == 0) return false;
+            // Uses the slot count given at construction, so a disabled cache never queues work.
+            if (_slots == 0) return false;
 
             bool found;
             lock (SyncObject)
