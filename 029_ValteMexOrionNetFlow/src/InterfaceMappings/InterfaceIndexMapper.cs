@@ -206,6 +206,9 @@ namespace ValteMex.Orion.NetFlow.InterfaceMappings
         /// </summary>
         public void GetIfMappingAndUpdateStateDictAsync(int nodeId)
         {
+            if (!enabled)
+                return;
+
             flushMappingWorkGroup.QueueWorkItem(GetIfMappingAndUpdateStateDictInThread, nodeId);
         }
 
