@@ -37,7 +37,7 @@ namespace ValteMex.Orion.NetFlow.InterfaceMappings
 			// Falls back to a generic label plus the id when the node is not found.
 			var node = NodeDAL.GetNode(nodeId);
 			var name = node != null
-				? node.Name
+				? System.Net.WebUtility.HtmlEncode(node.Name)
 				: string.Format("{0} #", Resources.NTALIBCODE_MM0_36) + nodeId;
 
 			// Returns an HTML link used as event text, not plain text.
