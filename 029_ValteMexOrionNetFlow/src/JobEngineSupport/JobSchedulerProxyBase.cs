@@ -194,7 +194,7 @@ namespace ValteMex.Orion.NetFlow.JobEngineSupport
                 try
                 {
                     // Instantiate only builds a channel when none exists; a channel that failed is
-                    // not closed or replaced here, so later attempts reuse the same channel
+                    // aborted below, so the next attempt gets a new channel
                     // object.
                     Instantiate();
                     return function(schedulerChannel);
@@ -216,6 +216,12 @@ namespace ValteMex.Orion.NetFlow.JobEngineSupport
                 // Reached only after a caught timeout or communication failure, so exception is
                 // never null here.
                 log.DebugFormat("Try #{0}: {1}", retry, exception.Message);
+
+                if (schedulerChannel != null)
+                {
+                    ((ICommunicationObject) schedulerChannel).Abort();
+                    schedulerChannel = null;
+                }
             }
 
             var messageBuilder = new StringBuilder(256);
