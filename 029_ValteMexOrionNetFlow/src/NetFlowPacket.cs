@@ -76,6 +76,10 @@ namespace ValteMex.Orion.NetFlow
             if (_recordCount < 1 || (_version == 1 && _recordCount > 24) || (_version == 5 && _recordCount > 30))
                 throw new ArgumentException(string.Format("Invalid number of NetFlow flow records ({0}) for version {1} packet", _recordCount, _version), "RawPacket");
 
+            // Check that the received data holds the header and every flow record it claims
+            if (bufferLength < (_version == 1 ? Version1HeaderSize + _recordCount * Version1PDUSize : Version5HeaderSize + _recordCount * Version5PDUSize))
+                throw new ArgumentException("Invalid NetFlow packet size", "rawPacket");
+
             // Get the IP address of the device reporting
             _reportingIPAsString = reportingIPAddress.ToString();
             // Uptime is assembled from four unsigned bytes into a long, so values up to 4294967295
