@@ -224,9 +224,20 @@ namespace ValteMex.Orion.NetFlow
 				if (node.Unmanaged)
 				{
 					_log.DebugFormat("Adding unmanaged node with ipAddress:{0} to expiredUnmanagedNodeCache", node.IPAddress);
-					// These maps are written while holding only the reader lock.
+					// These maps are written under the writer lock, upgraded from the reader lock.
 					if (!expiredUnmanagedNodeCache.ContainsKey(ipAddress))
-						expiredUnmanagedNodeCache.Add(ipAddress, 0);
+					{
+						var unmanagedCookie = readerWriterLock.UpgradeToWriterLock(LockTimeout);
+						try
+						{
+							if (!expiredUnmanagedNodeCache.ContainsKey(ipAddress))
+								expiredUnmanagedNodeCache.Add(ipAddress, 0);
+						}
+						finally
+						{
+							readerWriterLock.DowngradeFromWriterLock(ref unmanagedCookie);
+						}
+					}
 
 					// The warning carries the repeat count, 0 on first sight and rising on later
 					// hits.
@@ -238,7 +249,18 @@ namespace ValteMex.Orion.NetFlow
 				{
 					_log.DebugFormat("Adding nonPrimaryIpAddressWithDisabledMatching node with ipAddress:{0} to expiredNonPrimaryIpAddressNodeCache", node.IPAddress);
 					if (!expiredNonPrimaryIpAddressNodeCache.ContainsKey(ipAddress))
-						expiredNonPrimaryIpAddressNodeCache.Add(ipAddress, 0);
+					{
+						var nonPrimaryCookie = readerWriterLock.UpgradeToWriterLock(LockTimeout);
+						try
+						{
+							if (!expiredNonPrimaryIpAddressNodeCache.ContainsKey(ipAddress))
+								expiredNonPrimaryIpAddressNodeCache.Add(ipAddress, 0);
+						}
+						finally
+						{
+							readerWriterLock.DowngradeFromWriterLock(ref nonPrimaryCookie);
+						}
+					}
 
 					RaiseNonPrimaryIpAddressWarning(ipAddress, expiredNonPrimaryIpAddressNodeCache[ipAddress]);
 				}
