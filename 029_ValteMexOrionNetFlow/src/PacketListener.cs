@@ -222,10 +222,8 @@ namespace ValteMex.Orion.NetFlow
 						}
 						
 						SWPerfMonCounters.IncrementCounter( "Bytes of Packets Dropped: Insufficient performance", read );
-						// This adds the running count for the whole drop period, not 1, so the
-						// counter grows faster than the packets dropped: after 3 drops it has gone
-						// up by 0+1+2.
-						SWPerfMonCounters.IncrementCounter( "Packets Dropped: Insufficient performance", packetsDroppedPerThreshold );
+						// This adds 1 for each dropped packet.
+						SWPerfMonCounters.IncrementCounter( "Packets Dropped: Insufficient performance", 1 );
 
 						bytesDroppedPerThreshold += read;
 						packetsDroppedPerThreshold ++;
