@@ -290,13 +290,18 @@ namespace ValteMex.Orion.NetFlow
 
         void CallbackOp(IAsyncResult ar)
         {
-            // A failed run that did not set shouldDie falls into the success branch, which clears
-            // the recorded error and updates the success time. If shouldDie is set, the throw
+            // A failed run that did not set shouldDie keeps the recorded error and failure time,
+            // so the retry interval applies. If shouldDie is set, the throw
             // leaves _asynchrunningNow true, so later RunASynch calls are skipped.
             if (_lastRunResult != null && shouldDie)
             {
                 _log.WarnFormat("{0} failed", Name);
                 throw _lastRunResult;
+            }
+            else if (_lastRunResult != null)
+            {
+                _log.WarnFormat("{0} failed", Name);
+                _asynchrunningNow = false;
             }
             else
             {
