@@ -58,6 +58,10 @@ namespace ValteMex.Orion.NetFlow
                 }
                 // add 20 ms to minimize waking before task start time and repeatedly running in a busy wait loop
                 waitTime = waitTime.Add(TimeSpan.FromMilliseconds(20.0));
+                if (waitTime.TotalMilliseconds > int.MaxValue)
+                {
+                    waitTime = TimeSpan.FromMilliseconds(int.MaxValue);
+                }
 
                 _log.DebugFormat("Sleeping for {0}", waitTime);
 
