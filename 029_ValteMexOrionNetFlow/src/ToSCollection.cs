@@ -67,9 +67,18 @@ namespace ValteMex.Orion.NetFlow
 	        // Equal or older stamps skip the reload; Load sets the stamp again from a fresh read
 	        // afterwards.
 	        if (_lastTypeOfServiceUpdate >= lastUpdate) return;
+	        var previousUpdate = _lastTypeOfServiceUpdate;
 	        _lastTypeOfServiceUpdate = lastUpdate;
 
-	        Load();
+	        try
+	        {
+	            Load();
+	        }
+	        catch
+	        {
+	            _lastTypeOfServiceUpdate = previousUpdate;
+	            throw;
+	        }
 	    }
 
         /// <summary>
