@@ -283,7 +283,6 @@ namespace ValteMex.Orion.NetFlow.TopXXProcessing
             foreach (var collection in _aggregatingCollections)
             {
                 collection.FlushingAlgorithm = FlushingAlgorithm.EachIntervalSeparately;
-                _flushItemGroup.QueueWorkItem(FlushTopXXEntities, collection);
                 _flushItemGroup.QueueWorkItem(
                     o =>
                         {
