@@ -169,7 +169,7 @@ namespace ValteMex.Orion.NetFlow
             this._recordLength = currentOffset; // the length of a flow record will include all fields defined by the template.
             calculatedTemplateLength = offset;
 
-            _isValid = TemplateSchemaManager.Instance.TryGetTemplateSchema(this, out _schema);
+            _isValid = TemplateSchemaManager.Instance.TryGetTemplateSchema(this, out _schema) && _isValid;
             if (IsValid)
             {
                 removeUnknownElementsFromSchema();
