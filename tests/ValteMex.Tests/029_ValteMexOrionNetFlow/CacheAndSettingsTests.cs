@@ -240,6 +240,28 @@ namespace ValteMex.Tests.OrionNetFlow.Caches
             Assert.Equal(minutesInto, Interval.MinutesIntoInterval(t));
             Assert.Equal(2, Interval.FromTimeSpan(TimeSpan.FromMinutes(44)));
         }
+
+        [Fact]
+        public void QueryChangeNotifier_PollsAgainAfterStopAndStart()
+        {
+            var provider = new CountingQueryProvider();
+            var notifier = new ValteMex.Orion.NetFlow.Cbqos.QueryChangeNotifier(provider) { SqlQuery = "SELECT 1" };
+            notifier.Start();
+            Assert.True(provider.Polled.WaitOne(5000));
+            notifier.Stop();
+            notifier.Start();
+            Assert.True(provider.Polled.WaitOne(5000));
+            notifier.QueryNow();
+            bool polledOnRequest = provider.Polled.WaitOne(5000);
+            notifier.Stop();
+            Assert.True(polledOnRequest);
+        }
+    }
+
+    internal class CountingQueryProvider : ValteMex.Orion.NetFlow.Cbqos.IQueryChangeDataProvider
+    {
+        public readonly System.Threading.AutoResetEvent Polled = new System.Threading.AutoResetEvent(false);
+        public System.Data.IDataReader GetDataReader(string sqlQuery) { Polled.Set(); return new System.Data.DataTable().CreateDataReader(); }
     }
 
     internal class FakeNodesDAL : INodesDAL

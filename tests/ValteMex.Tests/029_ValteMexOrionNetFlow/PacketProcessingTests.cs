@@ -147,6 +147,7 @@ namespace ValteMex.Tests.OrionNetFlow
 
         [Theory]
         [InlineData("v5", "short")]
+        [InlineData("v5", "truncated")]
         [InlineData("v9", "truncated")]
         [InlineData("v9", "short")]
         [InlineData("ipfix", "truncated")]
