@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.Linq;
 using ValteMex.Orion.Web.Charting;
@@ -67,6 +68,42 @@ namespace ValteMex.Tests.OrionWeb
             Assert.Equal(new[] { 0.0, 20.0 }, new[] { minMax.Data[0].Min, minMax.Data[0].Max });
             Assert.Equal(new[] { 30.0, 40.0 }, new[] { minMax.Data[1].Min, minMax.Data[1].Max });
             Assert.True(minMax.Data[2].IsNullPoint);
+        }
+
+        [Fact]
+        public void SumSeriesKeepsDateOrderWhereOnlyALaterSourceFillsABucket()
+        {
+            const double hour = 3600000, start = 1577836800000;
+            var first = new DataSeries();
+            first.AddPoint(DataPoint.CreatePoint(start, 1));
+            first.AddPoint(DataPoint.CreateNullPoint(start + hour));
+            first.AddPoint(DataPoint.CreatePoint(start + 2 * hour, 3));
+            var second = new DataSeries();
+            foreach (int i in new[] { 0, 1, 2 })
+                second.AddPoint(DataPoint.CreatePoint(start + i * hour, 10 * (i + 1)));
+
+            DataSeries sum = DataSeries.CreateSumSeries(new[] { first, second });
+
+            Assert.Equal(new[] { start, start + hour, start + 2 * hour }, sum.Dates);
+            Assert.Equal(new[] { 11.0, 20.0, 33.0 }, sum.Data.Select(p => p.Value));
+        }
+
+        [Fact]
+        public void V8AverageSubsetSkipsEmptyCells()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Total", typeof(double));
+            table.Rows.Add(1.0);
+            table.Rows.Add(DBNull.Value);
+            table.Rows.Add(3.0);
+            var subset = new Subset { SubsetType = "V8AVG" };
+            subset.SetField("Total", false);
+            subset.NewPeriod();
+
+            foreach (DataRow row in table.Rows)
+                subset.LoadFromDataReader(row);
+
+            Assert.Equal(2.0, subset.Value);
         }
     }
 }
