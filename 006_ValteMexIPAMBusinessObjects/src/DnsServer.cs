@@ -52,10 +52,7 @@ namespace ValteMex.IPAM.BusinessObjects
 			get { return _jobId; }
 			set
 			{
-				// This overwrites IsDirty and does not OR into it. A setter that runs before this
-				// one can have its dirty flag wiped by an unchanged JobId, so code that needs to
-				// keep the flag sets _jobId directly.
-				IsDirty = (_jobId != value);
+				IsDirty = IsDirty || (_jobId != value);
 				_jobId = value;
 			}
 		}
