@@ -361,8 +361,11 @@ namespace ValteMex.IPAM.Client
         /// </summary>
         public List<IPNode> GetByIds( int[] addressIds )
         {
-            // An empty array gives "IN (  )", and a null array throws here before any query is
-            // sent.
+            // An empty array returns an empty list, as the query would otherwise contain an empty
+            // IN () list; a null array throws here before any query is sent.
+            if ( addressIds.Length < 1 )
+                return new List<IPNode>();
+
             string commaNumbers = string.Join( ",", addressIds.Select( a => a.ToString() ).ToArray() );
 
             int attrStart;
