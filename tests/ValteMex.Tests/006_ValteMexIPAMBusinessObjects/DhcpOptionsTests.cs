@@ -35,5 +35,17 @@ namespace ValteMex.Tests.IPAM.BusinessObjects
             Assert.Null(back[200]);
             Assert.Equal(0UL, ((DhcpOptionLeaseTime)back[51]).LeaseTimeInSeconds);
         }
+
+        [Fact]
+        public void Clone_KeepsAClearedCode()
+        {
+            var options = new DhcpOptions { OptionId = 7, OptionType = DhcpOptionsType.Scope };
+            options[DhcpOptionLeaseTime.CODE] = new DhcpOptionLeaseTime { LeaseTimeInSeconds = 86400 };
+            options[DhcpOptionLeaseTime.CODE] = null;
+
+            var clone = (DhcpOptions)options.Clone();
+
+            Assert.Null(clone[DhcpOptionLeaseTime.CODE]);
+        }
     }
 }

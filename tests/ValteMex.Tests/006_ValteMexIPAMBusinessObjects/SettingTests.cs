@@ -57,5 +57,15 @@ namespace ValteMex.Tests.IPAM.BusinessObjects
             setting.SetValue((int?)5);
             Assert.True(setting.IsDirty);
         }
+
+        [Fact]
+        public void SetValue_KeepsAnEarlierChangeDirty()
+        {
+            var setting = new Setting(SettingCategory.Global, DayOfWeek.Monday, "5");
+            setting.IsDirty = false;
+            setting.Category = SettingCategory.User;
+            setting.SetValue("5");
+            Assert.True(setting.IsDirty);
+        }
     }
 }
