@@ -24,6 +24,15 @@ namespace ValteMex.Tests.JobEngine
         }
 
         [Fact]
+        public void ToUncompressedXml_KeepsAConfigurationThatWasNeverCompressed()
+        {
+            var description = new JobDescription { TypeName = "Some.Job", JobDetailConfiguration = "<poll />" };
+
+            Assert.Contains("&lt;poll /&gt;", JobDescription.ToUncompressedXml(description));
+            Assert.Equal("<poll />", description.JobDetailConfiguration);
+        }
+
+        [Fact]
         public void Credential_TravelsEncrypted_AndOnlyTheRsaKeyOpensIt()
         {
             var rsa = new RSACryptoServiceProvider(1024);

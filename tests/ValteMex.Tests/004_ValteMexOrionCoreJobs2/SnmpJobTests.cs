@@ -21,7 +21,7 @@ namespace ValteMex.Tests.OrionCoreJobs2
 
         private static readonly Dictionary<string, string> _mib = new Dictionary<string, string>
         {
-            { "1.3.6.1.2.1.1.1.0", "desc" }, { "1.3.6.1.2.1.1.5.0", "name" }, { "1.3.6.1.2.1.1.70.0", "seventy" }, { IfType + ".1", "6" }
+            { "1.3.6.1.2.1.1.1.0", "desc" }, { "1.3.6.1.2.1.1.5.0", "name" }, { "1.3.6.1.2.1.1.6.0", "room\0" }, { "1.3.6.1.2.1.1.70.0", "seventy" }, { IfType + ".1", "6" }
         };
 
         static SnmpJobTests()
@@ -93,6 +93,7 @@ namespace ValteMex.Tests.OrionCoreJobs2
 
         [Theory]
         [InlineData(SnmpRequestType.Get, "1.3.6.1.2.1.1.1.0", "desc", null)]
+        [InlineData(SnmpRequestType.Get, "1.3.6.1.2.1.1.6.0", "room", null)]
         [InlineData(SnmpRequestType.Get, "1.3.6.1.2.1.1.2.0", null, "A value was not returned.")]
         [InlineData(SnmpRequestType.GetNext, "1.3.6.1.2.1.1.5", "name", null)]
         [InlineData(SnmpRequestType.GetNext, "1.3.6.1.2.1.1.7", null, "The OID is not supported.")]
