@@ -62,6 +62,12 @@ namespace ValteMex.Tests.NpmDiscoveryPluginPart
             Assert.Throws<ArgumentNullException>(() => { plugin.GetProfileResultFromDiscoveryRun(new DiscoveryRun(), null); });
         }
 
+        [Fact]
+        public void NetscreenStep_ShouldExecute_IsFalseWithoutSysObjectId()
+        {
+            Assert.False(new ValteMex.NPM.DiscoveryPlugin.Activities.NetscreenInterfacesSnmpInventoryStep().ShouldExecute(Endpoint("127.0.0.1", 7)));
+        }
+
         [Theory]
         [InlineData(1, true)]
         [InlineData(5, true)]

@@ -40,6 +40,16 @@ namespace ValteMex.Tests.OrionCoreModels
             Assert.Equal("second", ((TestPluginConfiguration)read[2]).Setting);
         }
 
+        [Fact]
+        public void ToXml_AndBack_KeepsNonLatinText()
+        {
+            var items = new DiscoveryPluginItems<DiscoveryPluginConfigurationBase> { new TestPluginConfiguration { Setting = "\u041c\u043e\u0441\u043a\u0432\u0430 \u6771\u4eac" } };
+
+            var read = new DiscoveryPluginItems<DiscoveryPluginConfigurationBase>(items.ToXml());
+
+            Assert.Equal("\u041c\u043e\u0441\u043a\u0432\u0430 \u6771\u4eac", ((TestPluginConfiguration)read[0]).Setting);
+        }
+
         [Theory]
         [InlineData(null)]
         [InlineData("")]
