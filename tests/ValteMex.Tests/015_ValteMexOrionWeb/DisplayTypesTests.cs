@@ -24,6 +24,15 @@ namespace ValteMex.Tests.OrionWeb
             Assert.Equal(expected, text);
         }
 
+        [Fact]
+        public void Bytes_FormatsInACompositeFormatOrThroughConvert()
+        {
+            Bytes bytes = new Bytes(2000000L);
+            Assert.Equal("2 megabytes", string.Format("{0}", bytes));
+            Assert.Equal("2,000,000", string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0}", bytes));
+            Assert.Equal("2 megabytes", System.Convert.ToString((object)bytes, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         [Theory]
         [InlineData(false, "Up,Down", OBJECT_STATUS.Warning)]
         [InlineData(false, "Up,Unreachable", OBJECT_STATUS.Warning)]
