@@ -29,7 +29,7 @@ namespace ValteMex.Netflow.Web.Reporting.ReportingDAL
         /// </summary>
         private static string GetColumn(string column, int asID)
         {
-            using (var command = SqlHelper.GetTextCommand(string.Format("SELECT {0} FROM NetFlowAutonomousSystem WHERE ID = @ID", column)))
+            using (var command = SqlHelper.GetTextCommand(string.Format("SELECT {0} FROM NetFlowAutonomousSystems WHERE ID = @ID", column)))
             {
                 command.Parameters.AddWithValue("@ID", asID);
                 object value = SqlHelper.ExecuteScalar(command);
