@@ -50,6 +50,7 @@ namespace ValteMex.Orion.NetFlow
             // Set only after every step succeeds. Any exception, including an application
             // collision, leaves it false, so the finally block rolls back.
             bool successfullyCommited = false;
+            List<Range> newRanges = includeRanges ? group.Ranges.FindAll(r => r.IsNew) : new List<Range>();
 
             string sql;
             if (group.IsNew)
@@ -164,6 +165,9 @@ namespace ValteMex.Orion.NetFlow
                     }
                     else
                     {
+                        // Ranges inserted by the rolled-back transaction become new again.
+                        foreach (Range range in newRanges)
+                            group.Ranges[group.Ranges.IndexOf(range)] = new Range(range.Start, range.End);
                         transaction.Rollback();
                     }
                 }
