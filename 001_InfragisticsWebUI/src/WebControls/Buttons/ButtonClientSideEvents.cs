@@ -28,7 +28,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		private const string	MouseMoveID		="L";
 		private const string	MouseOutID		="M";
 		private const string	MouseOverID		="N";
-		private const string	ClientSideEventEditor	="Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb";
+		private const string	ClientSideEventEditor	="Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb";
 
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_Initialize")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton")
 		]
 		public	string	Initialize
@@ -86,7 +86,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_Click")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	Click
@@ -108,7 +108,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_Paint")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	Paint
@@ -130,7 +130,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_KeyDown")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	KeyDown
@@ -152,7 +152,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_KeyUp")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	KeyUp
@@ -174,7 +174,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_Focus")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	Focus
@@ -196,7 +196,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_Blur")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	Blur
@@ -218,7 +218,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_MouseDown")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	MouseDown
@@ -240,7 +240,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_MouseUp")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	MouseUp
@@ -262,7 +262,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_MouseMove")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	MouseMove
@@ -284,7 +284,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_MouseOut")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	MouseOut
@@ -306,7 +306,7 @@ namespace Infragistics.WebUI.WebControls.Buttons
 		/// </remarks>
 		[LocalizedDescription("LD_ClientSideEvents_MouseOver")]
 		[NotifyParentProperty(true), DefaultValue(""),
-		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
+		 Editor("Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof (System.Drawing.Design.UITypeEditor)),
 		Design.ClientSideEventArguments("oButton, oEvent")
 		]
 		public	string	MouseOver

@@ -20,7 +20,7 @@ namespace Infragistics.WebUI.UltraWebChart
 	/// <p class="body">The SecureImagePipe class retrieves the Bitmand image stored in session using the ChartID and the KxRx.</p> 
 	/// </summary>
 	[System.Drawing.ToolboxBitmap(typeof(SecureImagePipe)),
-	System.ComponentModel.Designer("Infragistics.WebUI.UltraWebChart.SecureImageDesigner,Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb")]	
+	System.ComponentModel.Designer("Infragistics.WebUI.UltraWebChart.SecureImageDesigner,Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb")]	
 	public class SecureImagePipe : System.Web.UI.Control
 	{
 		#region Member Variables

@@ -277,7 +277,7 @@ namespace Infragistics.WebUI.UltraWebChart
 		[TypeConverter(typeof(Infragistics.UltraChart.Resources.Appearance.ChartTypeAppearance.ChartTypeAppearanceConverter))]
 		[DesignerSerializationVisibility( DesignerSerializationVisibility.Visible )]
         [PersistenceMode(PersistenceMode.InnerProperty)]
-		[Editor("Infragistics.UltraChart.Resources.Editor.GridEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", "System.Drawing.Design.UITypeEditor, System.Drawing")]
+		[Editor("Infragistics.UltraChart.Resources.Editor.GridEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", "System.Drawing.Design.UITypeEditor, System.Drawing")]
 		public ChartGridAppearance Axis
 		{
 			get

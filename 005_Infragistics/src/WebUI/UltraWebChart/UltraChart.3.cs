@@ -529,7 +529,7 @@ namespace Infragistics.WebUI.UltraWebChart
 		/// <summary>
 		/// Displays the about dialog
 		/// </summary>
-		[Editor("Infragistics.WebUI.Shared.AboutDialogEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof(UITypeEditor))]
+		[Editor("Infragistics.WebUI.Shared.AboutDialogEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof(UITypeEditor))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[LocalizedDescription("Win_SR_32")]
 		[LocalizedCategory("Web_SR_1")]
@@ -946,7 +946,7 @@ namespace Infragistics.WebUI.UltraWebChart
 		[PersistenceMode(PersistenceMode.InnerProperty)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[NotifyParentProperty(true)]
-		[Editor("Infragistics.UltraChart.Resources.Editor.SeriesCollectionEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", "System.Drawing.Design.UITypeEditor, System.Drawing")]
+		[Editor("Infragistics.UltraChart.Resources.Editor.SeriesCollectionEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", "System.Drawing.Design.UITypeEditor, System.Drawing")]
 		public SeriesCollection Series
 		{
 			get

@@ -15,7 +15,7 @@ namespace Infragistics.WebUI.UltraWebChart
 		/// Assembly-qualified type name so the design-time editor loads only when a designer asks
 		/// for it.
 		/// </summary>
-		const string ClientSideEventEditor = "Infragistics.WebUI.Design.ClientSideEventEditor, Pelvalio.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb";
+		const string ClientSideEventEditor = "Infragistics.WebUI.Design.ClientSideEventEditor, Infragistics.WebUI.Design.v8.2, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb";
 
 		#region Member Variables
 

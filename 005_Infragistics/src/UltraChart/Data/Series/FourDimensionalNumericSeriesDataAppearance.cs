@@ -90,7 +90,7 @@ namespace Infragistics.UltraChart.Data.Series
 		/// </summary>
         [
         DefaultValue( "" ),
-        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
+        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
 		]
 		public string ValueWColumn
 		{
@@ -127,7 +127,7 @@ namespace Infragistics.UltraChart.Data.Series
 		/// </summary>
 		[
         DefaultValue( "" ),
-        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
+        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
 		]
 		public string ValueXColumn
 		{
@@ -161,7 +161,7 @@ namespace Infragistics.UltraChart.Data.Series
 		/// </summary>
         [
         DefaultValue( "" ),
-        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
+        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
 		]
 		public string ValueYColumn
         {
@@ -195,7 +195,7 @@ namespace Infragistics.UltraChart.Data.Series
 		/// </summary>
 		[
         DefaultValue( "" ),
-        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
+        Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )
 		]
 		public string ValueZColumn
 		{

@@ -40,7 +40,7 @@ namespace Infragistics.UltraChart.Data.Series
         /// <summary>
         /// Identifies the column in the data source that should be used to obtain the start time - applies to Gantt charts only.
         /// </summary>
-        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesDateTimeDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
+        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesDateTimeDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
         public string StartTimeColumn {
             // Returns null until a column name is assigned.
             get { return _StartTimeColumn; }
@@ -52,7 +52,7 @@ namespace Infragistics.UltraChart.Data.Series
         /// <summary>
         /// Identifies the column in the data source that should be used to obtain the end time - applies to Gantt charts only.
         /// </summary>
-        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesDateTimeDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
+        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesDateTimeDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
         public string EndTimeColumn {
             get { return _EndTimeColumn; }
             // Stored as given; it is not compared with StartTimeColumn here.
@@ -62,7 +62,7 @@ namespace Infragistics.UltraChart.Data.Series
         /// <summary>
         /// Identifies the column in the data source that should be used as this time point's entry ID - applies to Gantt charts only.
         /// </summary>
-        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesInt32DataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
+        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesInt32DataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
         public string TimeEntryIDColumn {
             get { return _TimeEntryIDColumn; }
             // The design-time editor offers Int32 columns; nothing here enforces that the column
@@ -73,7 +73,7 @@ namespace Infragistics.UltraChart.Data.Series
         /// <summary>
         /// Identifies the column in the data source that should be used as this time point's link to id - applies to Gantt charts only.
         /// </summary>
-        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesInt32DataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
+        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesInt32DataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
         public string LinkToIDColumn {
             get { return _LinkToIDColumn; }
             // Stored as given; nothing here checks that it names a different column from
@@ -84,7 +84,7 @@ namespace Infragistics.UltraChart.Data.Series
         /// <summary>
         /// Identifies the column in the data source that should be used for this time point's percent complete - applies to Gantt charts only.
         /// </summary>
-        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
+        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
         public string PercentCompleteColumn {
             get { return _PercentCompleteColumn; }
             // The editor offers numeric columns; the range of the values is not checked here.
@@ -94,7 +94,7 @@ namespace Infragistics.UltraChart.Data.Series
         /// <summary>
         /// Identifies the column in the data source that should be used as this time point's owner - applies to Gantt charts only.
         /// </summary>
-        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesStringDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
+        [Editor("Infragistics.UltraChart.Resources.Editor.SeriesStringDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
         public string OwnerColumn {
             get { return _OwnerColumn; }
             // The editor offers string columns; the name is stored unchecked.

@@ -83,7 +83,7 @@ namespace Infragistics.UltraChart.Data.Series
         /// <summary>
 		/// Identifies the column in the data source that should be used to obtain the data values.
 		/// </summary>
-        [DefaultValue( null ), NotifyParentProperty( true ), PersistenceMode( PersistenceMode.Attribute ), DesignerSerializationVisibility( DesignerSerializationVisibility.Visible ), Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
+        [DefaultValue( null ), NotifyParentProperty( true ), PersistenceMode( PersistenceMode.Attribute ), DesignerSerializationVisibility( DesignerSerializationVisibility.Visible ), Editor("Infragistics.UltraChart.Resources.Editor.SeriesNumericDataColumnEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb" , typeof(System.Drawing.Design.UITypeEditor) )]
 		public string ValueColumn
 		{
 			// Returns null until a column name is set.

@@ -343,7 +343,7 @@ namespace Infragistics.UltraChart.Resources.Appearance
         /// </remarks>
         [NotifyParentProperty(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Content),
         PersistenceMode(System.Web.UI.PersistenceMode.InnerProperty),
-        Editor("Infragistics.UltraChart.Resources.Editor.PaintElementCollectionEditor, Pelvalio.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof(System.Drawing.Design.UITypeEditor)), 
+        Editor("Infragistics.UltraChart.Resources.Editor.PaintElementCollectionEditor, Infragistics.WebUI.UltraChart.v8.2.Design, Version=8.2.20082.1000, Culture=neutral, PublicKeyToken=7dd5c3163f2cd0cb", typeof(System.Drawing.Design.UITypeEditor)), 
         LocalizedDescription("SR_TreeMapChartAppearance_PEs")]
         public PaintElementCollection PEs 
         {
