@@ -4,7 +4,7 @@ namespace ValteMex.IPAM.BusinessObjects
 	using System.Collections.Generic;
 
 	/// <summary>
-	/// Helper for Bug#9796. A wrapper class around a collection of IPOrdinalRange objects; the sparse subnet 
+	/// A wrapper class around a collection of IPOrdinalRange objects; the sparse subnet 
 	/// scanning logic iterates over this collection.
 	/// </summary>
 	public class SubnetScanRanges

@@ -936,7 +936,7 @@ namespace ValteMex.Orion.Web.Charting
                 text.Visible = true;
                 text.HorizontalAlign = StringAlignment.Near;
                 text.VerticalAlign = StringAlignment.Far;
-                // Fix for an internal issue involving the Percentile and the '%' format
+                // Fix for the Percentile and the '%' format
                 // Splitting the text by a 'space' character and using the first element 
                 // of the resulting array will give us a string similar to the example below:
                 // 23 %

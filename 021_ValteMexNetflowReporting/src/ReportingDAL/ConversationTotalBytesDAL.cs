@@ -358,7 +358,7 @@ GROUP BY [DTFIELDGROUPING]
 ", "''" + (GetDestKey(filters)) + "''", filterSrc, "[FROM_2]");
 
 
-            // This hack is here because of accounting of old reports and FogBugz case 204381
+            // This hack is here because of accounting of old reports
             if (absolute)
             {
                 innerQuery = string.Format(@"
