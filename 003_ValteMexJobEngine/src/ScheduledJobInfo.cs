@@ -153,7 +153,7 @@ namespace ValteMex.JobEngine
             this.runAtTime = DateTime.MinValue;
             this.notificationAddress = notificationAddress;
             this.state = state;
-            // alias for the compatibility with SWDEV18855 UcJobEngine fix that released bad versions of delayed replication agent
+            // alias for the compatibility with the UcJobEngine fix that released bad versions of delayed replication agent
             this.isOneShot = this.Frequency.Equals(TimeSpan.Zero) && this.RunAtTime.Equals(DateTime.MinValue);
         }
 
@@ -190,7 +190,7 @@ namespace ValteMex.JobEngine
             this.runAtTime = runAtTime;
             this.notificationAddress = notificationAddress;
             this.state = state;
-            // alias for the compatibility with SWDEV18855 UcJobEngine fix that released bad versions of delayed replication agent
+            // alias for the compatibility with the UcJobEngine fix that released bad versions of delayed replication agent
             this.isOneShot = this.Frequency.Equals(TimeSpan.Zero) && this.RunAtTime.Equals(DateTime.MinValue);
         }
         
@@ -204,7 +204,7 @@ namespace ValteMex.JobEngine
             set 
             {
                 frequency = value;
-                // alias for the compatibility with SWDEV18855 UcJobEngine fix that released bad versions of delayed replication agent
+                // alias for the compatibility with the UcJobEngine fix that released bad versions of delayed replication agent
                 this.isOneShot = this.Frequency.Equals( TimeSpan.Zero ) && this.RunAtTime.Equals( DateTime.MinValue );
             }
         }
@@ -219,7 +219,7 @@ namespace ValteMex.JobEngine
             set 
             { 
                 runAtTime = value;
-                // alias for the compatibility with SWDEV18855 UcJobEngine fix that released bad versions of delayed replication agent
+                // alias for the compatibility with the UcJobEngine fix that released bad versions of delayed replication agent
                 this.isOneShot = ( this.Frequency.Equals( TimeSpan.Zero ) && this.RunAtTime.Equals( DateTime.MinValue ) );
             }
         }
