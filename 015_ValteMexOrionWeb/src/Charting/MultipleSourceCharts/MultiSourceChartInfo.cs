@@ -427,7 +427,7 @@ namespace ValteMex.Orion.Web.Charting.MultipleSourceCharts
 
             DataSet reformattedResultDS = new DataSet();
             reformattedResultDS.Tables.Add(avgTable);
-            #region MDAdodSloves260710
+            #region Move the original tables after the average table
             int count = 0;
             DataTable reformattedResultDSTable;
             if (originalDataSet.Tables != null)
@@ -442,7 +442,7 @@ namespace ValteMex.Orion.Web.Charting.MultipleSourceCharts
                 }
                 originalDataSet = reformattedResultDS;
             }
-            #endregion MDAdodSloves260710
+            #endregion
 
             switch (_aggregationType)
             {
