@@ -48,7 +48,7 @@ namespace Infragistics.WebUI.UltraWebChart
 					PerformSelect();
 
 				// File.Create makes the file or overwrites an existing one at this path.
-				FileStream file = (FileStream)File.Create(filePath);
+				FileStream file = File.Create(filePath);
 				SaveTo(file, imageType);
 				file.Close();
 			}
