@@ -214,11 +214,11 @@ namespace ValteMex.Orion.NetFlow
 						{
 							if( !isInDropState )
 							{
-								_log.WarnFormat( "Packet queue threshold reached. Dropping packets. Memory Used: {0} KB", ( used / 1024 ) );
+								_log.WarnFormat( "Packet queue threshold reached. Dropping packets. Memory Used: {0} KB", ( used / KILO_MULTIPLICATOR ) );
 								isInDropState = true;
 							}
 							else
-								_log.WarnFormat( "Packet queue threshold is still reached. Dropping packets. Memory Used: {0} KB, dropped so far: {1}B, {2} packets", ( used / 1024 ), bytesDroppedPerThreshold, packetsDroppedPerThreshold );
+								_log.WarnFormat( "Packet queue threshold is still reached. Dropping packets. Memory Used: {0} KB, dropped so far: {1}B, {2} packets", ( used / KILO_MULTIPLICATOR ), bytesDroppedPerThreshold, packetsDroppedPerThreshold );
 						}
 						
 						SWPerfMonCounters.IncrementCounter( "Bytes of Packets Dropped: Insufficient performance", read );
