@@ -225,19 +225,7 @@ namespace ValteMex.Orion.NetFlow
 				{
 					_log.DebugFormat("Adding unmanaged node with ipAddress:{0} to expiredUnmanagedNodeCache", node.IPAddress);
 					// These maps are written under the writer lock, upgraded from the reader lock.
-					if (!expiredUnmanagedNodeCache.ContainsKey(ipAddress))
-					{
-						var unmanagedCookie = readerWriterLock.UpgradeToWriterLock(LockTimeout);
-						try
-						{
-							if (!expiredUnmanagedNodeCache.ContainsKey(ipAddress))
-								expiredUnmanagedNodeCache.Add(ipAddress, 0);
-						}
-						finally
-						{
-							readerWriterLock.DowngradeFromWriterLock(ref unmanagedCookie);
-						}
-					}
+					AddExpiredNode(expiredUnmanagedNodeCache, ipAddress);
 
 					// The warning carries the repeat count, 0 on first sight and rising on later
 					// hits.
@@ -248,19 +236,7 @@ namespace ValteMex.Orion.NetFlow
 				if (node.IsNonPrimaryIpAddressWithDisabledMatching)
 				{
 					_log.DebugFormat("Adding nonPrimaryIpAddressWithDisabledMatching node with ipAddress:{0} to expiredNonPrimaryIpAddressNodeCache", node.IPAddress);
-					if (!expiredNonPrimaryIpAddressNodeCache.ContainsKey(ipAddress))
-					{
-						var nonPrimaryCookie = readerWriterLock.UpgradeToWriterLock(LockTimeout);
-						try
-						{
-							if (!expiredNonPrimaryIpAddressNodeCache.ContainsKey(ipAddress))
-								expiredNonPrimaryIpAddressNodeCache.Add(ipAddress, 0);
-						}
-						finally
-						{
-							readerWriterLock.DowngradeFromWriterLock(ref nonPrimaryCookie);
-						}
-					}
+					AddExpiredNode(expiredNonPrimaryIpAddressNodeCache, ipAddress);
 
 					RaiseNonPrimaryIpAddressWarning(ipAddress, expiredNonPrimaryIpAddressNodeCache[ipAddress]);
 				}
@@ -271,6 +247,27 @@ namespace ValteMex.Orion.NetFlow
 			}
 
 			return node;
+		}
+
+		/// <summary>
+		/// Adds the address to a warning map with a count of 0, under the writer lock upgraded from the
+		/// reader lock that the caller holds.
+		/// </summary>
+		private void AddExpiredNode(Dictionary<string, int> expiredNodeCache, string ipAddress)
+		{
+			if (expiredNodeCache.ContainsKey(ipAddress))
+				return;
+
+			var lockCookie = readerWriterLock.UpgradeToWriterLock(LockTimeout);
+			try
+			{
+				if (!expiredNodeCache.ContainsKey(ipAddress))
+					expiredNodeCache.Add(ipAddress, 0);
+			}
+			finally
+			{
+				readerWriterLock.DowngradeFromWriterLock(ref lockCookie);
+			}
 		}
 
 		public void CleanupExpiredNodes(TimeSpan nodeCacheExpireTime, TimeSpan unmanagedNodeCacheExpireTime)
