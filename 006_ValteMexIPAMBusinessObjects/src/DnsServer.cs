@@ -52,7 +52,7 @@ namespace ValteMex.IPAM.BusinessObjects
 			get { return _jobId; }
 			set
 			{
-				IsDirty = IsDirty || (_jobId != value);
+				IsDirty |= _jobId != value;
 				_jobId = value;
 			}
 		}
