@@ -140,6 +140,17 @@ namespace ValteMex.Net.WMI
 				var sw = Stopwatch.StartNew();
 				var next = enumerator.MoveNext();
 				sw.Stop();
+				// The maps follow the properties of the row just read.
+				if (next)
+				{
+					indexToNameMap.Clear();
+					nameToIndexMap.Clear();
+					foreach (PropertyData property in enumerator.Current.Properties)
+					{
+						nameToIndexMap[property.Name] = indexToNameMap.Count;
+						indexToNameMap[indexToNameMap.Count] = property.Name;
+					}
+				}
 
 				// With ReturnImmediately, rows are fetched during MoveNext, so the time is added
 				// to query execution time.
@@ -294,8 +305,7 @@ namespace ValteMex.Net.WMI
 		{
 			get
 			{
-				// The maps are created empty and never filled here, so FieldCount is 0 and
-				// index-based lookups throw.
+				// The maps are filled by Read, so FieldCount is 0 before the first row.
 				return indexToNameMap.Count;
 			}
 		}
