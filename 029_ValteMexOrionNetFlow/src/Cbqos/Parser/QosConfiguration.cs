@@ -25,10 +25,10 @@ namespace ValteMex.Orion.NetFlow.CBQoS.Parser
             PolicyMaps = policyMaps;
             PolicyRoots = policyRoots;
 
-            // Each root contributes its root policy first, followed by that policy's class map
-            // instances, so the sequence runs policy, its class maps, next policy, and so on.
+            // Each root contributes its root policy first, then its nested policies, each followed
+            // by its class map instances, so the sequence runs policy, its class maps, next policy, and so on.
             QosObjects = policyRoots
-                            .Select(root => root.RootPolicy)
+                            .SelectMany(root => root.AllPolicies)
                             .SelectMany(policyInstance => new QosObject[] { policyInstance }.Concat(policyInstance.ClassMapInstances))
                             .ToArray();
         }
