@@ -62,8 +62,8 @@ namespace ValteMex.Orion.NetFlow
             // leaves the cache unchanged.
             if (lastMonitoredProtocolUpdate < lastUpdate)
             {
-                lastMonitoredProtocolUpdate = lastUpdate;
                 Load();
+                lastMonitoredProtocolUpdate = lastUpdate;
             }
         }
 
