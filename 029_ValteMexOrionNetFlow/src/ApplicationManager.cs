@@ -105,13 +105,14 @@ namespace ValteMex.Orion.NetFlow
 
         public void Refresh()
         {
-            // The timestamp is updated before Load runs, so if Load throws, the newer data is not
-            // retried until LastDataUpdated changes again.
-            if (this._lastAppDalUpdated < this._appDAL.LastDataUpdated)
+            // The timestamp is read before Load runs but stored only after it succeeds, so if Load
+            // throws, the next Refresh tries again.
+            DateTime lastDataUpdated = this._appDAL.LastDataUpdated;
+            if (this._lastAppDalUpdated < lastDataUpdated)
             {
-                this._lastAppDalUpdated = this._appDAL.LastDataUpdated;
-
                 this.Load();
+
+                this._lastAppDalUpdated = lastDataUpdated;
             }
         }
         public int GetApplicationID(ApplicationDefinition applicationDefinition)

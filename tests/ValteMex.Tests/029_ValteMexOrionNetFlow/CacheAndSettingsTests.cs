@@ -242,6 +242,16 @@ namespace ValteMex.Tests.OrionNetFlow.Caches
         }
 
         [Fact]
+        public void ApplicationManager_RefreshRetriesALoadThatFailed()
+        {
+            var dal = new FakeApplicationsDAL { LastDataUpdated = new DateTime(2026, 1, 1), FailingLoads = 1 };
+            var manager = new ApplicationManager(dal, new FakeGroupCollection());
+            Assert.Throws<InvalidOperationException>(() => manager.Refresh());
+            manager.Refresh();
+            Assert.Equal(2, dal.Loads);
+        }
+
+        [Fact]
         public void QueryChangeNotifier_PollsAgainAfterStopAndStart()
         {
             var provider = new CountingQueryProvider();
@@ -262,6 +272,43 @@ namespace ValteMex.Tests.OrionNetFlow.Caches
     {
         public readonly System.Threading.AutoResetEvent Polled = new System.Threading.AutoResetEvent(false);
         public System.Data.IDataReader GetDataReader(string sqlQuery) { Polled.Set(); return new System.Data.DataTable().CreateDataReader(); }
+    }
+
+    /// <summary>The first <see cref="FailingLoads"/> reads of the application ports throw, as a lost database connection does.</summary>
+    internal class FakeApplicationsDAL : IApplicationsDAL
+    {
+        public int FailingLoads, Loads;
+        public DateTime LastDataUpdated { get; set; }
+        public ApplicationsInfoBag GetApplicationPortsCollection(bool enabledOnly)
+        {
+            if (Loads++ < FailingLoads) throw new InvalidOperationException("database unreachable");
+            return new ApplicationsInfoBag(new ApplicationPortsCollection(), new ApplicationIDmappingCollection());
+        }
+        public ApplicationGroupsCollection GetApplicationGroupsCollection(bool enabledOnly) { return new ApplicationGroupsCollection(); }
+        public bool GetApplication(int appID, out Application app) { throw new NotSupportedException(); }
+        public bool GetApplication(int mapTo, bool TCP, bool UDP, out Application app) { throw new NotSupportedException(); }
+        public void DeleteApplication(int appID) { throw new NotSupportedException(); }
+        public int EnabledCount() { throw new NotSupportedException(); }
+        public int EnabledPortsCount() { throw new NotSupportedException(); }
+        public void SinglePortAppInfo(out int appCount, out int portsMonitored) { throw new NotSupportedException(); }
+        public void MultiPortAppInfo(out int appCount, out int portsMonitored) { throw new NotSupportedException(); }
+        public void SinglePortAppInfo(out int appCount, out int portsMonitored, bool onlyEnabled) { throw new NotSupportedException(); }
+        public void MultiPortAppInfo(out int appCount, out int portsMonitored, bool onlyEnabled) { throw new NotSupportedException(); }
+        public void Enable(int appID, bool enableState) { throw new NotSupportedException(); }
+        public void EnableAll(bool enableState) { throw new NotSupportedException(); }
+        public void RestoreToDefault() { throw new NotSupportedException(); }
+        public bool VerifyApplication(int appID, out ApplicationCollisionsCollection collisions) { throw new NotSupportedException(); }
+        public bool VerifyApplication(int appID, out ApplicationCollisionsCollection collisions, System.Data.SqlClient.SqlConnection connection, System.Data.SqlClient.SqlTransaction transaction) { throw new NotSupportedException(); }
+        public void UpdateApplication(Application app) { throw new NotSupportedException(); }
+        public void ResolveCollision(ApplicationCollisionException ex) { throw new NotSupportedException(); }
+        public int GetRawData(ApplicationDALCriteria crits, int itemCount, int startIndex, out System.Data.DataTable result) { throw new NotSupportedException(); }
+    }
+
+    internal class FakeGroupCollection : IIPAddressGroupCollection
+    {
+        public void Load() { }
+        public void Refresh() { }
+        public bool TryGetGroupByID(int groupID, out IPAddressGroup group) { group = null; return false; }
     }
 
     internal class FakeNodesDAL : INodesDAL
