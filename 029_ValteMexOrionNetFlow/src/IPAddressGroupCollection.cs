@@ -22,8 +22,9 @@ namespace ValteMex.Orion.NetFlow
 
         public void Load()
         {
-            _lastUpdate = GlobalSettingsDAL.GetAllGlobalSetting().GetString(LastUpdateSetting);
+            string lastUpdate = GlobalSettingsDAL.GetAllGlobalSetting().GetString(LastUpdateSetting);
             _groups = _dal.EnumerateGroups(true);
+            _lastUpdate = lastUpdate;
         }
 
         public void Refresh()
