@@ -19,9 +19,9 @@ namespace ValteMex.Orion.NetFlow.DAL
         {
         }
 
-        public ScheduledDiscoveryNotificationItemDAL GetItem()
+        public UnknownTrafficNotificationItemDAL GetItem()
         {
-            return GetItemById<ScheduledDiscoveryNotificationItemDAL>(ScheduledDiscoveryNotificationItemId);
+            return GetItemById<UnknownTrafficNotificationItemDAL>(ScheduledDiscoveryNotificationItemId);
         }
 
         protected override Guid GetNotificationItemTypeId()
