@@ -15,15 +15,15 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
         /// <summary>
         /// Marked [NonDisplayAudit], so audit rows hold this value's hash instead of the password.
         /// </summary>
-        [DataMember(Name ="Password")][Auditable][NonDisplayAudit]
+        [Auditable][NonDisplayAudit]
         public string Password
         {
             get {return password;}
             set { IsRescanRequired |= value != password; password = value; }
         }
-        internal string password;
+        [DataMember(Name ="Password")] internal string password;
 
-        [DataMember(Name ="Protocol")][Auditable]
+        [Auditable]
         public CLIProtocolType Protocol
         {
             get{ return protocol; }
@@ -33,9 +33,9 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
                 protocol = value;
             }
         }
-        internal CLIProtocolType protocol;
+        [DataMember(Name ="Protocol")] internal CLIProtocolType protocol;
 
-        [DataMember(Name ="Port")][Auditable]
+        [Auditable]
         public int Port
         {
             get{ return port; }
@@ -45,9 +45,8 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
                 port = value;
             }
         }
-        internal int port;
+        [DataMember(Name ="Port")] internal int port;
         
-        [DataMember(Name ="EnableLevel")]
         [Auditable]
         public int EnableLevel
         {
@@ -58,19 +57,19 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
                 enableLevel = value;
             }
         }
-        internal int enableLevel;
+        [DataMember(Name ="EnableLevel")] internal int enableLevel;
 
         /// <summary>
         /// Like Password this field is marked [NonDisplayAudit], so audit rows hold this value's hash
         /// instead of the password.
         /// </summary>
-        [DataMember(Name ="EnablePassword")][Auditable][NonDisplayAudit]
+        [Auditable][NonDisplayAudit]
         public string EnablePassword
         {
             get {return enablePassword;}
             set { IsRescanRequired |= value != enablePassword; enablePassword = value; }
         }
-        internal string enablePassword;
+        [DataMember(Name ="EnablePassword")] internal string enablePassword;
 
         public CLICredential() : base() { }
     }

@@ -28,7 +28,7 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
         }
         internal int id;
 
-        [DataMember(Name="Name")][Auditable]
+        [Auditable]
         public string Name
         {
             get{ return name; }
@@ -38,7 +38,9 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
                 name = value;
             }
         }
-        internal string name;
+        // Name, Owner, UserName and the subclass members come after IsRescanRequired on the wire,
+        // so the serializer fills their fields: through the setters a load would set the flag.
+        [DataMember(Name="Name")] internal string name;
 
         [DataMember(Name="Description")][Auditable]
         public string Description
@@ -52,7 +54,6 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
         }
         internal string description;
 
-        [DataMember(Name="Owner")]
         public string Owner
         {
             get{ return owner; }
@@ -62,9 +63,9 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
                 owner = value;
             }
         }
-        internal string owner;
+        [DataMember(Name="Owner")] internal string owner;
 
-        [DataMember(Name="UserName")][Auditable]
+        [Auditable]
         public string UserName
         {
             get{ return username; }
@@ -74,7 +75,7 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
                 username = value;
             }
         }
-        internal string username;
+        [DataMember(Name="UserName")] internal string username;
 
         protected System.Collections.Generic.List<string> auditProperties;
         protected System.Collections.Generic.List<string> nonDisplayProperties;

@@ -12,11 +12,11 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
 		/// Password is audited but marked not for display, so the audit trail records the change
 		/// without showing the value.
 		/// </summary>
+		[DataMember(Name = "Password")]
 		internal string password;
 		/// <summary>
 		/// The password of the user account that will be used to connect to the target
 		/// </summary>
-		[DataMember(Name = "Password")]
 		[Auditable]
 		[NonDisplayAudit]
 		public string Password
