@@ -92,7 +92,8 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
 
         /// <summary>
         /// Builds an audit row from the [Auditable] properties. Values of [NonDisplayAudit]
-        /// properties are replaced by their hash code, so the row never carries them in plain text.
+        /// properties are replaced by the hex SHA-256 digest of their text, so the row never carries
+        /// them in plain text, and a changed value still gives a changed digest.
         /// </summary>
         public System.Data.DataRow BusinessObjectToDataRow()
         {
@@ -104,7 +105,8 @@ namespace ValteMex.IPAM.BusinessObjects.Credentials
                 // Only columns that the helper actually produced are masked; a missing column is
                 // skipped.
                 if(row.Table.Columns.Contains(propertyName))
-                    row[propertyName] = row[propertyName].GetHashCode();
+                    using (var sha = System.Security.Cryptography.SHA256.Create())
+                        row[propertyName] = BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(row[propertyName].ToString()))).Replace("-", "");
             }
 
             return row;

@@ -1,6 +1,9 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Runtime.Serialization;
+using System.Security.Cryptography;
+using System.Text;
 using ValteMex.IPAM.BusinessObjects.Credentials;
 using Xunit;
 
@@ -32,6 +35,23 @@ namespace ValteMex.Tests.IPAM.BusinessObjects
                 Assert.Equal("admin", loaded.UserName);
                 Assert.Equal("secret", type.GetProperty("Password").GetValue(loaded, null));
             }
+        }
+
+        [Fact]
+        public void BusinessObjectToDataRow_MasksPasswordsByTheirSha256()
+        {
+            var cred = new CLICredential { Name = "lab", UserName = "admin", Password = "secret", EnablePassword = "enable" };
+            DataRow row = cred.BusinessObjectToDataRow();
+
+            Assert.Equal("admin", row["UserName"]);
+            Assert.Equal(Sha256Hex("secret"), row["Password"]);
+            Assert.Equal(Sha256Hex("enable"), row["EnablePassword"]);
+        }
+
+        private static string Sha256Hex(string text)
+        {
+            using (var sha = SHA256.Create())
+                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "");
         }
     }
 }
