@@ -122,9 +122,10 @@ namespace ValteMex.IPAM.Common
             }
             catch (Exception)
             {
-                // An open failure is not reported, and WriteToStream then writes nothing.
+                // An open failure goes on to the caller of WriteToStream; a later call tries again.
                 _stream = null;
                 _initialized = false;
+                throw;
             }
         }
 

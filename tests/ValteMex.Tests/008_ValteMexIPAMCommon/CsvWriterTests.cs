@@ -57,5 +57,17 @@ namespace ValteMex.Tests.IPAM.Common
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void WriteToStream_ReportsAFileThatCannotBeCreated()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name");
+            table.Rows.Add("a");
+
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "out.csv");
+            var writer = new CsvWriter(true, path);
+            Assert.ThrowsAny<IOException>(() => writer.WriteToStream(table));
+        }
     }
 }
