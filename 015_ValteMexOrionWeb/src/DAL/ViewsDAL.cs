@@ -115,16 +115,16 @@ namespace ValteMex.Orion.Web.DAL
             {
                 using (SqlCommand cmd = SqlHelper.GetTextCommand(""))
                 {
-                    // This overload leaves Columns, the column widths and LimitationID to the
-                    // table's defaults. The limitationID parameter is not written.
+                    // This overload leaves Columns and the column widths to the table's defaults.
                     cmd.CommandText = @"INSERT INTO Views 
-                                    ( ViewTitle,  ViewType,  System,  Customizable) 
-                            VALUES (@ViewTitle, @ViewType, @System, @Customizable) ";
+                                    ( ViewTitle,  ViewType,  System,  Customizable,  LimitationID) 
+                            VALUES (@ViewTitle, @ViewType, @System, @Customizable, @LimitationID) ";
 
                     cmd.Parameters.AddWithValue("@ViewTitle", viewTitle);
                     cmd.Parameters.AddWithValue("@ViewType", viewType);
                     cmd.Parameters.AddWithValue("@System", system ? "Y" : "N");
                     cmd.Parameters.AddWithValue("@Customizable", customizable ? "Y" : "N");
+                    cmd.Parameters.AddWithValue("@LimitationID", limitationID);
                     int rowsAffected = SqlHelper.ExecuteNonQuery(cmd, conn);
                     if (1 == rowsAffected)
                     {
