@@ -267,6 +267,14 @@ namespace ValteMex.Orion.Web
 			// substitution done on read.
 			AccountProfileDAL.SetProperties(aUName, sPropValCollection);
 
+			// The plugins save under the name GetPropertyValues asks them with: the group name
+			// for group accounts.
+			OrionMembershipUser m = MembershipAccountDAL.GetUser(aUName, "OrionMembershipProvider");
+			if (m != null && m.AccountType == OrionUserType.IsGroup && !string.IsNullOrEmpty((m.GroupInfo ?? string.Empty).Trim()))
+			{
+				aUName = m.GroupInfo;
+			}
+
 			foreach (IProfilePlugin plugin in OrionModuleManager.ProfilePlugins)
 			{
 			    _log.InfoFormat("Setting profile properties for module {0}.", plugin.ModuleID);
