@@ -377,31 +377,36 @@ namespace ValteMex.Orion.Web
             string netBiosName = string.Empty;
             // This binds to the RootDSE of the server's own default domain, not to the domain that
             // was passed in.
-            DirectoryEntry rootEntry = new DirectoryEntry("LDAP://RootDSE");
-            String configurationContainer = rootEntry.Properties["configurationNamingContext"].Value.ToString();
-
-            DirectoryEntry entry = new DirectoryEntry("LDAP://" + configurationContainer);
-
-            DirectorySearcher searcher = new DirectorySearcher(entry);
-            // Matches on NetBIOS name or on DNS root. With several hits, the last one read wins.
-            searcher.Filter = String.Format(@"(|(netBIOSName={0})(&(objectcategory=Crossref)(dnsRoot={0})(netBIOSName=*)))", EscapeLdapFilterValue(domain));
-
-            _log.DebugFormat("GetNetBiosNameUsingConfiguration: LDAP directory searcher filter={0}", searcher.Filter);
-
-            searcher.PropertiesToLoad.Add("dnsroot");
-            searcher.PropertiesToLoad.Add("ncname");
-            searcher.PropertiesToLoad.Add("netBIOSName");
-
-            SearchResultCollection theResults = searcher.FindAll();
-            _log.DebugFormat("GetNetBiosNameUsingConfiguration: Partition list count={0}", theResults.Count.ToString()); 
-            
-            foreach (SearchResult result in theResults)
+            using (DirectoryEntry rootEntry = new DirectoryEntry("LDAP://RootDSE"))
             {
-                string dnsRootName = result.Properties["dnsroot"][0].ToString();
-                string ncName = result.Properties["ncname"][0].ToString();
-                netBiosName = result.Properties["netBIOSName"][0].ToString();
+                String configurationContainer = rootEntry.Properties["configurationNamingContext"].Value.ToString();
+
+                using (DirectoryEntry entry = new DirectoryEntry("LDAP://" + configurationContainer))
+                using (DirectorySearcher searcher = new DirectorySearcher(entry))
+                {
+                    // Matches on NetBIOS name or on DNS root. With several hits, the last one read wins.
+                    searcher.Filter = String.Format(@"(|(netBIOSName={0})(&(objectcategory=Crossref)(dnsRoot={0})(netBIOSName=*)))", EscapeLdapFilterValue(domain));
+
+                    _log.DebugFormat("GetNetBiosNameUsingConfiguration: LDAP directory searcher filter={0}", searcher.Filter);
+
+                    searcher.PropertiesToLoad.Add("dnsroot");
+                    searcher.PropertiesToLoad.Add("ncname");
+                    searcher.PropertiesToLoad.Add("netBIOSName");
+
+                    using (SearchResultCollection theResults = searcher.FindAll())
+                    {
+                        _log.DebugFormat("GetNetBiosNameUsingConfiguration: Partition list count={0}", theResults.Count.ToString()); 
+            
+                        foreach (SearchResult result in theResults)
+                        {
+                            string dnsRootName = result.Properties["dnsroot"][0].ToString();
+                            string ncName = result.Properties["ncname"][0].ToString();
+                            netBiosName = result.Properties["netBIOSName"][0].ToString();
               
-                _log.DebugFormat("GetNetBiosNameUsingConfiguration: domainName={0} ncName={1} netBiosName={2}", dnsRootName, ncName, netBiosName);
+                            _log.DebugFormat("GetNetBiosNameUsingConfiguration: domainName={0} ncName={1} netBiosName={2}", dnsRootName, ncName, netBiosName);
+                        }
+                    }
+                }
             }
             _log.DebugFormat("GetNetBiosNameUsingConfiguration: return netBiosName={0}", netBiosName);
             return netBiosName;
