@@ -13,15 +13,14 @@ namespace ValteMex.Orion.Web.DisplayTypes
         }
 
         /// <summary>
-        /// Negative values render as empty. The value is truncated before formatting, so the
-        /// fractional part is always zero, e.g. 12.7 -&gt; "12.0".
+        /// Negative values render as empty. One to three decimals are shown, e.g. 12.7 -&gt; "12.7".
         /// </summary>
         public override string ToString()
         {
             if (this.Value < 0)
                 return string.Empty;
 
-            return string.Format("{0:0.0##} {1}", Math.Truncate(this.Value), Resources.LIBCODE_VB0_9);
+            return string.Format("{0:0.0##} {1}", this.Value, Resources.LIBCODE_VB0_9);
         }
     }
 }

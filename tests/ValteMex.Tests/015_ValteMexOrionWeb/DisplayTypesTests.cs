@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Web;
 using ValteMex.Orion.Web.DisplayTypes;
 using Xunit;
@@ -31,6 +33,21 @@ namespace ValteMex.Tests.OrionWeb
             Assert.Equal("2 megabytes", string.Format("{0}", bytes));
             Assert.Equal("2,000,000", string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0}", bytes));
             Assert.Equal("2 megabytes", System.Convert.ToString((object)bytes, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void PacketsPerSecond_KeepsTheFraction()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Assert.Equal("12.75 pps", new PacketsPerSecond(12.75).ToString());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Theory]
