@@ -261,14 +261,14 @@ namespace ValteMex.Orion.NetFlow.Workflow
 
         private void ResumePacketThreads()
         {
-            if (_suspended)
-            {
-                _log.Debug("Packet processing was resumed");
-                _suspended = false;
-            }
-
             lock (_buckets)
             {
+                if (_suspended)
+                {
+                    _log.Debug("Packet processing was resumed");
+                    _suspended = false;
+                }
+
                 foreach (KeyValuePair<System.Net.IPAddress, IWorkItemsGroup> pair in _buckets)
                 {
                     pair.Value.Start();
@@ -280,14 +280,14 @@ namespace ValteMex.Orion.NetFlow.Workflow
 
         private void SuspendPacketThreads()
         {
-            if (!_suspended)
-            {
-                _log.Debug("Packet processing was suspended");
-                _suspended = true;
-            }
-
             lock (_buckets)
             {
+                if (!_suspended)
+                {
+                    _log.Debug("Packet processing was suspended");
+                    _suspended = true;
+                }
+
                 foreach (KeyValuePair<System.Net.IPAddress, IWorkItemsGroup> pair in _buckets)
                 {
                     pair.Value.Suspend();

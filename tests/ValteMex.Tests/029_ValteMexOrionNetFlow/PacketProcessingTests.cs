@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Reflection;
+using System.Threading;
 using Amib.Threading;
 using ValteMex.Orion.NetFlow;
 using ValteMex.Orion.NetFlow.Workflow;
@@ -142,6 +144,36 @@ namespace ValteMex.Tests.OrionNetFlow
                 factory.Processor.ProcessPacket(Parse(packetFactory, datagram, DateTime.Now));
                 manager.Shutdown();
                 Assert.Single(flushed.SelectMany(d => d.DetailsData.Keys));
+            }
+        }
+
+        [Fact]
+        public void ResumeWhileAFlushSuspendsLeavesNoSenderStalled()
+        {
+            var factory = new ProcessorFactory();
+            using (var pool = new SmartThreadPool(2000, 4, 1))
+            {
+                var manager = new NetFlowPacketWorkflowManager(null, factory, null, null, pool, new FakeNodeCache());
+                Assert.True(manager.ProcessPacket(new RawFlowPacket(new Datagram().Fragment(), 0, Sender)));
+                IFlowPacketFactory packetFactory;
+                var datagram = Build("v5", out packetFactory);
+                factory.Processor.ProcessPacket(Parse(packetFactory, datagram, DateTime.Now));
+                manager.SuspendPacketProcessing("test");
+
+                // The flush queued while suspended is held at the groups' lock until the resume has run.
+                var buckets = (Dictionary<IPAddress, IWorkItemsGroup>)typeof(NetFlowPacketWorkflowManager)
+                    .GetField("_buckets", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+                var flusher = new Thread(() => factory.Processor.Flush(true));
+                lock (buckets)
+                {
+                    flusher.Start();
+                    Assert.True(SpinWait.SpinUntil(() => (flusher.ThreadState & ThreadState.WaitSleepJoin) != 0, 10000));
+                    manager.ResumePacketProcessing("test");
+                }
+                flusher.Join();
+
+                Assert.True(manager.ProcessPacket(new RawFlowPacket(new Datagram().Fragment(), 0, Sender)));
+                Assert.True(buckets[Sender].WaitForIdle(TimeSpan.FromSeconds(10)));
             }
         }
 
