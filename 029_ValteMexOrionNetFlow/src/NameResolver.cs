@@ -177,12 +177,9 @@ namespace ValteMex.Orion.NetFlow
                                         _log.Error("Name Resolver Error.  Name resolving will continue.", ex);
                                     }
                                 }
-                                // Skips the Release below; permits are returned by the lookup
-                                // callbacks.
+                                // Permits are returned by the lookup callbacks.
                                 continue;
                             }
-
-                            ourPool.Release();
                         }
                     }
                     catch (Exception ex)
