@@ -7,6 +7,8 @@ using ValteMex.Netflow.Strings;
 using ValteMex.Orion.Common;
 using Convert=System.Convert;
 using System.Collections.Generic;
+using System.Web;
+using System.Web.SessionState;
 
 namespace ValteMex.Netflow.DAL
 {
@@ -15,28 +17,49 @@ namespace ValteMex.Netflow.DAL
     #region Filter
 
     /// <summary>
-    /// These fields are static, so the filter values are shared by every caller in the process, not
-    /// held per user.
+    /// The filter values are held per user, in the web session; callers without a session share
+    /// one set.
     /// </summary>
+    [Serializable]
     public class QueryFilter
     {
 
-      private static string deviceType = "Last 15 Minutes";
+      private string deviceType = "Last 15 Minutes";
 
-      private static string searchCondition = string.Empty;
+      private string searchCondition = string.Empty;
 
-      private static bool isSearchMode = false;
+      private bool isSearchMode = false;
+
+      private static readonly QueryFilter noSession = new QueryFilter();
+
+      private static QueryFilter Current
+      {
+        get
+        {
+          HttpSessionState session = HttpContext.Current == null ? null : HttpContext.Current.Session;
+          if (session == null)
+            return noSession;
+
+          var filter = session[typeof(QueryFilter).FullName] as QueryFilter;
+          if (filter == null)
+          {
+            filter = new QueryFilter();
+            session[typeof(QueryFilter).FullName] = filter;
+          }
+          return filter;
+        }
+      }
 
       public static string DeviceType 
       { 
         get
         {
-         return deviceType;
+         return Current.deviceType;
         }
 
         set 
         {
-          deviceType = value;
+          Current.deviceType = value;
         } 
       }
 
@@ -45,12 +68,12 @@ namespace ValteMex.Netflow.DAL
       {
         get
         {         
-         return isSearchMode;
+         return Current.isSearchMode;
         }
 
         set
         {
-          isSearchMode = value;
+          Current.isSearchMode = value;
         }
       }
 
@@ -69,7 +92,7 @@ namespace ValteMex.Netflow.DAL
 
             condition = string.Format(
                                  AllNetflowSourcesEditDAL.CONDITION_SEARCH
-                               , EscapeSqlString(searchCondition));
+                               , EscapeSqlString(Current.searchCondition));
           }
           else
             condition = string.Empty;
@@ -79,7 +102,7 @@ namespace ValteMex.Netflow.DAL
 
         set
         {
-          searchCondition = value;
+          Current.searchCondition = value;
         }
       }
 
