@@ -777,7 +777,7 @@ namespace ValteMex.Netflow.Web.Chart2
 
             // The reduced table replaces DataSource, so DataSource no longer holds the original
             // rows after this; the extents above were measured on the unreduced rows.
-            DataSource = ReduceAxeX(DataSource).Copy();
+            DataSource = ReduceAxeX(DataSource)?.Copy();
 
             InitChartSeries();
         }
@@ -853,6 +853,8 @@ namespace ValteMex.Netflow.Web.Chart2
         {
             double sum = 0;
             double sumMax = sum;
+            if (DataSource == null)
+                return sumMax;
             foreach (DataRow row in DataSource.Rows)
             {
                 for (int i = 1; i < row.ItemArray.Length; i++)
@@ -882,8 +884,10 @@ namespace ValteMex.Netflow.Web.Chart2
         private void ComputeAndSetAxisExtent(AxisAppearance axis, Font font, BaseRenderLabel render)
         {
             string longestString = "";
-            // DataSource must be non-null here; InitChart runs before LoadChartData checks for
-            // empty data, so a null DataSource throws.
+            // InitChart runs before LoadChartData checks for empty data, so with no DataSource
+            // there is nothing to measure and the extent stays as it is.
+            if (DataSource == null)
+                return;
             if (axis != this.chart.Axis.Y)
             {
                 foreach (DataRow row in DataSource.Rows)

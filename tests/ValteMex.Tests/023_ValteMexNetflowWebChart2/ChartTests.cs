@@ -105,6 +105,14 @@ namespace ValteMex.Tests.WebChart2
             Assert.Equal(new DateTime(2020, 1, 1).AddMinutes(1), (DateTime)result.Rows[0]["Time"]);
         }
 
+        [Theory]
+        [InlineData(Chart.ChartTypes.StackAreaChart)]
+        [InlineData(Chart.ChartTypes.TransferredData)]
+        public void Load_WithoutDataSource_DoesNotThrow(Chart.ChartTypes type)
+        {
+            Assert.Null(Record.Exception(() => new Chart { ChartType = type }.Load()));
+        }
+
         [Fact]
         public void ReduceAxeX_KeepsShortSeriesAsTheyAre()
         {
