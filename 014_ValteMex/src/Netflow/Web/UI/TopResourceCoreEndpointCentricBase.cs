@@ -103,9 +103,9 @@ namespace ValteMex.Netflow.Web.UI
 					log.DebugFormat("IPv6 detected for {0}", netObj2.Node.IPAddress);
 
 					ipv6 = true;
-					// For IPv6 the original object is returned unchanged and the IPv6 flag marks
-					// the data as unsupported.
-					return netObj.Clone() as NetflowObject;
+					// For IPv6 the original object (or, when there was none, the one built from the
+					// provider) is returned unchanged and the IPv6 flag marks the data as unsupported.
+					return (netObj ?? netObj2).Clone() as NetflowObject;
 				}
 
 				// convert to easier format (for later modifications) - to remove explicit NTA object references
