@@ -1187,8 +1187,6 @@ namespace ValteMex.Netflow.Web.UI
         {
             base.OnLoad(e);
 
-            this.RegisterButtonScript();
-
             // On the first load the direction always comes from the filter, replacing any value
             // left in session. Postbacks keep the value set by the button menu.
             if (!IsPostBack)
@@ -1196,6 +1194,8 @@ namespace ValteMex.Netflow.Web.UI
                 var ingressEgress = ValteMex.Netflow.Web.Utility.ChartFD.GetFlowDirectionFromFilter(NetObjectReportParameters.Ingress, NetObjectReportParameters.Egress);
                 Session[GetSessionStr("FlowDirection")] = ingressEgress.ToString();
             }
+
+            this.RegisterButtonScript();
         }
 
         protected virtual void RegisterButtonScript()
