@@ -229,13 +229,9 @@ namespace ValteMex.Orion.Web
             foreach (SettingsPropertyValue p in sPropValCollection)
                 PropValCollection.Add(p);
     
-			OrionMembershipUser m = MembershipAccountDAL.GetUser(aUName, "OrionMembershipProvider");
 			// For group accounts the plugins are asked using the group name, so modules read
 			// group-level settings; the core properties above still use the account name.
-			if (m != null && m.AccountType == OrionUserType.IsGroup && !string.IsNullOrEmpty((m.GroupInfo ?? string.Empty).Trim()))
-			{
-				aUName = m.GroupInfo;
-			}
+			aUName = GetPluginUserName(aUName);
 
 			foreach (IProfilePlugin plugin in OrionModuleManager.ProfilePlugins)
 			{
@@ -269,11 +265,7 @@ namespace ValteMex.Orion.Web
 
 			// The plugins save under the name GetPropertyValues asks them with: the group name
 			// for group accounts.
-			OrionMembershipUser m = MembershipAccountDAL.GetUser(aUName, "OrionMembershipProvider");
-			if (m != null && m.AccountType == OrionUserType.IsGroup && !string.IsNullOrEmpty((m.GroupInfo ?? string.Empty).Trim()))
-			{
-				aUName = m.GroupInfo;
-			}
+			aUName = GetPluginUserName(aUName);
 
 			foreach (IProfilePlugin plugin in OrionModuleManager.ProfilePlugins)
 			{
@@ -285,6 +277,20 @@ namespace ValteMex.Orion.Web
 		}
 
 		#endregion
+
+		/// <summary>
+		/// The name the profile plugins keep a user's settings under: the group name for a group
+		/// account with group info, otherwise the account name itself.
+		/// </summary>
+		private static string GetPluginUserName(string userName)
+		{
+			OrionMembershipUser m = MembershipAccountDAL.GetUser(userName, "OrionMembershipProvider");
+			if (m != null && m.AccountType == OrionUserType.IsGroup && !string.IsNullOrEmpty((m.GroupInfo ?? string.Empty).Trim()))
+			{
+				return m.GroupInfo;
+			}
+			return userName;
+		}
 	}
 
 }
