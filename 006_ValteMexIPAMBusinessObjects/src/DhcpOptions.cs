@@ -425,6 +425,10 @@ namespace ValteMex.IPAM.BusinessObjects
 
 			xmlWriter.WriteAttributeString(EIM_OPTIONID, System.Xml.XmlConvert.ToString(this.OptionId));
 			xmlWriter.WriteAttributeString(EIM_OPTIONTYPE, System.Xml.XmlConvert.ToString((int)this.OptionType));
+			xmlWriter.WriteAttributeString(EIM_CREATED, System.Xml.XmlConvert.ToString(this.Created, System.Xml.XmlDateTimeSerializationMode.RoundtripKind));
+			xmlWriter.WriteAttributeString(EIM_UPDATED, System.Xml.XmlConvert.ToString(this.Updated, System.Xml.XmlDateTimeSerializationMode.RoundtripKind));
+			if (this.Deleted.HasValue)
+				xmlWriter.WriteAttributeString(EIM_DELETED, System.Xml.XmlConvert.ToString(this.Deleted.Value, System.Xml.XmlDateTimeSerializationMode.RoundtripKind));
 
 			xmlWriter.WriteStartElement("Values");
 			foreach (KeyValuePair<int, IDhcpOptionsValue> kvp in this.Values)

@@ -10,10 +10,16 @@ namespace ValteMex.Tests.IPAM.BusinessObjects
         public void SerializeThenDeserialize_KeepsIdTypeAndValues()
         {
             var options = new DhcpOptions { OptionId = 7, OptionType = DhcpOptionsType.Scope };
+            options.Updated = new System.DateTime(2020, 5, 1, 10, 30, 0);
+            options.Deleted = new System.DateTime(2020, 6, 2, 11, 45, 0);
             options[DhcpOptionLeaseTime.CODE] = new DhcpOptionLeaseTime { LeaseTimeInSeconds = 86400 };
             options[DhcpOptionSubnetMask.CODE] = new DhcpOptionSubnetMask { XmlValue = "255.255.255.0" };
 
             var back = DhcpOptions.Deserialize(options.Serialize()).Single();
+
+            Assert.Equal(options.Created, back.Created);
+            Assert.Equal(options.Updated, back.Updated);
+            Assert.Equal(options.Deleted, back.Deleted);
 
             Assert.Equal(7, back.OptionId);
             Assert.Equal(DhcpOptionsType.Scope, back.OptionType);
