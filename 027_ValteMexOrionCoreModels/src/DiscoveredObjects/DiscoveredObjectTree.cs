@@ -312,8 +312,9 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
         {
             var knownTypes = new List<Type>();
             reader.MoveToContent();
+            int depth = reader.Depth;
 
-            while (reader.Read())
+            while (reader.Read() && reader.Depth > depth)
             {
                 if (reader.NodeType == XmlNodeType.Element && reader.Name == "knownTypes")
                 {
@@ -340,6 +341,11 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
                     SelectionTypes = SerializationHelper.FromXmlString<List<ISelectionType>>(selectionTypes, knownTypes);
                 }
             }
+            // The loop stops on this element's own end tag, or just past it when the last
+            // ReadInnerXml left the reader there; the end tag is read so that the caller goes on
+            // with the next sibling.
+            if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)
+                reader.Read();
         }
 
         public void WriteXml(XmlWriter writer)

@@ -156,7 +156,8 @@ namespace ValteMex.Orion.Core.Models.Discovery
         {
             var knownTypes = new List<Type>();
             reader.MoveToContent();
-            while (reader.Read())
+            int depth = reader.Depth;
+            while (reader.Read() && reader.Depth > depth)
             {
                 // The knownTypes element must come before pluginItem, because the types gathered
                 // here are what the item list is deserialized with.
@@ -184,6 +185,11 @@ namespace ValteMex.Orion.Core.Models.Discovery
                     pluginItems = pluginItemXml.FromXmlString<List<T>>(knownTypes);
                 }
             }
+            // The loop stops on this element's own end tag, or just past it when the last
+            // ReadInnerXml left the reader there; the end tag is read so that the caller goes on
+            // with the next sibling.
+            if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)
+                reader.Read();
         }
 
         /// <summary>

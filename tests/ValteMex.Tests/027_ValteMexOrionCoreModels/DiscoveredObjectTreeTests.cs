@@ -1,12 +1,21 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ValteMex.Orion.Core.Models.DiscoveredObjects;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Models.Interfaces;
+using System.Xml.Serialization;
 using Xunit;
 
 namespace ValteMex.Tests.OrionCoreModels
 {
+    public class TreeHolder
+    {
+        public DiscoveryPluginItems<DiscoveryPluginConfigurationBase> Items;
+        public DiscoveredObjectTree Tree;
+        public int NodeID;
+    }
+
     public class DiscoveredObjectTreeTests
     {
         private static CoreDiscoveryPluginResult Result()
@@ -54,6 +63,35 @@ namespace ValteMex.Tests.OrionCoreModels
             Assert.Equal(2, tree.RootObjects[1].Children.Count);
             Assert.Contains(orphan, tree.UnassignableObjects);
             Assert.Equal(4, tree.GetAllTreeObjectsOfType<DiscoveredVolume>().Count);
+        }
+
+        [Fact]
+        public void TreeAndPluginItems_InsideALargerDocument_LeaveTheMembersAfterThem()
+        {
+            // XmlSerializer hands ReadXml the whole document's reader, with no guard at the end tag.
+            var holder = new TreeHolder
+            {
+                Items = new DiscoveryPluginItems<DiscoveryPluginConfigurationBase> { new TestPluginConfiguration { Setting = "x" } },
+                Tree = new DiscoveredObjectTree(Result().GetDiscoveredObjects(), new IDiscoveredObjectGroup[0], new ISelectionType[0]),
+                NodeID = 5
+            };
+            var serializer = new XmlSerializer(typeof(TreeHolder));
+            var text = new StringWriter();
+            serializer.Serialize(text, holder);
+
+            var back = (TreeHolder)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.Equal("x", ((TestPluginConfiguration)Assert.Single(back.Items)).Setting);
+            Assert.Equal(2, back.Tree.RootObjects.Count);
+            Assert.Equal(5, back.NodeID);
+
+            // Copy's DataContractSerializer reads the items through its own guard and still gets
+            // ProfileID, written after them.
+            var result = new DiscoveryResultBase { ProfileID = 3 };
+            result.PluginResults.Add(Result());
+            var copy = result.Copy();
+            Assert.Equal(3, copy.ProfileID);
+            Assert.Equal(2, ((CoreDiscoveryPluginResult)Assert.Single(copy.PluginResults)).DiscoveredNodes.Count);
         }
     }
 }
